@@ -1,0 +1,72 @@
+// リーダースキルの種類
+public enum LEADER_SKILL_TYPE
+{
+	/// <summary>
+	/// Members are numbered by position. Inserting one shifts every later value.
+	/// </summary>
+	NONE = 0,
+	TRIBE_PARAM_UP,
+	BASE_DEFENCE_UP,
+	MANA_RECOVER_UP,
+	AURA_PARAM_UP,
+	FIRST_ATTACK_UP,
+	MANA_UP,
+	DIRECT_ATTACK,
+	RECOVER_DECK_UP,
+	DROP_UP,
+	TRIGGER_TURN_PARAM_UP,
+	TRIGGER_TURN_UNIT_RECOVER,
+	LIMIT_TURN_PARAM_UP,
+	UNIT_RANGE_DOWN,
+	LEADER_SKILL_IGNORE,
+	LEADER_SKILL_CANCEL,
+	BASE_HP_UP,
+	SKILL_CANCEL,
+	IDENTITY_PARAM_UP,
+	CARD_GROUP_PARAM_UP,
+	ENEMY_TRIBE_PARAM_UP,
+	ENEMY_AURA_PARAM_UP,
+}
+
+// スキル発動タイミング
+public enum SKILL_TIMING
+{
+	NONE			= 0,
+	MAIN_CONSOLE	= 1,
+	/// <summary>
+	/// Numbers here are set explicitly, not by position. MAIN_CONSOLE_2 is 5 though it is listed
+	/// third, and 3 and 4 are unused.
+	/// </summary>
+	MAIN_CONSOLE_2	= 5,
+	ACT_START		= 2,
+	MINE_ATTACK		= 6,
+	ENEMY_MOVE		= 7,
+	ENEMY_ATTACK	= 8,
+	DAMAGE			= 9,
+}
+
+// スキルの種類
+public enum SKILL_TYPE
+{
+	NONE = 0,
+	PARAM_UP,
+	HP_RECOVER,
+	MANA_RESET,
+	LINE_CHANGE,
+	RUSH_AND_DASH,
+	CHANGE_RANGE,
+	ATK_RANGE_UP,
+	MP_RECOVER,
+	CLEAR_BAD_STATE,
+	UNDEAD,
+	BASE_RECOVER,
+	ENEMY_PARAAM,
+	DIRECT_ATTACK,
+	PERCENT_ATTACK,
+	BAD_STATE,
+	DOUBLE_SET,
+	RE_DRAW,
+	ATTACK_MODE,
+	ATTACK_COUNT,
+	DEFENCE_UP,
+}
