@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using SocialLib;
 
 /*-------------------------------------------------------------------------*
   AgreementDialog
@@ -22,7 +21,7 @@ public class AgreementDialog : DialogBase
 		tabView = transform.FindChild("Window").FindChild("Tabview").GetComponent<Tabview>();
 	}
 	
-	public void Init(SocialLib.WWW_Array www)
+	public void Init(WWW_Array www)
 	{
 		wwwArray = www;
 		StartCoroutine(SetUp());

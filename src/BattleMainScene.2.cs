@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using System;
 using LitJson;
 
-public class BattleMainScene : MainSceneBase {
+public partial class BattleMainScene : MainSceneBase {
 	/// <summary>
 	/// Scene setup coroutine: resumes the battle from the server, builds both PlayerStates, loads
 	/// every asset the battle needs, deals opening hands, then hands off to the GAME_START state.

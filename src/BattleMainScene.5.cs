@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
-using ResourceManager;
 using System.Collections.Generic;
 
 public partial class BattleMainScene : MainSceneBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEnum;
 
 public partial class BattleMainScene : MainSceneBase
 {

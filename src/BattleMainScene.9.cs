@@ -102,15 +102,5 @@ public partial class BattleMainScene : MainSceneBase
         }
     }
 
-    /// <summary>
-    /// Records which player's card used which skill.
-    /// </summary>
-    protected struct SkillLit
-    {
-        public int skillID;
-        public int player;
-        public int userCardId;
-    }
-
     private delegate bool FuncGameSquare( GameSquare sq );
 }

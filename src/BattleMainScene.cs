@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Common.Define;
-using Wizard;
-using Wizard.Battle;
 
 public partial class BattleMainScene : MainSceneBase
 {
@@ -20,6 +17,7 @@ public partial class BattleMainScene : MainSceneBase
     /// The map is 7 squares across by 3 down. At 1.2 units per square it spans 8.4 by 3.6 units.
     /// </summary>
     protected const int GAME_SQUARE_V = 3;
+    protected const int GAME_SQUARE_ROW = GAME_SQUARE_V;
     protected const float GAME_SQUARE_SIZE = 1.2f;
 
     // コンソールのアニメーション時間

@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 using System;
-using CardConnection;
 
 // -------------------------------------------------------
 /// <summary>

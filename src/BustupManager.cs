@@ -1,5 +1,4 @@
 using UnityEngine;
-using SocialLib;
 using UnityEngine.UI;
 using System.Linq;
 using Ionic.Zip;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
-using MyUtil;
 
 public class CardCatResultScene : MainSceneBase
 {

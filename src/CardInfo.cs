@@ -422,7 +422,7 @@ public class CardInfo : SwitchInfomation {
 			//---------
 			var desc = SingletonMonoBehaviour<DB_M_CardLibrary>.Instance.Get( m_masterData.id );
 			string explain = desc.explanation;
-			m_textExplain.text = m_textExplain.AddLinefeed(explain, m_textExplain.rectTransform.rect.width);
+			m_textExplain.text = TextConvert.AddLinefeed(m_textExplain, explain, m_textExplain.rectTransform.rect.width);
 			m_textVoice.text = "かきくけこ";
 			m_textIllustrator.text = "さしすせそ";
 		}

@@ -1,10 +1,8 @@
-using XeLib.XeLinq;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameWork;
 
 /// <summary>
 /// Panel that lists the player's cards in one reused set of icons, filtered and sorted by the

@@ -190,7 +190,7 @@ public class DeckTutoScene : MainSceneBase
 		if (!m_tutorial.IsUpdate())
 		{
 			T_UserDataRecord ud = DB_T_UserData.Instance.GetMine();
-			if (ud.tuto_state == (int)TUTO_STATE.DECK_04)
+			if (ud.tuto_state == (int)TUTO_STATE.QUEST_01)
 			{
 				ChangeScene(SCENE_INDEX.QuestScene);
 			}

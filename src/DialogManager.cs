@@ -229,7 +229,7 @@ public class DialogManager : SingletonMonoBehaviour<DialogManager> {
     /// </summary>
     /// <param name="icon">CardIconObject. null 可</param>
     /// <param name="unit">GameUnitObject. nullで表示しない</param>
-    public CardInfo CardInformation(GameObject parent, T_UserCardRecord userCardRec, CardIconObject icon, GameUnitObject unit = null) {
+    public CardInfo CardInformation(GameObject parent, T_UserCardRecord userCardRec, CardIconObject icon = null, GameUnitObject unit = null) {
         // Only one card detail view may be open at a time; while CardInfo.isDisp is set this
         // returns null, so callers must handle a null result instead of assuming a view was
         // created.

@@ -26,7 +26,7 @@ public class EffectPoinMng : SingletonMonoBehaviour<EffectPoinMng>
     /// Passing the number object returned earlier adds to its value instead of spawning a new one.
     /// With 5 shown, a second call with 3 shows 8.
     /// </summary>
-    public ImageNumber AddNumber(ImageNumber numObj, int num, COLOR color, Vector3 worldPos, float delay)
+    public ImageNumber AddNumber(ImageNumber numObj, int num, COLOR color, Vector3 worldPos, float delay = 0.0f)
     {
         GameObject obj = Instantiate(SingletonMonoBehaviour<GameObjMng>.Instance.GetData(m_indexOriginalObj[(int)color]));
         // Only a new number gets the rise tween, which waits for the delay, rises for 0.2s, holds

@@ -60,7 +60,7 @@ public class Fade : MonoBehaviour {
 	/// フェードイン処理
 	/// </summary>
 	/// <param name="waiteTime">Waite time.</param>
-	public void FadeIn(float waiteTime, float delay = 0.0f){
+	public void FadeIn(float waiteTime = 0.5f, float delay = 0.0f){
 		m_mode = MODE.FADE_IN;
 		if(waiteTime == 0.0f){
 			m_MaskImage.enabled = false;
@@ -84,7 +84,7 @@ public class Fade : MonoBehaviour {
 	/// <summary>
 	/// フェードアウト実行
 	/// </summary>
-	public void FadeOut(float waiteTime, float delay = 0.0f){
+	public void FadeOut(float waiteTime = 0.5f, float delay = 0.0f){
 		m_mode = MODE.FADE_OUT;
 		m_MaskImage.enabled = true;
 		if(waiteTime == 0.0f){

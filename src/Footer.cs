@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TempWork = GameWork.TempWork;
-using BattleWork = GameWork.BattleWork;
 
 /// <summary>
 /// Bottom navigation bar. Each section button plays the same sound, then either leaves for that
@@ -27,7 +25,7 @@ public class Footer : UIBase
 		}
 
 		this.friendRequestIconObj = GameObject.Find("Friend/Icon");
-		if (TempWork.m_friendRequest <= 0 && this.friendRequestIconObj != null)	{
+		if (GameWork.TempWork.m_friendRequest <= 0 && this.friendRequestIconObj != null)	{
 			this.friendRequestIconObj.SetActive(false);
 		}
 	}
@@ -71,11 +69,11 @@ public class Footer : UIBase
 				this.onBtnChangeScene();
 			}
 			//初期化
-			BattleWork.Init();
-			TempWork.m_questEventCategory = string.Empty;
-			BattleWork.m_questAreaID = 0;
-			BattleWork.m_questDungeonID = 0;
-			BattleWork.m_questStageID = 0;
+			GameWork.BattleWork.Init();
+			GameWork.TempWork.m_questEventCategory = string.Empty;
+			GameWork.BattleWork.m_questAreaID = 0;
+			GameWork.BattleWork.m_questDungeonID = 0;
+			GameWork.BattleWork.m_questStageID = 0;
 			ChangeScene(SCENE_INDEX.QuestScene);
 		} else {
 			if (this.onBtnSameScene != null) {
@@ -201,7 +199,7 @@ public class Footer : UIBase
 	/// </summary>
 	public void SetFriendRequestNum(int num) {
 		bool dispFlg = (0 < num) ? true : false;
-		TempWork.m_friendRequest = num;
+		GameWork.TempWork.m_friendRequest = num;
 		if(this.friendRequestIconObj != null) {
 			this.friendRequestIconObj.SetActive(dispFlg);
 		}

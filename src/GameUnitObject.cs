@@ -356,7 +356,7 @@ public class GameUnitObject : MonoBehaviour
 		return m_GrantEffect.GetMp(m_mp, null);
 	}
 
-	public int GetAtk(GameUnitObject tartget)
+	public int GetAtk(GameUnitObject tartget = null)
 	{
 		return m_GrantEffect.GetAtk(m_atk, tartget) + m_boost;
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TempWork = GameWork.TempWork;
-using BattleWork = GameWork.BattleWork;
 using System.Collections;
 
 /// <summary>
@@ -32,7 +30,7 @@ public class Header : UIBase {
 
 	public void SetBackButtonScene(SCENE_INDEX scene) {
 		// Clears any pending return scene so the back button goes only to the scene given here.
-		TempWork.m_returnScene = SCENE_INDEX.Empty;
+		GameWork.TempWork.m_returnScene = SCENE_INDEX.Empty;
 		backButtonScene = scene;
 		backButtonObject.SetActive(scene != SCENE_INDEX.Empty);
 		SetEventBtnEnable(scene == SCENE_INDEX.Empty);
@@ -51,10 +49,10 @@ public class Header : UIBase {
 		//イベントチャート
 		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != SCENE_INDEX.QuestScene.ToString()
 			&& qeRec != null) {
-			TempWork.m_questEventCategory = qeRec.quest_category;
-			BattleWork.m_questAreaID = 0;
-			BattleWork.m_questDungeonID = 0;
-			BattleWork.m_questStageID = 0;
+			GameWork.TempWork.m_questEventCategory = qeRec.quest_category;
+			GameWork.BattleWork.m_questAreaID = 0;
+			GameWork.BattleWork.m_questDungeonID = 0;
+			GameWork.BattleWork.m_questStageID = 0;
 			
 			ChangeScene(SCENE_INDEX.QuestScene);
 		}
@@ -62,12 +60,12 @@ public class Header : UIBase {
 		// again while an event list is open does nothing.
 		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == SCENE_INDEX.QuestScene.ToString()
 			&& qeRec != null
-			&& TempWork.m_questEventCategory == string.Empty)
+			&& GameWork.TempWork.m_questEventCategory == string.Empty)
 		{
-			TempWork.m_questEventCategory = qeRec.quest_category;
-			BattleWork.m_questAreaID = 0;
-			BattleWork.m_questDungeonID = 0;
-			BattleWork.m_questStageID = 0;
+			GameWork.TempWork.m_questEventCategory = qeRec.quest_category;
+			GameWork.BattleWork.m_questAreaID = 0;
+			GameWork.BattleWork.m_questDungeonID = 0;
+			GameWork.BattleWork.m_questStageID = 0;
 			
 			ChangeScene(SCENE_INDEX.QuestScene);
 		}
@@ -171,12 +169,12 @@ public class Header : UIBase {
 		//Set NowExp and NextExp 
     	Text ExpText = transform.Find("Level/NextExp/ExpText").GetComponent<Text>();
 		//falseなら次のレベルが無い
-        if (TempWork.m_nextExp != 0) {
-        	ExpText.text = (TempWork.m_nextExp - TempWork.m_nowExp).ToString();
+        if (GameWork.TempWork.m_nextExp != 0) {
+        	ExpText.text = (GameWork.TempWork.m_nextExp - GameWork.TempWork.m_nowExp).ToString();
 		}
 		else {
 		transform.Find("Level/NextExp/BaseText").gameObject.SetActive(false);
-		ExpText.text = TempWork.m_nowExp.ToString();
+		ExpText.text = GameWork.TempWork.m_nowExp.ToString();
       	}
 		
 		UpdateCoinNum();
@@ -185,7 +183,7 @@ public class Header : UIBase {
 		Image levelBar = transform.FindChild("Level").FindChild("Bar").GetComponent<Image>();
 		// With m_nextExp zero this becomes a float division by zero, giving Infinity or NaN rather
 		// than an exception.
-		levelBar.fillAmount = (float)TempWork.m_nowExp / (float)TempWork.m_nextExp;
+		levelBar.fillAmount = (float)GameWork.TempWork.m_nowExp / (float)GameWork.TempWork.m_nextExp;
     }
 
 	private System.DateTime UnixTimestamp2Datetime(long timestamp)

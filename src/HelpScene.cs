@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Gaia;
 
 /// <summary>
 /// Help screen: the first list shows categories from the server, the second shows the topics of the

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Gaia;
 
 public class HomeCharacter : MonoBehaviour {
     [Tooltip("どのシーンか")] 

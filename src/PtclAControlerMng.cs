@@ -50,7 +50,7 @@ public class PtclAControlerMng : ResourcesMng<PtclAControlerMng,GameObject>
 		return null;
 	}
 
-	public PtclAControler Play(string name , Transform parent , Vector3 pos,float delay)
+	public PtclAControler Play(string name , Transform parent , Vector3 pos,float delay = 0.0f)
 	{
         if (GameWork.BattleWork.m_isContinue == false)
         {
@@ -60,7 +60,7 @@ public class PtclAControlerMng : ResourcesMng<PtclAControlerMng,GameObject>
         return null;
 	}
 
-	public PtclAControler Play(int index , Transform parent , Vector3 pos,float delay)
+	public PtclAControler Play(int index , Transform parent , Vector3 pos,float delay = 0.0f)
 	{
 		PtclAControler cont = Instantiate(index,parent,pos);
 		if(cont != null){

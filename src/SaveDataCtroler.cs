@@ -63,9 +63,9 @@ public class SaveDataCtroler<Type> where Type : class {
 
 		try{
 			// Every call counts, including the recursive one after creating the folder. Once the
-			// count reaches 2, the method returns ERR_DONT_SAVE instead of recursing further.
+			// count passes 2, the method returns ERR_DONT_SAVE instead of recursing further.
 			++m_tryFlag;
-			if(m_tryFlag >= 2){
+			if(m_tryFlag > 2){
 				//@@セーブエラーはセーブ失敗とする（ファイルを開けなかった場合や、空き容量が足りない場合など）
 				// リトライオーバーの場合は遊び続ける事が出来なくなるので、諦めてSaveリトライの無限ループを止める
 				Debug.LogError("Save Dont Save!");

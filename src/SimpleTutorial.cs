@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataEditor;
-using GameData;
 
 /// <summary>
 /// Picture tutorial: waits, fades in a mask and a slide, pages through up to SIMPLE_TUTO_PAGE_MAX

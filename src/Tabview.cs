@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataEditor;
-using GameData;
 
 /// <summary>
 /// Shows one box at a time, chosen by its tab. Each tab's position in boxes is the id passed to

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameDataEditor;
-using GameData;
 
 
 /// <summary>

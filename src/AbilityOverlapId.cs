@@ -1,0 +1,8 @@
+/// <summary>
+/// アビリティの重ねがけ (AbillityEffect.overlapId).
+/// </summary>
+public enum AbilityOverlapId
+{
+	OVERLAP = 0,	//重複OK
+	REFRESH,		//リフレッシュ
+};

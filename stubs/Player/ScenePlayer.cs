@@ -1,0 +1,49 @@
+// Stand-in for the Unity player's part in loading a scene: what each scene of this game holds for
+// the shared code (scene files are not in the repository), and the scene's own script.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class ScenePlayer
+{
+	// Scenes whose script is named otherwise than the scene.
+	static readonly Dictionary<string, string> s_sceneScripts = new Dictionary<string, string>
+	{
+		{ "BattleMain", "BattleMainScene" },
+		{ "BattleMainTuto", "BattleMainTutoScene" },
+		{ "DeckSceneTuto", "DeckTutoScene" },
+	};
+
+	// The build list is SCENE_INDEX in order; every loaded scene gets its objects.
+	public static void Install()
+	{
+		EngineLoop.SceneNames = Enum.GetNames(typeof(SCENE_INDEX));
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+		SceneManager.sceneLoaded += OnSceneLoaded;
+	}
+
+	static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		GameObject canvas = new GameObject("Canvas");
+		canvas.transform.SetParent(new GameObject("GUI").transform, false);
+		canvas.AddComponent<Canvas>();
+		canvas.AddComponent<GraphicRaycaster>();
+
+		string name;
+		if (!s_sceneScripts.TryGetValue(scene.name, out name))
+		{
+			name = scene.name;
+		}
+		Type script = typeof(MainSceneBase).Assembly.GetType(name);
+		if (script == null || !typeof(MonoBehaviour).IsAssignableFrom(script))
+		{
+			Debug.Log("Scene " + scene.name + " has no script here; it loads empty.");
+			return;
+		}
+		new GameObject(scene.name).AddComponent(script);
+	}
+}

@@ -1,0 +1,364 @@
+// Stand-in for Unity's built-in components the game uses (Renderer, SpriteRenderer, MeshRenderer, MeshFilter, TextMesh,
+// ParticleSystem, Animator, Animation, AudioSource, Camera, CanvasGroup, Collider2D, BoxCollider2D): plain state, nothing drawn or heard.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum PrimitiveType
+	{
+		Sphere,
+		Capsule,
+		Cylinder,
+		Cube,
+		Plane,
+		Quad,
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled { get; set; } = true;
+		public Material material { get; set; }
+		public int sortingOrder { get; set; }
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public sealed class MeshFilter : Component
+	{
+		public Mesh mesh { get; set; }
+	}
+
+	public sealed class TextMesh : Component
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
+	}
+
+	public sealed class ParticleSystem : Component
+	{
+		bool m_playing;
+		bool m_paused;
+
+		public bool isPlaying
+		{
+			get { return m_playing; }
+		}
+
+		public bool isPaused
+		{
+			get { return m_paused; }
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+			m_paused = false;
+		}
+
+		public void Pause()
+		{
+			m_playing = false;
+			m_paused = true;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+			m_paused = false;
+		}
+	}
+
+	// Parameters are kept; no state machine runs.
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> m_parameters = new Dictionary<string, object>();
+
+		public float speed { get; set; } = 1f;
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+		}
+
+		public void SetBool(string name, bool value)
+		{
+			m_parameters[name] = value;
+		}
+
+		public void SetInteger(string name, int value)
+		{
+			m_parameters[name] = value;
+		}
+
+	}
+
+	public sealed class AnimationState
+	{
+		public string name { get; set; }
+		public float speed { get; set; } = 1f;
+	}
+
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> m_states = new List<AnimationState>();
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_states.ToArray().GetEnumerator();
+		}
+	}
+
+	// Plays nothing; isPlaying stays true until Stop or until the clip's length has passed (placeholder clips: 0 s).
+	public sealed class AudioSource : Behaviour
+	{
+		AudioClip m_clip;
+		bool m_playing;
+		int m_playFrame;
+		float m_startTime;
+		float m_pausedAt;
+
+		public AudioClip clip
+		{
+			get { return m_clip; }
+			set
+			{
+				m_clip = value;
+				m_playing = false;
+				m_pausedAt = 0f;
+			}
+		}
+
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public float volume { get; set; } = 1f;
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (!m_playing)
+					return false;
+				if (Time.frameCount == m_playFrame || Time.time < m_startTime)
+					return true;
+				if (m_clip != null && (loop || Time.time - m_startTime < m_clip.length))
+					return true;
+				m_playing = false;
+				return false;
+			}
+		}
+
+		public float time
+		{
+			get
+			{
+				if (m_clip == null)
+					return 0f;
+				if (!isPlaying)
+					return m_pausedAt;
+				float t = Math.Max(0f, Time.time - m_startTime);
+				return m_clip.length > 0f ? t % m_clip.length : 0f;
+			}
+			set
+			{
+				m_pausedAt = value;
+				m_startTime = Time.time - value;
+			}
+		}
+
+		public int timeSamples
+		{
+			get { return m_clip == null ? 0 : (int)(time * m_clip.frequency); }
+			set { time = m_clip == null ? 0f : (float)value / m_clip.frequency; }
+		}
+
+		public void Play()
+		{
+			PlayDelayed(0f);
+		}
+
+		public void PlayDelayed(float delay)
+		{
+			if (m_clip == null)
+				return;
+			m_playing = true;
+			m_playFrame = Time.frameCount;
+			m_startTime = Time.time + delay - m_pausedAt;
+			m_pausedAt = 0f;
+		}
+
+		public void Pause()
+		{
+			if (!isPlaying)
+				return;
+			m_pausedAt = time;
+			m_playing = false;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+			m_pausedAt = 0f;
+		}
+	}
+
+	// An orthographic camera over the screen: orthographicSize world units from the centre to the top edge.
+	public sealed class Camera : Behaviour
+	{
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public float orthographicSize { get; set; } = 5f;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Object o in EngineLoop.FindAll(typeof(Camera), false))
+				{
+					Camera c = (Camera)o;
+					if (c.enabled && c.gameObject.CompareTag("MainCamera"))
+						return c;
+				}
+				return null;
+			}
+		}
+
+		public float pixelWidth
+		{
+			get { return rect.width * Screen.width; }
+		}
+
+		public float pixelHeight
+		{
+			get { return rect.height * Screen.height; }
+		}
+
+		float UnitsPerPixel
+		{
+			get { return pixelHeight == 0f ? 0f : orthographicSize * 2f / pixelHeight; }
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			float u = UnitsPerPixel;
+			Vector3 p = transform.position;
+			float sx = position.x - rect.x * Screen.width - pixelWidth / 2f;
+			float sy = position.y - rect.y * Screen.height - pixelHeight / 2f;
+			return new Vector3(p.x + sx * u, p.y + sy * u, p.z + position.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			float u = UnitsPerPixel;
+			Vector3 p = transform.position;
+			float sx = u == 0f ? 0f : (position.x - p.x) / u;
+			float sy = u == 0f ? 0f : (position.y - p.y) / u;
+			return new Vector3(sx + rect.x * Screen.width + pixelWidth / 2f, sy + rect.y * Screen.height + pixelHeight / 2f, position.z - p.z);
+		}
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get; set; } = 1f;
+	}
+
+	public class Collider2D : Behaviour
+	{
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+	}
+
+	// No physics world: nothing is ever hit.
+	public class Physics2D
+	{
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+		{
+			return new RaycastHit2D();
+		}
+
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			return null;
+		}
+	}
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider
+		{
+			get { return null; }
+		}
+
+		public static implicit operator bool(RaycastHit2D hit)
+		{
+			return hit.collider != null;
+		}
+	}
+
+	public enum TextAnchor
+	{
+		UpperLeft,
+		UpperCenter,
+		UpperRight,
+		MiddleLeft,
+		MiddleCenter,
+		MiddleRight,
+		LowerLeft,
+		LowerCenter,
+		LowerRight,
+	}
+
+	public struct TextGenerationSettings
+	{
+		public Font font;
+		public int fontSize;
+		public Vector2 generationExtents;
+	}
+
+	// Rough sizes: one fontSize per character, as the UI Text stand-in measures.
+	public sealed class TextGenerator
+	{
+		public float GetPreferredWidth(string str, TextGenerationSettings settings)
+		{
+			return (str == null ? 0 : str.Length) * settings.fontSize;
+		}
+	}
+
+	[Serializable]
+	public class RectOffset
+	{
+		[SerializeField]
+		int m_Left;
+		[SerializeField]
+		int m_Right;
+		[SerializeField]
+		int m_Top;
+		[SerializeField]
+		int m_Bottom;
+
+		public RectOffset()
+		{
+		}
+
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			m_Left = left;
+			m_Right = right;
+			m_Top = top;
+			m_Bottom = bottom;
+		}
+
+		public int left { get { return m_Left; } set { m_Left = value; } }
+		public int right { get { return m_Right; } set { m_Right = value; } }
+		public int top { get { return m_Top; } set { m_Top = value; } }
+		public int bottom { get { return m_Bottom; } set { m_Bottom = value; } }
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.EventSystems.AxisEventData: the data of a move event.
+namespace UnityEngine.EventSystems
+{
+	public class AxisEventData : BaseEventData
+	{
+		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+		}
+	}
+}

@@ -1,0 +1,93 @@
+// Stand-in for Unity's UnityEngine.Screen, Input, Touch, SystemInfo, SleepTimeout, GUI: a phone-sized screen with no touches.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class Screen
+	{
+		public static int width
+		{
+			get { return 640; }
+		}
+
+		public static int height
+		{
+			get { return 1136; }
+		}
+
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; }
+		public static bool autorotateToLandscapeRight { get; set; }
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public enum ScreenOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5,
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public sealed class SystemInfo
+	{
+		public static string deviceModel
+		{
+			get { return "PC"; }
+		}
+
+		public static string operatingSystem
+		{
+			get { return Environment.OSVersion.ToString(); }
+		}
+	}
+
+	// No touch screen here: no touches, no mouse buttons.
+	public class Input
+	{
+		public static int touchCount
+		{
+			get { return 0; }
+		}
+
+		public static bool multiTouchEnabled { get; set; }
+
+		public static Touch GetTouch(int index)
+		{
+			throw new ArgumentException("Index out of bounds.");
+		}
+
+	}
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled,
+	}
+
+	public class GUI
+	{
+		public static int depth { get; set; }
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+	}
+}

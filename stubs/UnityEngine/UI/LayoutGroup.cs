@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.UI.LayoutGroup: padding only, no layout pass.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		[SerializeField]
+		protected RectOffset m_Padding = new RectOffset();
+
+		public RectOffset padding
+		{
+			get { return m_Padding; }
+			set { m_Padding = value; }
+		}
+	}
+}
