@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,46 @@ public abstract class Play : IDisposable
 		}
 	}
 
+	/// <summary>Loads a scene as the player does; build makes the objects that the scene's file would hold.</summary>
+	protected static void LoadScene(string name, Action build = null)
+	{
+		ScenePlayer.Install();
+		ScenePlayer.SceneObjects = scene =>
+		{
+			if (scene == name && build != null)
+			{
+				build();
+			}
+		};
+		SceneManager.LoadScene(name);
+		EngineLoop.RunFrame();
+	}
+
+	/// <summary>The object at a path such as "Canvas/Window/Text" (made as needed), with the components asked for.</summary>
+	protected static GameObject Make(string path, params Type[] components)
+	{
+		Transform parent = null;
+		GameObject go = null;
+		foreach (string name in path.Split('/'))
+		{
+			Transform found = parent != null ? parent.Find(name) : (GameObject.Find(name) != null ? GameObject.Find(name).transform : null);
+			go = found != null ? found.gameObject : new GameObject(name);
+			if (parent != null)
+			{
+				go.transform.SetParent(parent, false);
+			}
+			parent = go.transform;
+		}
+		foreach (Type type in components)
+		{
+			if (go.GetComponent(type) == null)
+			{
+				go.AddComponent(type);
+			}
+		}
+		return go;
+	}
+
 	protected static void Until(Func<bool> done, float seconds = 20f)
 	{
 		Assert.True(EngineLoop.RunUntil(done, seconds), "timed out");
@@ -42,6 +83,8 @@ public abstract class Play : IDisposable
 	public void Dispose()
 	{
 		EngineLoop.Shutdown();
+		ScenePlayer.SceneObjects = null;
+		Resources.Prefabs.Clear();
 		if (m_server != null)
 		{
 			m_server.Stop();

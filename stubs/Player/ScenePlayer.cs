@@ -17,6 +17,10 @@ public static class ScenePlayer
 		{ "DeckSceneTuto", "DeckTutoScene" },
 	};
 
+	/// <summary>Called after the shared objects and before the scene's script, with the scene's name:
+	/// a test builds there the objects that the scene's file would hold.</summary>
+	public static Action<string> SceneObjects;
+
 	// The build list is SCENE_INDEX in order; every loaded scene gets its objects.
 	public static void Install()
 	{
@@ -32,6 +36,19 @@ public static class ScenePlayer
 		canvas.transform.SetParent(new GameObject("GUI").transform, false);
 		canvas.AddComponent<Canvas>();
 		canvas.AddComponent<GraphicRaycaster>();
+		// Fade and Loading find these in the scene before they fall back on their prefabs.
+		GameObject fade = new GameObject("FadeObject");
+		fade.transform.SetParent(canvas.transform, false);
+		fade.AddComponent<Image>();
+		new GameObject("LoadingObject").transform.SetParent(canvas.transform, false);
+		// MainSceneBase reads the input through the scene's GUI camera.
+		GameObject camera = new GameObject("GUICamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<GUICamera>();
+		if (SceneObjects != null)
+		{
+			SceneObjects(scene.name);
+		}
 
 		string name;
 		if (!s_sceneScripts.TryGetValue(scene.name, out name))
@@ -44,6 +61,7 @@ public static class ScenePlayer
 			Debug.Log("Scene " + scene.name + " has no script here; it loads empty.");
 			return;
 		}
-		new GameObject(scene.name).AddComponent(script);
+		// The scene files hold the script on "GameMainObject" (units, dialogs and banners find the scene by that name).
+		new GameObject("GameMainObject").AddComponent(script);
 	}
 }

@@ -125,6 +125,9 @@ namespace UnityEngine
 			s_destroys.Clear();
 			s_pendingScene = null;
 			s_quitRequested = false;
+			OpenedURLs.Clear();
+			Input.Touches.Clear();
+			Resources.Prefabs.Clear();
 			SceneManager.SetActiveScene("", -1);
 			Time.timeScale = 1f;
 		}
@@ -492,7 +495,8 @@ namespace UnityEngine
 			int index = s_pendingSceneIndex;
 			s_pendingScene = null;
 			foreach (GameObject go in s_gameObjects.ToArray())
-				if (!go.m_destroyed && go.m_transform != null && go.m_transform.m_parent == null && !go.m_dontDestroyOnLoad)
+				if (!go.m_destroyed && go.m_transform != null && go.m_transform.m_parent == null && !go.m_dontDestroyOnLoad
+					&& !Resources.Prefabs.ContainsValue(go))
 					DestroyGameObject(go);
 			foreach (DestroyEntry e in s_destroys.ToArray())
 				if (Object.IsNull(e.Target))

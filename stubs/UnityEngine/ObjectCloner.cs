@@ -71,6 +71,9 @@ namespace UnityEngine
 			if (rotation.HasValue)
 				dst.rotation = rotation.Value;
 			clone.name = srcGo.name + "(Clone)";
+			// A prefab registered in Resources.Prefabs is kept inactive out of the scene; its copy starts active, as a prefab's does.
+			if (Resources.Prefabs.ContainsValue(srcGo))
+				clone.m_activeSelf = true;
 
 			if (clone.activeInHierarchy)
 				EngineLoop.ActivateTree(clone);

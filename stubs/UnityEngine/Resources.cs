@@ -11,8 +11,15 @@ namespace UnityEngine
 	{
 		static readonly string[] s_textExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv" };
 
+		/// <summary>Stand-in only: the repository holds no prefab, so a test registers here, by path, the
+		/// objects that a prefab would hold; Load gives them back (a prefab registered as an inactive object).</summary>
+		public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
+
 		public static Object Load(string path)
 		{
+			Object prefab;
+			if (Prefabs.TryGetValue(path, out prefab))
+				return prefab;
 			return LoadTextAsset(path);
 		}
 
@@ -23,6 +30,9 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			Object prefab;
+			if (Prefabs.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab))
+				return prefab;
 			if (systemTypeInstance == typeof(Object))
 				return LoadTextAsset(path);
 			if (typeof(TextAsset).IsAssignableFrom(systemTypeInstance))

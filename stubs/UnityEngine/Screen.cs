@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Screen, Input, Touch, SystemInfo, SleepTimeout, GUI: a phone-sized screen with no touches.
+// Stand-in for Unity's UnityEngine.Screen, Input, Touch, SystemInfo, SleepTimeout, GUI: a phone-sized screen with no touches but a test's.
 using System;
 
 namespace UnityEngine
@@ -52,19 +52,24 @@ namespace UnityEngine
 		}
 	}
 
-	// No touch screen here: no touches, no mouse buttons.
+	// No touch screen here: no mouse buttons, and no touches but those a test puts in Touches.
 	public class Input
 	{
+		/// <summary>Stand-in only: the fingers on the screen this frame (a test sets them; EngineLoop.Shutdown clears them).</summary>
+		public static readonly System.Collections.Generic.List<Touch> Touches = new System.Collections.Generic.List<Touch>();
+
 		public static int touchCount
 		{
-			get { return 0; }
+			get { return Touches.Count; }
 		}
 
 		public static bool multiTouchEnabled { get; set; }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= Touches.Count)
+				throw new ArgumentException("Index out of bounds.");
+			return Touches[index];
 		}
 
 	}

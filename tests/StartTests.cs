@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests : Play
+{
+	static int StartTitle()
+	{
+		LoadScene("TitleScene");
+		Until(() => SceneManager.GetActiveScene().name == "FirstEntryScene");
+		return GameWork.UserData.m_id;
+	}
+
+	[Fact]
+	public void FirstStartCreatesTheUserAndTheSecondLogsInAsTheSameUser()
+	{
+		Assert.Equal(0, Server.State.users.Count);
+		int id = StartTitle();
+
+		Assert.Equal(1, Server.State.users.Count);
+		Assert.Equal(Server.State.users[0].data.id, id);
+		Assert.Equal(Server.State.users[0].social_id, GameWork.UserData.m_social_id);
+		Assert.Equal(id, SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().id);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save/UserData")));
+		EngineLoop.Shutdown();
+
+		Assert.Equal(id, StartTitle());
+		Assert.Equal(1, Server.State.users.Count);
+	}
+
+	[Fact]
+	public void MasterUpdateFillsTheTablesFromTheServersMasterFiles()
+	{
+		Server.ToString();
+		LoadScene("DownLoadScene");
+		GameDefine.StratUp(string.Empty);
+		GameObject go = new GameObject("Master");
+		WWW_MasterUpdate update = go.AddComponent<WWW_MasterUpdate>();
+		bool done = false;
+		update.StartCoroutine(Run(update.CheckUpdate(), () => done = true));
+		Until(() => done);
+
+		Assert.NotEmpty(SingletonMonoBehaviour<DB_M_Card>.Instance.GetAll());
+		Assert.NotNull(SingletonMonoBehaviour<DB_M_QuestEvent>.Instance.GetEnable());
+	}
+
+	static System.Collections.IEnumerator Run(System.Collections.IEnumerator inner, System.Action end)
+	{
+		yield return inner;
+		end();
+	}
+}
