@@ -53,7 +53,13 @@ public abstract class Play : IDisposable
 	/// <summary>The object at a path such as "Canvas/Window/Text" (made as needed), with the components asked for.</summary>
 	protected static GameObject Make(string path, params Type[] components)
 	{
-		Transform parent = null;
+		return Make(null, path, components);
+	}
+
+	/// <summary>The same below root (which may be inactive, as a prefab is).</summary>
+	protected static GameObject Make(GameObject root, string path, params Type[] components)
+	{
+		Transform parent = root != null ? root.transform : null;
 		GameObject go = null;
 		foreach (string name in path.Split('/'))
 		{
