@@ -11,9 +11,10 @@ AdvMain
  TextMess, LogWindow and AdvFade. AdvStart loads the script; AdvUpdate runs it, one frame at a
  time; at its end completeFunc is called once.
 
- Script: the text asset ADV_DIR + file_name, loaded by TextAssetMng, UTF-8, one command per
- line. Blank lines and lines starting with '#' are skipped. Arguments are separated by spaces;
- "name" and "text" take the rest of the line, in which "\n" is a line break.
+ Script: the text asset "AdvScript/" + file_name (under Resources "com/AdvScript/", as
+ GameDefine.RESOUSE_COM_FOLDER places it), loaded by TextAssetMng; UTF-8, one command per
+ line. Blank lines and lines starting with '#' are skipped. Arguments are separated by
+ spaces; "name" and "text" take the rest of the line, in which "\n" is a line break.
 	name <name>							speaker shown in the name window (no name hides it)
 	text <message>						types the message and adds it to the log with the
 										speaker; a tap shows it whole, the next tap goes on
@@ -29,7 +30,7 @@ AdvMain
 public class AdvMain : MonoBehaviour {
 	//----------------------------------------------
 	//constant
-	const string ADV_DIR = "Adv/Scenario/";		//シナリオの場所 (TextAssetMng)
+	const string ADV_DIR = "AdvScript/";		//シナリオの場所 (TextAssetMng: com/AdvScript/)
 
 	enum STATE {
 		NONE,		//読み込み前
@@ -158,8 +159,8 @@ public class AdvMain : MonoBehaviour {
 			{
 				string message = rest.Replace("\\n", "\n");
 				textMess.SetTextMessage(message);
-				logWindow.AddNode(speaker, message);
 				state = STATE.TEXT;
+				logWindow.AddNode(speaker, message);
 			}
 			break;
 		case "bust":

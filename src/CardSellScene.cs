@@ -399,9 +399,8 @@ public class CardSellScene : MainSceneBase
 		//ここ以下は、ここでないとだめだt
 		userCardNumStart = cardListPanel.GetCardNum();
 		selectNum = 0;
-		// The loop runs to m_multiMax, but it reads userCardIDs, which holds SELL_SELECT_MAX
-		// entries.
-		for( int i = 0; i < GameWork.CardSelect.m_multiMax; i++ ){
+		// The loop runs over the SELL_SELECT_MAX entries of userCardIDs (m_multiMax may be 20).
+		for( int i = 0; i < SELL_SELECT_MAX; i++ ){
 
 			//変更前に選ばれていたIDを使用(並びが変わったら、当然IDに対応するまでに目的のカードが画面にない可能性があるので、ここで録った画面上のインスタンスから直接操作できない)
 			if( userCardIDs[ i ] != 0 ){

@@ -89,6 +89,9 @@ public abstract class Play : IDisposable
 	public void Dispose()
 	{
 		EngineLoop.Shutdown();
+		// The game's statics outlive a scene; a new run starts them as the process does.
+		WWW_Array.isVerCheck = 0;
+		WWW_Wrapper.m_state = WWW_Wrapper.STATE.WAIT;
 		ScenePlayer.SceneObjects = null;
 		Resources.Prefabs.Clear();
 		if (m_server != null)

@@ -12,11 +12,10 @@ namespace GameServerStandIn
 		[Route("api/user/login_start")]
 		private Reply UserLoginStart(Request req)
 		{
-			Reply reply = new Reply();
-			Session session = NewSession(reply);
+			Session session = NewSession();
 			session.Key = NewToken(16);
 			Reply answer = Answer(Map("key", Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, session.Key)));
-			answer.SetCookie = reply.SetCookie;
+			answer.SetCookie = SessionCookie(session);
 			return answer;
 		}
 

@@ -245,14 +245,18 @@ namespace GameServerStandIn
 
 		// ---------------------------------------------------------------- sessions
 
-		/// <summary>A new session; the reply's Set-Cookie hands it to the client (WWW_Wrapper keeps it as its Cookie header).</summary>
-		protected Session NewSession(Reply reply)
+		/// <summary>A new session; a reply's Set-Cookie of SessionCookie(session) hands it to the client (WWW_Wrapper keeps it as its Cookie header).</summary>
+		protected Session NewSession()
 		{
 			Session session = new Session();
 			session.Id = NewToken(32);
 			m_sessions[session.Id] = session;
-			reply.SetCookie = COOKIE_NAME + "=" + session.Id + "; path=/";
 			return session;
+		}
+
+		protected static string SessionCookie(Session session)
+		{
+			return COOKIE_NAME + "=" + session.Id + "; path=/";
 		}
 
 		private Session FindSession(HttpListenerRequest request)

@@ -21,9 +21,14 @@ public static class ScenePlayer
 	/// a test builds there the objects that the scene's file would hold.</summary>
 	public static Action<string> SceneObjects;
 
+	/// <summary>Called with the scene's script before its Awake (its object is inactive meanwhile): a test sets
+	/// there the fields that the scene's file sets. Install clears it.</summary>
+	public static Action<MonoBehaviour> SceneScript;
+
 	// The build list is SCENE_INDEX in order; every loaded scene gets its objects.
 	public static void Install()
 	{
+		SceneScript = null;
 		EngineLoop.SceneNames = Enum.GetNames(typeof(SCENE_INDEX));
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 		SceneManager.sceneLoaded += OnSceneLoaded;
@@ -40,7 +45,14 @@ public static class ScenePlayer
 		GameObject fade = new GameObject("FadeObject");
 		fade.transform.SetParent(canvas.transform, false);
 		fade.AddComponent<Image>();
-		new GameObject("LoadingObject").transform.SetParent(canvas.transform, false);
+		GameObject loading = new GameObject("LoadingObject");
+		loading.transform.SetParent(canvas.transform, false);
+		foreach (string text in new[] { "Title", "Text" })
+		{
+			GameObject tips = new GameObject(text);
+			tips.transform.SetParent(loading.transform, false);
+			tips.AddComponent<Text>();
+		}
 		// MainSceneBase reads the input through the scene's GUI camera.
 		GameObject camera = new GameObject("GUICamera");
 		camera.AddComponent<Camera>();
@@ -62,6 +74,14 @@ public static class ScenePlayer
 			return;
 		}
 		// The scene files hold the script on "GameMainObject" (units, dialogs and banners find the scene by that name).
-		new GameObject("GameMainObject").AddComponent(script);
+		GameObject main = new GameObject("GameMainObject");
+		Action<MonoBehaviour> setFields = SceneScript;
+		main.SetActive(setFields == null);
+		MonoBehaviour mb = (MonoBehaviour)main.AddComponent(script);
+		if (setFields != null)
+		{
+			setFields(mb);
+			main.SetActive(true);
+		}
 	}
 }

@@ -425,8 +425,10 @@ namespace UnityEngine
 			if (go.m_transform != null && go.activeInHierarchy)
 				DeactivateTree(go);
 			DestroyTree(go);
-			if (go.m_transform != null && go.m_transform.m_parent != null)
-				go.m_transform.m_parent.m_children.Remove(go.m_transform);
+			// The transform is destroyed by now: it is found by reference (Unity's null rule would call it null).
+			Transform tr = go.m_transform;
+			if (!ReferenceEquals(tr, null) && !ReferenceEquals(tr.m_parent, null))
+				tr.m_parent.m_children.RemoveAll(t => ReferenceEquals(t, tr));
 		}
 
 		static void DestroyTree(GameObject go)

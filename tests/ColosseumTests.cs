@@ -1,0 +1,332 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The colosseum of a returning player: ColosseumScene reads colosseum/get_colosseum_data and the decks, shows the
+/// ranks the user may enter and the trades, trades points for a present and starts a colosseum battle.
+/// </summary>
+public class ColosseumTests : Play
+{
+	UserState m_user;
+
+	// ---------------------------------------------------------------- tests
+
+	[Fact]
+	public void RanksAndTradesShowAndATradeSpendsThePointsForAPresent()
+	{
+		ColosseumScene scene = EnterColosseum(120);
+		Assert.Equal("120P", GameObject.Find("HavePoint").GetComponent<Text>().text);
+		// Silver asks for level 10: the level 1 user is not offered it.
+		Assert.Equal(new[] { "Bronze", "Bronze Duo" }, Nodes(scene.battleRankList).Select(n => n.GetComponent<ColosseumBattleRankNode>().textName.text));
+		Assert.Equal(new[] { "50P", "100P" }, Nodes(scene.tradeList).Select(n => n.GetComponent<ColosseumTradeNode>().textNeedpt.text));
+
+		// The first category shows only its own ranks.
+		scene.OnBattleListBtn();
+		Assert.Equal(new[] { true, false }, Nodes(scene.battleRankList).Select(n => n.gameObject.activeSelf));
+
+		scene.OnTradeListBtn();
+		Nodes(scene.tradeList)[1].GetComponent<ColosseumTradeNode>().OnBtn();
+		Assert.Equal("プレゼントBOXに送りました。", DialogMessage());
+		Assert.Equal("20P", GameObject.Find("HavePoint").GetComponent<Text>().text);
+		Assert.Equal(20, m_user.colosseum.point);
+		PresentRecord present = Assert.Single(m_user.presents);
+		Assert.Equal(new[] { 4, 1 }, new[] { present.item_type, present.item_value });
+	}
+
+	[Fact]
+	public void ATradeWithTooFewPointsIsRefused()
+	{
+		ColosseumScene scene = EnterColosseum(60);
+		scene.OnTradeListBtn();
+		Nodes(scene.tradeList)[1].GetComponent<ColosseumTradeNode>().OnBtn();
+		Assert.Equal("ポイントが足りません。", DialogMessage());
+		Assert.Equal("60P", GameObject.Find("HavePoint").GetComponent<Text>().text);
+		Assert.Equal(60, m_user.colosseum.point);
+		Assert.Empty(m_user.presents);
+	}
+
+	[Fact]
+	public void TheChosenRankOfTheSecondCategoryAndTheSecondDeckStartTheBattle()
+	{
+		ColosseumScene scene = EnterColosseum(0);
+		scene.OnClickRight();
+		scene.OnBattleListBtn();
+		Transform duo = Nodes(scene.battleRankList)[1];
+		Assert.True(duo.gameObject.activeSelf);
+		duo.GetComponent<ColosseumBattleRankNode>().OnBtn();
+		GameObject.Find("DeckDialog/DeckSelector").GetComponent<DeckSelector>().onArrowRight();
+		scene.OnBattleStart();
+		Until(() => SceneManager.GetActiveScene().name == "BattleMain");
+
+		BattleState battle = m_user.battle;
+		Assert.Equal(new[] { 2, 2, 20 }, new[] { battle.battle_type, battle.deck_id, battle.point });
+		Assert.Equal(new[] { 3, 2 }, new[] { m_user.colosseum.last_battle_cnt_1, m_user.colosseum.last_battle_cnt_2 });
+		Assert.Equal(2u, GameWork.BattleWork.m_battleType);
+		Assert.Equal((uint)battle.battle_id, GameWork.BattleWork.m_battleID);
+		Assert.Equal(2, GameWork.CardSelect.m_deckID);
+	}
+
+	[Fact]
+	public void NoBattleLeftInTheCategoryIsRefused()
+	{
+		ColosseumScene scene = EnterColosseum(0);
+		m_user.colosseum.last_battle_cnt_1 = 0;
+		scene.OnBattleListBtn();
+		Nodes(scene.battleRankList)[0].GetComponent<ColosseumBattleRankNode>().OnBtn();
+		scene.OnBattleStart();
+		Until(() => SceneManager.GetActiveScene().name == "ErrorScene");
+		Assert.Null(m_user.battle);
+	}
+
+	// ---------------------------------------------------------------- the player and the scene
+
+	/// <summary>
+	/// A returning player (tutorial seen, master data on the device) of level 1 with point colosseum points and two
+	/// decks; the title logs in, then ColosseumScene is loaded and waited for until its decks show.
+	/// </summary>
+	ColosseumScene EnterColosseum(int point)
+	{
+		m_user = new UserState();
+		m_user.social_id = "socialPlayer";
+		UserRecord data = m_user.data;
+		data.id = data.user_id = Server.State.next_user_id++;
+		data.user_code = (100000000 + data.id).ToString();
+		data.name = "Player";
+		data.comment = string.Empty;
+		data.vital = data.vital_max = 20;
+		data.level = 1;
+		data.card_num_max = 100;
+		data.deck_num = 2;
+		data.tuto_state = 255;
+		data.last_vital_update = GameServer.Now();
+		Server.State.users.Add(m_user);
+		Server.Decks(m_user);
+		m_user.decks[0].user_card_id_1 = Server.AddCard(m_user, 1).id;
+		m_user.decks[1].user_card_id_1 = Server.AddCard(m_user, 2).id;
+		Server.Colosseum(m_user).point = point;
+
+		UserData userData = new UserData();
+		userData.m_id = data.id;
+		userData.m_social_id = m_user.social_id;
+		new SaveDataCtroler<UserData>("UserData").Save(userData);
+		SaveData save = new SaveData();
+		save.m_PlayerData.m_tutoState = 255;
+		new SaveDataCtroler<SaveData>("GameData").Save(save);
+		string master = Path.Combine(Application.persistentDataPath, "master");
+		Directory.CreateDirectory(master);
+		foreach (string xml in Directory.GetFiles(Server.MasterDir, "*.xml"))
+		{
+			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(xml) + ".dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(xml)));
+		}
+
+		RegisterPrefabs();
+		LoadScene("TitleScene");
+		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
+
+		ScenePlayer.Install();
+		ScenePlayer.SceneObjects = scene => { if (scene == "ColosseumScene") BuildColosseum(); };
+		ScenePlayer.SceneScript = Wire;
+		SceneManager.LoadScene("ColosseumScene");
+		Until(() => GameObject.Find("DeckDialog/DeckSelector/ScrollArea/DeckNodeRoot") != null
+			&& GameObject.Find("DeckDialog/DeckSelector/ScrollArea/DeckNodeRoot").transform.childCount == 2);
+		return Object.FindObjectOfType<ColosseumScene>();
+	}
+
+	/// <summary>The list's nodes (the list may be closed, as it is at the start).</summary>
+	static Transform[] Nodes(ColosseumBattleRankList list)
+	{
+		return Enumerable.Range(0, list.rtranContent.childCount).Select(i => list.rtranContent.GetChild(i)).ToArray();
+	}
+
+	/// <summary>The message of the dialog that comes up, which is then closed.</summary>
+	static string DialogMessage()
+	{
+		NormalDialog dialog = null;
+		Until(() => (dialog = Object.FindObjectOfType<NormalDialog>()) != null);
+		string message = dialog.transform.Find("Window/Message").GetComponent<Text>().text;
+		dialog.transform.Find("Window/Close").GetComponent<Button>().onClick.Invoke();
+		Until(() => dialog == null);
+		return message;
+	}
+
+	/// <summary>The fields the scene's file sets.</summary>
+	static void Wire(MonoBehaviour script)
+	{
+		ColosseumScene scene = (ColosseumScene)script;
+		scene.battleRankList = GameObject.Find("BattleRankList").GetComponent<ColosseumBattleRankList>();
+		scene.tradeList = GameObject.Find("TradeList").GetComponent<ColosseumTradeList>();
+		scene.deckSelectorObject = GameObject.Find("DeckDialog/DeckSelector").GetComponent<DeckSelector>();
+		scene.deckDialog = GameObject.Find("DeckDialog").transform;
+		scene.textHavePoint = GameObject.Find("HavePoint").GetComponent<Text>();
+		scene.imgCountGauge = GameObject.Find("CountGauge").GetComponent<Image>();
+		scene.imgBoard = GameObject.Find("Board").GetComponent<Image>();
+		scene.inputMaskBattleOpen = GameObject.Find("InputMask").GetComponent<Image>();
+	}
+
+	/// <summary>The objects of the colosseum scene's file that the scene's code looks up.</summary>
+	static void BuildColosseum()
+	{
+		foreach (string path in new[] { "EventButton", "Level/NextExp/BaseText" })
+		{
+			Make("OverUI/Header/" + path);
+		}
+		foreach (string path in new[] { "Level/NextExp/ExpText", "ActionGauge/Text", "ActionGauge/Heal", "Coin/Text" })
+		{
+			Make("OverUI/Header/" + path, typeof(Text));
+		}
+		Make("OverUI/Header/BackButton", typeof(Image), typeof(Button));
+		Make("OverUI/Header/Level/Bar", typeof(Image));
+		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
+		Make("OverUI/Header/Level/LevelNum/Digit", typeof(Image));
+		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
+		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
+
+		Make("HavePoint", typeof(Text));
+		Make("CountGauge", typeof(Image));
+		Make("Board", typeof(Image));
+		Make("InputMask", typeof(Image));
+		List<ColosseumBattleRankList>("BattleRankList");
+		List<ColosseumTradeList>("TradeList");
+
+		Make("DeckDialog/ArrowRight", typeof(RectTransform));
+		Make("DeckDialog/ArrowLeft", typeof(RectTransform));
+		Make("DeckDialog/DeckSelector/ScrollArea/DeckNodeRoot", typeof(RectTransform));
+		Make("DeckDialog/DeckSelector/Indicator", typeof(RectTransform), typeof(Indicator));
+		Make("DeckDialog/DeckSelector", typeof(RectTransform), typeof(DeckSelector));
+	}
+
+	static void List<T>(string name) where T : ColosseumBattleRankList
+	{
+		Make(name + "/Window/Content", typeof(RectTransform));
+		Make(name + "/Window", typeof(RectTransform));
+		T list = Make(name, typeof(RectTransform), typeof(T)).GetComponent<T>();
+		list.rtranWindow = GameObject.Find(name + "/Window").GetComponent<RectTransform>();
+		list.rtranContent = GameObject.Find(name + "/Window/Content").GetComponent<RectTransform>();
+	}
+
+	/// <summary>The prefabs the colosseum loads (DialogManager loads its dialogs when it starts).</summary>
+	static void RegisterPrefabs()
+	{
+		GameObject normal = Prefab("ja/LocalTex/Share/Dialog/NormalDialog");
+		Child(normal, "Window", typeof(RectTransform));
+		Child(normal, "Mask", typeof(Image));
+		Child(normal, "Window/Message", typeof(Text));
+		Child(normal, "Window/Close", typeof(Image), typeof(Button));
+		Child(normal, "Window/Close2", typeof(Image), typeof(Button));
+		normal.AddComponent<NormalDialog>();
+
+		GameObject rank = Prefab("ja/LocalTex/Colosseum/BattleRankNode", typeof(RectTransform));
+		ColosseumBattleRankNode rankNode = rank.AddComponent<ColosseumBattleRankNode>();
+		rankNode.textName = Child(rank, "Name", typeof(Text)).GetComponent<Text>();
+		rankNode.textGetpt = Child(rank, "Getpt", typeof(Text)).GetComponent<Text>();
+		GameObject trade = Prefab("ja/LocalTex/Colosseum/TradeNode", typeof(RectTransform));
+		ColosseumTradeNode tradeNode = trade.AddComponent<ColosseumTradeNode>();
+		tradeNode.textName = Child(trade, "Name", typeof(Text)).GetComponent<Text>();
+		tradeNode.textNeedpt = Child(trade, "Needpt", typeof(Text)).GetComponent<Text>();
+		Prefab("ja/LocalTex/Gacha/IndicatorPoint", typeof(RectTransform), typeof(Animator));
+
+		GameObject deck = Prefab("com/Sprite/Card/DeckNode", typeof(RectTransform));
+		foreach (string path in new[] { "Panel/DeckName", "Panel/SkillName", "Panel/SkillDescription" })
+		{
+			Child(deck, path, typeof(Text));
+		}
+		Child(deck, "Panel/LeaderCardArea", typeof(RectTransform));
+		Child(deck, "Panel/CardList", typeof(RectTransform));
+		foreach (string path in new[] { "ManaIcon/ManaNum", "AtkkerIcon/AtkkerText", "ShooterIcon/ShooterText", "HealerIcon/HealerText", "BoosterIcon/BoosterText" })
+		{
+			Number(deck, "SubWindow/" + path);
+		}
+		deck.AddComponent<QuestDeckNode>();
+
+		CardIcon(Prefab("com/Sprite/Card/CardIcon", typeof(RectTransform)));
+		GameObject rect = Prefab("com/Sprite/Card/RectCardIcon", typeof(RectTransform));
+		CardIcon(Child(rect, "CardIcon", typeof(RectTransform)));
+		rect.AddComponent<RectCardIcon>();
+		GameObject card = Prefab("com/Sprite/Card/Card", typeof(RectTransform));
+		Number(card, "CardBase/ManaNum");
+		foreach (string path in new[] { "CardBase", "Image", "CardBase/TypeIcon", "CardBase/TribeIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon" })
+		{
+			Child(card, path, typeof(Image));
+		}
+		Stars(card);
+		Child(card, "Filter");
+		Child(card, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
+		Child(card, "", typeof(BoxCollider2D), typeof(CardObject));
+	}
+
+	/// <summary>What CardIconObject looks up, under icon.</summary>
+	static void CardIcon(GameObject icon)
+	{
+		foreach (string path in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
+		{
+			Number(icon, path);
+		}
+		foreach (string path in new[] { "CardBase", "CardBase/Param", "Image", "CardBase/TypeIcon", "CardBase/EditIcon", "LockIcon", "CardBase/TribeIcon" })
+		{
+			Child(icon, path, typeof(Image));
+		}
+		Stars(icon);
+		Child(icon, "Filter");
+		Child(icon, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
+		Child(icon, "", typeof(BoxCollider2D), typeof(CardIconObject));
+	}
+
+	static void Stars(GameObject card)
+	{
+		for (int i = 1; i <= 10; i++)
+		{
+			Child(card, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
+		}
+	}
+
+	/// <summary>An ImageNumber with its digit image.</summary>
+	static void Number(GameObject root, string path)
+	{
+		Child(root, path + "/Digit", typeof(Image));
+		Child(root, path, typeof(ImageNumber));
+	}
+
+	/// <summary>An object standing for a prefab: kept inactive in Resources.Prefabs, so that its copies start active.</summary>
+	static GameObject Prefab(string path, params Type[] components)
+	{
+		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		go.SetActive(false);
+		foreach (Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		Resources.Prefabs[path] = go;
+		return go;
+	}
+
+	/// <summary>The object at a path under root (made as needed; "" is root), with the components asked for.</summary>
+	static GameObject Child(GameObject root, string path, params Type[] components)
+	{
+		Transform t = root.transform;
+		foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			Transform found = t.Find(name);
+			if (found == null)
+			{
+				found = new GameObject(name).transform;
+				found.SetParent(t, false);
+			}
+			t = found;
+		}
+		foreach (Type type in components)
+		{
+			if (t.gameObject.GetComponent(type) == null)
+			{
+				t.gameObject.AddComponent(type);
+			}
+		}
+		return t.gameObject;
+	}
+}
