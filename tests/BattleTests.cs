@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using GameServerStandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -28,6 +27,8 @@ public class BattleTests : Play
 
 		GameObject touch;
 		BattleMainScene scene = StartBattleScene(out touch);
+		// Both sides as the server sent them, one card dealt each; at the start the stage's leader skill gives the
+		// enemy's base its defence, not the user's.
 		Assert.Equal(100, scene.m_PlayerState[1].GetLife());
 		Until(() => scene.m_PlayerState[1].m_defence == 20);
 		Assert.Equal(0, scene.m_PlayerState[0].m_defence);
@@ -97,7 +98,9 @@ public class BattleTests : Play
 				BuildResultScene();
 			}
 		};
-		Until(() => user.battle == null, 30f);
+		BattleResultScene result = null;
+		Until(() => (result = Object.FindObjectOfType<BattleResultScene>()) != null && result.GetComponent<WWW_Array>().m_Dict != null, 30f);
+		Assert.Null(user.battle);
 		Assert.Equal(1, GameWork.BattleWork.m_win);
 		Assert.Contains(2, user.cleared_stages);
 		Assert.Equal(moneyBefore + reward, user.data.money);
@@ -209,7 +212,7 @@ public class BattleTests : Play
 		// A skill raising the atk of allies with the red letter (aura 1) only: +50%.
 		GameUnitObject red = Unit(scene, 0, 1, 1, 1);			// aura 1, atk 40
 		GameUnitObject blue = Unit(scene, 0, 1, 2, 2);			// aura 2, atk 25
-		GameUnitObject caster = Unit(scene, 0, 0, 1, 3, Skill(921, SKILL_TYPE.PARAM_UP, 14, 10, 500, 1));
+		Unit(scene, 0, 0, 1, 3, Skill(921, SKILL_TYPE.PARAM_UP, 14, 10, 500, 1));
 		Assert.True(scene.ExecSkill(0, 1));
 		Assert.Equal(60, red.GetAtk(archer));
 		Assert.Equal(25, blue.GetAtk(archer));
@@ -411,6 +414,8 @@ public class BattleTests : Play
 		save.m_PlayerData.m_tutoFlgHome = true;
 		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
 		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
+		// The player has chosen 60 frames a second.
+		save.m_QualityWork.fpsType = true;
 		new SaveDataCtroler<SaveData>("GameData").Save(save);
 
 		WriteMasters();

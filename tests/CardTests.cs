@@ -21,7 +21,7 @@ public class CardTests : Play
 	CardScene Login()
 	{
 		Server.ToString();
-		// The master files, downloaded before the game's objects are made (as StartTests does).
+		// The master files, downloaded (by the game's own download) before the game's objects are made.
 		GameDefine.StratUp(string.Empty);
 		Make("GUI/Canvas");
 		WWW_MasterUpdate update = new GameObject("Master").AddComponent<WWW_MasterUpdate>();
@@ -153,7 +153,7 @@ public class CardTests : Play
 		menu.onBoxButton();
 		CardBoxScene box = Enter<CardBoxScene>();
 		Until(() => Shown().Count == 3);
-		Assert.Equal("3/100", TextOf("SubWindow/Text").Replace(" ", ""));
+		Assert.Equal("3 / 100", TextOf("SubWindow/Text"));
 
 		int[][] orders =
 		{
@@ -385,7 +385,7 @@ public class CardTests : Play
 	/// <summary>The SpriteStudio animations the fusion result plays (parts its code takes away).</summary>
 	static void SpriteAnimePrefabs()
 	{
-		string root = Array.IndexOf(GameDefine.RESOUSE_COM_FOLDER, "SpriteAnime") >= 0 ? GameDefine.RESOURCE_ROOT_COM : GameDefine.RESOURCE_ROOT;
+		const string root = GameDefine.RESOURCE_ROOT_COM;
 		GameObject mix = Prefab(root + "SpriteAnime/mix00", typeof(Script_SpriteStudio_PartsRoot));
 		// The card art goes into material 1's slots.
 		mix.GetComponent<Script_SpriteStudio_PartsRoot>().TableMaterial = new Material[2 * (int)Define_SpriteStudio.BlendType.TERMINATOR];
@@ -399,7 +399,7 @@ public class CardTests : Play
 	// ------------------------------------------------------------------ scene objects
 
 	/// <summary>What each scene's file holds that the scene looks up.</summary>
-	void Build(string scene)
+	static void Build(string scene)
 	{
 		switch (scene)
 		{

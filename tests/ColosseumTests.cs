@@ -71,6 +71,11 @@ public class ColosseumTests : Play
 		Assert.Equal(2u, GameWork.BattleWork.m_battleType);
 		Assert.Equal((uint)battle.battle_id, GameWork.BattleWork.m_battleID);
 		Assert.Equal(2, GameWork.CardSelect.m_deckID);
+
+		// BattleMain builds the user's side from colosseum/conti's deck: the second deck, led by card 2.
+		BattleMainScene main = null;
+		Until(() => (main = Object.FindObjectOfType<BattleMainScene>()) != null && main.m_PlayerState != null && main.m_PlayerState[0] != null);
+		Assert.Equal(new[] { 2 }, main.m_PlayerState[0].m_deck.Concat(main.m_PlayerState[0].m_have).Select(c => c.card_id));
 	}
 
 	[Fact]
@@ -159,7 +164,11 @@ public class ColosseumTests : Play
 	/// <summary>The fields the scene's file sets.</summary>
 	static void Wire(MonoBehaviour script)
 	{
-		ColosseumScene scene = (ColosseumScene)script;
+		ColosseumScene scene = script as ColosseumScene;
+		if (scene == null)
+		{
+			return;
+		}
 		scene.battleRankList = GameObject.Find("BattleRankList").GetComponent<ColosseumBattleRankList>();
 		scene.tradeList = GameObject.Find("TradeList").GetComponent<ColosseumTradeList>();
 		scene.deckSelectorObject = GameObject.Find("DeckDialog/DeckSelector").GetComponent<DeckSelector>();
