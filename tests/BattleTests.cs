@@ -280,11 +280,182 @@ public class BattleTests : Play
 		Assert.False(player.IsEnableRecoveryDeckFromDust());
 	}
 
+	[Fact]
+	public void LeaderSkillsAtTheStartWorkOnTheSideTheyAreForAndOnlyAsTheirType()
+	{
+		LeaderScene scene = Leaders();
+		Leader(951, LEADER_SKILL_TYPE.MANA_UP, 2);
+		Leader(952, LEADER_SKILL_TYPE.DIRECT_ATTACK, 100);		// 10% of the other side's max life
+		Leader(953, LEADER_SKILL_TYPE.BASE_HP_UP, 200);
+		Leader(954, LEADER_SKILL_TYPE.RECOVER_DECK_UP, 200);
+		Leader(955, LEADER_SKILL_TYPE.DROP_UP, 500);
+
+		// "life/max mana+recovery deck-cost drop defence" of the user's side | the enemy's (whose stage allows no refill).
+		// A card's skill (Dragon Pride), an unknown id, no friend and an empty slot change nothing at the start.
+		Assert.Equal("1000/1000 3+2 150 10 0 | 1000/1000 3+2 -1 10 0", scene.Started(1, 0, 999, 0));
+		// The user's leader and friend (Mana Spring) are for the user's side; the stage's attack hits the user's life.
+		Assert.Equal("900/1000 5+3 150 10 0 | 1000/1000 3+2 -1 10 0", scene.Started(951, 3, 952, 0));
+		// The life up refills to the new max before the enemy's attack takes 10% of it; the deck cost falls by 20%,
+		// but the stage's -1 stays.
+		Assert.Equal("1080/1200 3+2 120 10 0 | 1000/1000 3+2 -1 10 0", scene.Started(953, 954, 952, 954));
+		// The user's attack hits the enemy; the friend's Stone Wall is the user's; two drop ups compound: 10, 15, 23.
+		Assert.Equal("1000/1000 3+2 150 10 20 | 900/1000 3+2 -1 23 0", scene.Started(952, 2, 955, 955));
+	}
+
+	[Fact]
+	public void LeaderSkillsOnACardsCreationRaiseTheCardsTheyNameOnTheSideTheyName()
+	{
+		LeaderScene scene = Leaders();
+		Leader(961, LEADER_SKILL_TYPE.AURA_PARAM_UP, 1, 11, 500);			// own red letter: hp, atk +50%
+		Leader(962, LEADER_SKILL_TYPE.IDENTITY_PARAM_UP, 0, 1, 1000);		// the card holding it: hp +100%
+		Leader(963, LEADER_SKILL_TYPE.ENEMY_TRIBE_PARAM_UP, 1, 10, 500);	// the other side's dragons: atk +50%
+		Leader(964, LEADER_SKILL_TYPE.CARD_GROUP_PARAM_UP, 1, 100, 1000);	// own group 1: mp +100%
+		scene.Leaders(961, 962, 963, 964);
+
+		// "hp atk mp int" of a card made for a side. Before the tutorial's deck step no leader skill touches a card.
+		SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().tuto_state = (int)TUTO_STATE.DECK_02 - 1;
+		Assert.Equal("120 40 10 20", scene.Created(0, 1, 11));
+		SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().tuto_state = 255;
+		// The user's Red Drake: the letter's +50%, then the stage's +50% of that atk.
+		Assert.Equal("180 90 10 20", scene.Created(0, 1, 11));
+		// The friend's own Stone Guard, not another one.
+		Assert.Equal("300 25 5 10", scene.Created(0, 2, LeaderScene.FriendCardId));
+		Assert.Equal("150 25 5 10", scene.Created(0, 2, 12));
+		// The enemy's Red Drake: its own group's skill only.
+		Assert.Equal("120 40 20 20", scene.Created(1, 1, 11));
+
+		Leader(965, LEADER_SKILL_TYPE.IDENTITY_PARAM_UP, 3, 1000, 1000);	// every Wind Archer: int +100%
+		Leader(966, LEADER_SKILL_TYPE.ENEMY_AURA_PARAM_UP, 100, 1, 500);	// the other side's letter 3: hp +50%
+		scene.Leaders(965, 0, 966, 1);
+		Assert.Equal("135 35 15 50", scene.Created(0, 3, 13));
+		Assert.Equal("90 35 15 25", scene.Created(1, 3, 13));
+		// The stage's Dragon Pride (+10%) is for the enemy's dragons.
+		Assert.Equal("120 44 10 20", scene.Created(1, 1, 11));
+		Assert.Equal("120 40 10 20", scene.Created(0, 1, 11));
+	}
+
+	/// <summary>The battle scene with what its leader skills read: the user (id 1) past the tutorial, and the header's numbers.</summary>
+	LeaderScene Leaders()
+	{
+		LeaderScene scene = Board<LeaderScene>();
+		T_UserDataRecord me = new T_UserDataRecord();
+		me.id = 1;
+		me.tuto_state = 255;
+		SingletonMonoBehaviour<DB_T_UserData>.Instance.Add(me);
+		SingletonMonoBehaviour<DB_T_UserData>.Instance.m_indexMine = me.id;
+		scene.Numbers();
+		return scene;
+	}
+
+	/// <summary>A leader skill record of the master table.</summary>
+	static void Leader(int id, LEADER_SKILL_TYPE type, int param1, int param2 = 0, int param3 = 0)
+	{
+		M_LeaderSkillRecord skill = new M_LeaderSkillRecord();
+		skill.id = id;
+		skill.name = "Leader " + id;
+		skill.effect_type_id = (int)type;
+		skill.effect_param_1 = param1;
+		skill.effect_param_2 = param2;
+		skill.effect_param_3 = param3;
+		SingletonMonoBehaviour<DB_M_LeaderSkill>.Instance.Add(skill);
+	}
+
+	/// <summary>The battle scene opened to its leader skills (protected in the game).</summary>
+	class LeaderScene : BattleMainScene
+	{
+		public const int FriendCardId = 77;
+
+		public void Numbers()
+		{
+			m_numStateLife = new[] { Number("Header/Left/LifeNum").GetComponent<ImageNumber>(), Number("Header/Right/LifeNum").GetComponent<ImageNumber>() };
+			m_numStateMaxLife = new[] { Number("Header/Left/LifeNumMax").GetComponent<ImageNumber>(), Number("Header/Right/LifeNumMax").GetComponent<ImageNumber>() };
+			m_numStateMana = new[] { Number("Header/Left/ManaNum").GetComponent<ImageNumber>(), Number("Header/Right/ManaNum").GetComponent<ImageNumber>() };
+		}
+
+		/// <summary>The user's deck 1 led by a card with the skill own; a friend card (none for 0); the stage's two.</summary>
+		public void Leaders(int own, int friend, int stage1, int stage2)
+		{
+			T_UserDeckRecord deck = new T_UserDeckRecord();
+			deck.id = 1;
+			deck.user_data_id = 1;
+			deck.deck_id = 1;
+			deck.user_card_id_1 = 10;
+			SingletonMonoBehaviour<DB_T_UserDeck>.Instance.Add(deck);
+			T_UserCardRecord leader = new T_UserCardRecord();
+			leader.id = 10;
+			leader.user_data_id = 1;
+			leader.card_id = 1;
+			leader.leader_skill_id = own;
+			SingletonMonoBehaviour<DB_T_UserCard>.Instance.Add(leader);
+			m_useDeckID = 1;
+			m_friendCard = null;
+			if (friend != 0)
+			{
+				m_friendCard = new T_UserCardRecord();
+				m_friendCard.id = FriendCardId;
+				m_friendCard.user_data_id = 2;
+				m_friendCard.card_id = 2;
+				m_friendCard.leader_skill_id = friend;
+			}
+			m_stageRecord = new M_QuestStageRecord();
+			m_stageRecord.leader_skill_id_1 = stage1;
+			m_stageRecord.leader_skill_id_2 = stage2;
+		}
+
+		/// <summary>Both sides fresh (1000 life), the game start's leader skills run; the states, checked against the header.</summary>
+		public string Started(int own, int friend, int stage1, int stage2)
+		{
+			Leaders(own, friend, stage1, stage2);
+			for (int i = 0; i < 2; i++)
+			{
+				m_PlayerState[i] = new PlayerState(new List<T_UserCardRecord>());
+				m_PlayerState[i].InitLife(1000);
+				m_numStateLife[i].Setvalue(m_PlayerState[i].GetLife());
+				m_numStateMaxLife[i].Setvalue(m_PlayerState[i].GetLifeMac());
+				m_numStateMana[i].Setvalue(m_PlayerState[i].m_mana);
+			}
+			m_PlayerState[1].m_recoverDeck = -1;
+			ExecLeaderSkillGameStartALL();
+			string[] sides = new string[2];
+			for (int i = 0; i < 2; i++)
+			{
+				PlayerState p = m_PlayerState[i];
+				Assert.Equal(p.GetLife() + "/" + p.GetLifeMac() + " " + p.m_mana,
+					m_numStateLife[i].GetNumber() + "/" + m_numStateMaxLife[i].GetNumber() + " " + m_numStateMana[i].GetNumber());
+				sides[i] = p.GetLife() + "/" + p.GetLifeMac() + " " + p.m_mana + "+" + p.m_recaverMana + " " + p.m_recoverDeck + " " + p.m_drop + " " + p.m_defence;
+			}
+			return sides[0] + " | " + sides[1];
+		}
+
+		/// <summary>A card (at its master's level 1 parameters) made for a player, with the leader skills run on it.</summary>
+		public string Created(int player, int cardId, int userCardId)
+		{
+			M_CardRecord m = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(cardId);
+			T_UserCardRecord card = new T_UserCardRecord();
+			card.id = userCardId;
+			card.card_id = cardId;
+			card.level = 1;
+			card.prm_hp = m.prm_hp;
+			card.prm_atk = m.prm_atk;
+			card.prm_mp = m.prm_mp;
+			card.prm_int = m.prm_int;
+			CardIconObject icon = ((GameObject)Instantiate(Resources.Load<GameObject>(GameDefine.RESOURCE_ROOT_COM + "Sprite/Card/CardIcon"))).GetComponent<CardIconObject>();
+			icon.SetUserData(card);
+			ExecLeaderSkillCardObjCreateAll(icon, player);
+			return card.GetHp() + " " + card.GetAtk() + " " + card.GetMp() + " " + card.GetInt();
+		}
+	}
+
 	/// <summary>
 	/// The battle scene's object as its Awake leaves it (without its start), with an empty 7 x 3 board, both sides,
 	/// and the master data.
 	/// </summary>
 	BattleMainScene Board()
+	{
+		return Board<BattleMainScene>();
+	}
+
+	T Board<T>() where T : BattleMainScene
 	{
 		WriteMasters();
 		RegisterBattlePrefabs();
@@ -297,7 +468,7 @@ public class BattleTests : Play
 		Make("3DSpaceUI");
 		Make("BackScreen");
 		Make("Main Camera", typeof(Camera), typeof(MainCamera));
-		BattleMainScene scene = new GameObject("GameMainObject").AddComponent<BattleMainScene>();
+		T scene = new GameObject("GameMainObject").AddComponent<T>();
 		// Its own start and turns don't run here.
 		scene.enabled = false;
 		scene.m_Square = new BattleMainScene.GameSquare[7, 3];
