@@ -34,7 +34,7 @@ public class BattleResultTests : Play
 			new BattleReward { type = (int)BattleStageRewardRecord.REWARD_TYPE.ITEM, value = 2 },
 		};
 		RegisterResultPrefabs();
-		Login();
+		TitleLogin();
 		GameWork.BattleWork.m_isEnable = true;
 		GameWork.BattleWork.m_win = 1;
 		GameWork.BattleWork.m_turn = 4;
@@ -89,71 +89,196 @@ public class BattleResultTests : Play
 		Assert.Equal(2, Assert.Single(user.reward_items).item_id);
 	}
 
+	[Fact]
+	public void TheEndOfABattleThatIsNotRunningIsRefusedAndLeadsBackToTheQuests()
+	{
+		UserState user = ReturningUser("resultplayer", 255);
+		BattleState battle = Server.StartBattle(user, 1, 1, 0, "normal");
+		int moneyBefore = user.data.money;
+		RegisterResultPrefabs();
+		TitleLogin();
+		GameWork.BattleWork.m_isEnable = true;
+		GameWork.BattleWork.m_win = 1;
+		GameWork.BattleWork.m_battleID = (uint)battle.battle_id + 1;
+		GameWork.BattleWork.m_questStageID = 1;
+		GameWork.BattleWork.m_questType = "normal";
+
+		LoadScene("BattleResultScene", BuildResultScene);
+		NormalDialog refused = null;
+		Until(() => (refused = Object.FindObjectOfType<NormalDialog>()) != null);
+		Assert.Equal("無効な戦闘データが送信されました", refused.transform.Find("Window/Message").GetComponent<Text>().text);
+		Assert.Null(GameObject.Find("Result"));
+		refused.transform.Find("Window/Close").GetComponent<Button>().onClick.Invoke();
+		Until(() => SceneManager.GetActiveScene().name == "QuestScene");
+		Assert.Same(battle, user.battle);
+		Assert.Equal(moneyBefore, user.data.money);
+		Assert.False(GameWork.BattleWork.m_isEnable);
+	}
+
+	// ---------------------------------------------------------------- the tutorial battle
+
+	[Fact]
+	public void TheTutorialBattlePlayedAsItsGuideSaysEndsAndMovesTheTutorialToTheDeck()
+	{
+		UserState user = ReturningUser("tutoplayer", (int)TUTO_STATE.BATTLE_START_01);
+		RegisterResultPrefabs();
+		RegisterBattlePrefabs();
+		TitleLogin();
+		LoadScene("BattleMainTuto", BuildTutoScene);
+		BattleMainTutoScene scene = Object.FindObjectOfType<BattleMainTutoScene>();
+
+		Button reload = GameObject.Find("MainConsole/Left/BtnReload").GetComponent<Button>();
+		reload.onClick.AddListener(scene.CallBack_OnClickReload);
+		Button pass = GameObject.Find("MainConsole/Right/PassBtn").GetComponent<Button>();
+		BattleTutorial guide = Object.FindObjectOfType<BattleTutorial>();
+		Transform hand = GameObject.Find("MainConsole/HaveSpace/ScrollView/Content").transform;
+		Transform console = GameObject.Find("MainConsole/Left").transform;
+		Until(() => scene.m_Square != null, 30f);
+
+		// The player does what the guide asks: touches its pages away, puts the drawn card on the lit square,
+		// reloads, uses a skill and passes when the guide allows it.
+		List<TUTO_STATE> pages = new List<TUTO_STATE>();
+		Until(() =>
+		{
+			if (SceneManager.GetActiveScene().name != "BattleMainTuto")
+			{
+				return true;
+			}
+			Transform page = guide.transform.Cast<Transform>().FirstOrDefault(p => p.gameObject.activeSelf && p.Find("Message").gameObject.activeSelf);
+			YesNoDialog yesNo = Object.FindObjectOfType<YesNoDialog>();
+			BattleSkillUseDialog skill = Object.FindObjectOfType<BattleSkillUseDialog>();
+			if (page != null && guide.IsUpdate())
+			{
+				if (!pages.Contains((TUTO_STATE)Enum.Parse(typeof(TUTO_STATE), page.name)))
+				{
+					pages.Add((TUTO_STATE)Enum.Parse(typeof(TUTO_STATE), page.name));
+				}
+				Tap();
+			}
+			else if (yesNo != null)
+			{
+				yesNo.transform.Find("Window/Yes").GetComponent<Button>().onClick.Invoke();
+			}
+			else if (skill != null)
+			{
+				skill.yesButton.onClick.Invoke();
+			}
+			else if (console.localPosition.x == 0f && !guide.IsUpdate() && hand.Cast<Transform>().All(c => c.localPosition.y == 0f)
+				&& console.parent.GetComponentsInChildren<CardIconObject>().All(c => c.transform.parent == hand || c.transform.parent.parent.name == "Square"))
+			{
+				GameObject square = LitSquare(scene);
+				if (hand.childCount > 0 && square != null)
+				{
+					Drag(hand.GetChild(0).gameObject, square);
+				}
+				else if (pass.isActiveAndEnabled)
+				{
+					pass.OnPointerClick(null);
+				}
+				else if (reload.isActiveAndEnabled)
+				{
+					reload.OnPointerClick(null);
+				}
+				else
+				{
+					UseSkill(scene);
+				}
+			}
+			EngineLoop.RunFor(0.2f);
+			return false;
+		}, 150f);
+
+		Assert.Equal("DeckSceneTuto", SceneManager.GetActiveScene().name);
+		Assert.Equal((int)TUTO_STATE.DECK_01, user.data.tuto_state);
+		Assert.Equal((int)TUTO_STATE.DECK_01, SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().tuto_state);
+		Assert.Equal(Enumerable.Range((int)TUTO_STATE.BATTLE_START_01, (int)TUTO_STATE.BATTLE_END_01 - (int)TUTO_STATE.BATTLE_START_01 + 1).Select(i => (TUTO_STATE)i), pages);
+	}
+
+	/// <summary>The square that takes a card now (its collider is on) when empty.</summary>
+	static GameObject LitSquare(BattleMainScene scene)
+	{
+		for (int x = 0; x < 7; x++)
+		{
+			for (int y = 0; y < 3; y++)
+			{
+				if (scene.m_Square[x, y].m_collider.enabled && scene.m_Square[x, y].m_unit == null)
+				{
+					return scene.m_Square[x, y].m_tranUI.gameObject;
+				}
+			}
+		}
+		return null;
+	}
+
+	/// <summary>Touches the card of the user's first unit with a skill.</summary>
+	static void UseSkill(BattleMainScene scene)
+	{
+		for (int x = 0; x < 7; x++)
+		{
+			for (int y = 0; y < 3; y++)
+			{
+				GameUnitObject unit = scene.m_Square[x, y].m_unit;
+				if (unit != null && unit.GetPlayer() == 0 && unit.GetSkillId() != 0 && scene.m_Square[x, y].m_cardObject != null)
+				{
+					scene.m_Square[x, y].m_cardObject.btn.GetComponent<Button>().OnPointerClick(null);
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>A touch that begins on one object, moves onto another and ends there.</summary>
+	static void Drag(GameObject from, GameObject to)
+	{
+		Vector2 start = ScreenPoint(from);
+		Vector2 end = ScreenPoint(to);
+		foreach (Touch touch in new[]
+		{
+			new Touch { phase = TouchPhase.Began, position = start },
+			new Touch { phase = TouchPhase.Moved, position = end },
+			new Touch { phase = TouchPhase.Ended, position = end },
+		})
+		{
+			Input.Touches.Add(touch);
+			EngineLoop.RunFrame();
+			Input.Touches.Clear();
+		}
+	}
+
+	static Vector2 ScreenPoint(GameObject go)
+	{
+		Vector3 p = GUICamera.GetCamera().WorldToScreenPoint(go.transform.position);
+		return new Vector2(p.x, p.y);
+	}
+
 	// ---------------------------------------------------------------- users
 
 	/// <summary>A user known to the server and saved on this device at a tutorial state, with the master data.</summary>
 	UserState ReturningUser(string socialId, int tutoState)
 	{
-		UserState user = new UserState();
-		user.social_id = socialId;
+		UserState user = ServerUser(socialId, "Player", tutoState);
 		UserRecord data = user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = (100000000 + data.id).ToString();
-		data.name = "Player";
-		data.comment = string.Empty;
 		data.vital = data.vital_max = 20;
-		data.level = 1;
 		data.base_hp = 100;
 		data.money = 1000;
 		data.card_num_max = 100;
 		data.deck_num = 3;
 		data.friend_num_max = 20;
-		data.tuto_state = tutoState;
 		data.last_vital_update = GameServer.Now();
-		Server.State.users.Add(user);
-
-		UserData userData = new UserData();
-		userData.m_id = data.id;
-		userData.m_social_id = user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = tutoState;
-		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
-		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string file in Directory.GetFiles(Server.MasterDir, "*.xml"))
-		{
-			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(file) + ".dat"),
-				Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(file)));
-		}
+		SaveOnDevice(user, tutoState);
+		WriteMasters();
 		return user;
 	}
 
 	/// <summary>Another user, not a friend, whose first deck is led by a Stone Guard.</summary>
 	UserState Helper()
 	{
-		UserState helper = new UserState();
-		helper.social_id = "helper";
-		helper.data.id = helper.data.user_id = Server.State.next_user_id++;
-		helper.data.user_code = (100000000 + helper.data.id).ToString();
-		helper.data.name = "Helper";
-		helper.data.comment = string.Empty;
+		UserState helper = ServerUser("helper", "Helper");
 		helper.data.level = 5;
 		helper.data.friend_num_max = 20;
-		Server.State.users.Add(helper);
 		UserCard card = Server.AddCard(helper, 2);
 		helper.decks.Add(new UserDeck { id = Server.State.next_user_deck_id++, user_data_id = helper.data.id, deck_id = 1, deck_name = "Deck", user_card_id_1 = card.id });
 		return helper;
-	}
-
-	/// <summary>The title logs the user in.</summary>
-	static void Login()
-	{
-		LoadScene("TitleScene");
-		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
 	}
 
 	/// <summary>A touch that begins, for one frame.</summary>
@@ -198,51 +323,13 @@ public class BattleResultTests : Play
 		Make("Tutorial", typeof(BattleTutorial));
 	}
 
-	/// <summary>What QuestFriendNode looks up, under root.</summary>
-	static void FriendNode(GameObject root)
-	{
-		Child(root, "", typeof(Image));
-		Number(root, "FriendRankValue");
-		Child(root, "Friendname", typeof(Text));
-		Child(root, "FriendptValue", typeof(Text));
-		Child(root, "Unit/CardIconArea", typeof(RectTransform));
-		foreach (string path in new[] { "HpValue", "AtkValue", "MpValue", "IntValue" })
-		{
-			Number(root, "Unit/" + path);
-		}
-		Child(root, "Unit/SkillDescription/Text", typeof(Text));
-		Child(root, "Unit/SkillDescription", typeof(RectTransform), typeof(TextMarquee));
-		Child(root, "Unit/SkillName", typeof(Text));
-		Child(root, "", typeof(QuestFriendNode));
-	}
-
-	/// <summary>The dialogs, the card icon and the drop icon.</summary>
+	/// <summary>The touch effect, the dialogs, the cards and the drop icon.</summary>
 	static void RegisterResultPrefabs()
 	{
-		GameObject normal = Prefab("ja/LocalTex/Share/Dialog/NormalDialog");
-		Child(normal, "Window", typeof(RectTransform));
-		Child(normal, "Mask", typeof(Image));
-		Child(normal, "Window/Message", typeof(Text));
-		Child(normal, "Window/Close", typeof(Image), typeof(Button));
-		Child(normal, "Window/Close2", typeof(Image), typeof(Button));
-		normal.AddComponent<NormalDialog>();
-
-		GameObject icon = Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Card/CardIcon", typeof(RectTransform));
-		foreach (string path in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
-		{
-			Number(icon, path);
-		}
-		foreach (string path in new[] { "CardBase", "CardBase/Param", "Image", "CardBase/TypeIcon", "CardBase/EditIcon", "LockIcon", "CardBase/TribeIcon", "CardBase/BadIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon" })
-		{
-			Child(icon, path, typeof(Image));
-		}
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(icon, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-		Child(icon, "Filter");
-		Child(icon, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(icon, "", typeof(BoxCollider2D), typeof(CardIconObject));
+		Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Common/TouchEffect", typeof(RectTransform), typeof(Image));
+		NormalDialogPrefab();
+		YesNoDialogPrefab();
+		CardPrefabs();
 
 		GameObject money = Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Battle/MoneyIcon", typeof(RectTransform));
 		MoneyIcon moneyIcon = money.AddComponent<MoneyIcon>();
@@ -250,53 +337,103 @@ public class BattleResultTests : Play
 		moneyIcon.icon = Child(money, "Icon", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
 	}
 
-	/// <summary>An ImageNumber with its digit image.</summary>
-	static void Number(string path)
+	/// <summary>The objects of the tutorial battle scene's file that its code looks up: the board's squares two units apart.</summary>
+	static void BuildTutoScene()
 	{
-		Make(path + "/Digit", typeof(Image));
-		Make(path, typeof(ImageNumber));
-	}
-
-	static void Number(GameObject root, string path)
-	{
-		Child(root, path + "/Digit", typeof(Image));
-		Child(root, path, typeof(ImageNumber));
-	}
-
-	/// <summary>An object standing for a prefab: kept inactive in Resources.Prefabs, so that its copies start active.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		foreach (Type type in components)
+		Make("TextSkillCutinMess", typeof(Text));
+		Make("TextSkillCutinName", typeof(Text));
+		const string console = "GUI/Canvas/MainConsole/";
+		foreach (string side in new[] { "Left", "Right" })
 		{
-			go.AddComponent(type);
-		}
-		Resources.Prefabs[path] = go;
-		return go;
-	}
-
-	/// <summary>The object at a path under root (made as needed; "" is root), with the components asked for.</summary>
-	static GameObject Child(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-		{
-			Transform found = t.Find(name);
-			if (found == null)
+			foreach (string num in new[] { "LifeNum", "LifeNumMax", "ManaNum" })
 			{
-				found = new GameObject(name).transform;
-				found.SetParent(t, false);
+				Number(console + "Header/" + side + "/" + num);
 			}
-			t = found;
+			Make(console + "Header/" + side + "/LifeGauge_" + side[0], typeof(Image), typeof(ImageGauge));
 		}
-		foreach (Type type in components)
+		foreach (string num in new[] { "DeckNum_L", "DeckNum_R", "DustNum_L", "DustNum_R", "TextTurnNum" })
 		{
-			if (t.gameObject.GetComponent(type) == null)
+			Number(console + "Header/MainWindow/" + num);
+		}
+		Make(console + "Left/BtnReload/Image", typeof(Image));
+		Make(console + "Left/BtnReload", typeof(Image), typeof(Button));
+		Number(console + "Right/HandCard/num0");
+		Make(console + "Right/TextPassCount", typeof(Text));
+		Make(console + "Right/PassBtn", typeof(Image), typeof(Button));
+		Make(console + "HaveSpace/ScrollView/Content", typeof(RectTransform));
+		Make(console + "HaveSpace/ScrollView", typeof(ScrollRect));
+		for (int x = 0; x < 7; x++)
+		{
+			for (int y = 0; y < 3; y++)
 			{
-				t.gameObject.AddComponent(type);
+				Make(console + "Square/" + x + y + "/SkillMark", typeof(Image));
+				GameObject square = Make(console + "Square/" + x + y, typeof(BoxCollider2D), typeof(Image));
+				square.transform.localPosition = new Vector3(2f * x, -2f * y, 0f);
 			}
 		}
-		return t.gameObject;
+		Make(console + "CardInfoSelect", typeof(CardInfoSelect));
+		Make(console + "ExBotton/BtnAuto", typeof(Image));
+		Make(console + "ExBotton/BtnSkip", typeof(Image));
+		Make("BtnModeChange/Image", typeof(Image));
+		foreach (string name in new[] { "View", "PopupRoot", "3D/Unit", "3D/Map", "EffectMana2", "MainLookTo", "3DSpaceUI", "BackScreen", "OverUI" })
+		{
+			Make(name);
+		}
+		Make("PurchaseDialog", typeof(PurchaseDialog));
+		Make("Main Camera", typeof(Camera), typeof(MainCamera), typeof(BattleCamera));
+		Make("SquareFrame", typeof(Image), typeof(SquareFrame));
+		for (int i = 1; i <= 3; i++)
+		{
+			Make("Mask0" + i + "/CutImage", typeof(Image));
+			Make("Mask0" + i, typeof(Image), typeof(Mask), typeof(BattleCutIn));
+		}
+		// The guide: a page per step, with its message and its arrow.
+		for (TUTO_STATE step = TUTO_STATE.BATTLE_START_01; step <= TUTO_STATE.BATTLE_END_01; step++)
+		{
+			Make("Tutorial/" + step + "/Message");
+			Make("Tutorial/" + step + "/Arrow");
+		}
+		Make("Tutorial", typeof(BattleTutorial));
+		// The scene file gives the script its digit sprites.
+		ScenePlayer.SceneScript = script =>
+		{
+			ScenePlayer.SceneScript = null;
+			((BattleMainScene)script).normalNumSprite = new Sprite[10];
+			((BattleMainScene)script).warningNumSprite = new Sprite[10];
+		};
+	}
+
+	/// <summary>The prefabs the battle loads: effects, models, the unit's numbers (the card icon is the result's).</summary>
+	static void RegisterBattlePrefabs()
+	{
+		foreach (string anime in new[] { "effect0000", "effect0001", "effect0002", "effect0003", "effect0004", "effect0005", "effect0007", "skill_cutin_00" })
+		{
+			Prefab(GameDefine.RESOURCE_ROOT_COM + "SpriteAnime/" + anime, typeof(Script_SpriteStudio_PartsRoot));
+		}
+		for (int tribe = 1; tribe <= 8; tribe++)
+		{
+			Prefab(GameDefine.RESOURCE_ROOT_COM + string.Format("Model/Char/ch{0:D3}_000", tribe), typeof(Animator));
+			Prefab(GameDefine.RESOURCE_ROOT_COM + string.Format("Model/Char/ch{0:D3}_000_r", tribe), typeof(Animator));
+		}
+		foreach (string model in new[] { "Model/Map/01_002", "Model/Base/01_001", "Model/Base/01_002" })
+		{
+			Prefab(GameDefine.RESOURCE_ROOT_COM + model);
+		}
+		GameObject skill = Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Battle/BattleSkillUseDialog", typeof(RectTransform));
+		DialogFrame(skill.transform);
+		BattleSkillUseDialog dialog = skill.AddComponent<BattleSkillUseDialog>();
+		dialog.textTitle = Child(skill, "Window/Title", typeof(Text)).GetComponent<Text>();
+		dialog.textMess = Child(skill, "Window/Message", typeof(Text)).GetComponent<Text>();
+		dialog.textNeedCost = Child(skill, "Window/Cost", typeof(Text)).GetComponent<Text>();
+		dialog.yesButton = Child(skill, "Window/Yes", typeof(Image), typeof(Button)).GetComponent<Button>();
+		dialog.noButton = Child(skill, "Window/No", typeof(Image), typeof(Button)).GetComponent<Button>();
+		GameObject param = Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Battle/UnitParam");
+		Number(param, "HpNum");
+		Number(param, "PointNum");
+		param.AddComponent<UnitParam>();
+		foreach (string color in new[] { "Red", "Green" })
+		{
+			Number(Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Battle/BattleNumber" + color), "Num");
+		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +21,7 @@ public class BattleTests : Play
 		BattleState battle = OpenBattle(user, out drake);
 		int moneyBefore = user.data.money;
 		int reward = battle.point + battle.drops[0].value;
-		Login();
+		TitleLogin();
 		LeaveBattleWork(battle);
 
 		GameObject touch;
@@ -69,7 +68,7 @@ public class BattleTests : Play
 		// The game is ended; the next start finds the battle in its save and the server's battle is the same one:
 		// the log is replayed to the same board, and the play goes on.
 		EngineLoop.Shutdown();
-		Login();
+		TitleLogin();
 		Assert.True(GameWork.BattleWork.m_isEnable);
 		scene = StartBattleScene(out touch);
 		scene.CallBack_OnClickAuto();
@@ -559,57 +558,18 @@ public class BattleTests : Play
 	/// <summary>A user who has cleared the tutorial, known to the server and saved on this device, with the master data.</summary>
 	UserState ReturningUser()
 	{
-		UserState user = new UserState();
-		user.social_id = "battleplayer";
+		UserState user = ServerUser("battleplayer");
 		UserRecord data = user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = "100000001";
-		data.name = "Player";
-		data.comment = string.Empty;
 		data.vital = data.vital_max = 20;
-		data.level = 1;
 		data.base_hp = 100;
 		data.money = 1000;
 		data.coin = 3;
 		data.card_num_max = 100;
 		data.deck_num = 3;
-		data.tuto_state = 255;
-		Server.State.users.Add(user);
-
-		UserData userData = new UserData();
-		userData.m_id = data.id;
-		userData.m_social_id = user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = 255;
-		save.m_PlayerData.m_tutoFlgHome = true;
-		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
-		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
 		// The player has chosen 60 frames a second.
-		save.m_QualityWork.fpsType = true;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-
+		SaveOnDevice(user, 255, true, save => { save.m_PlayerData.m_tutoFlgHome = true; save.m_QualityWork.fpsType = true; });
 		WriteMasters();
 		return user;
-	}
-
-	/// <summary>The server's master data, as the master update leaves it on the device.</summary>
-	void WriteMasters()
-	{
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string file in Directory.GetFiles(Server.MasterDir, "*.xml"))
-		{
-			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(file) + ".dat"),
-				Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(file)));
-		}
-	}
-
-	/// <summary>The title logs the user in.</summary>
-	static void Login()
-	{
-		LoadScene("TitleScene");
-		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
 	}
 
 	/// <summary>Loads BattleMain and waits until its SceaneStart has built the board; touch: the object that asks for the touch ending the battle.</summary>
@@ -695,101 +655,32 @@ public class BattleTests : Play
 		Make("FavExp", typeof(RectTransform));
 	}
 
-	/// <summary>An ImageNumber with its digit image.</summary>
-	static GameObject Number(string path)
-	{
-		Make(path + "/Digit", typeof(Image));
-		return Make(path, typeof(ImageNumber));
-	}
-
 	/// <summary>The prefabs the battle loads: effects, models, cards, the unit's numbers.</summary>
 	static void RegisterBattlePrefabs()
 	{
+		const string COM = GameDefine.RESOURCE_ROOT_COM;
 		foreach (string anime in new[] { "effect0000", "effect0001", "effect0002", "effect0003", "effect0004", "effect0005", "effect0007", "skill_cutin_00" })
 		{
-			Prefab("SpriteAnime/" + anime, typeof(Script_SpriteStudio_PartsRoot));
+			Prefab(COM + "SpriteAnime/" + anime, typeof(Script_SpriteStudio_PartsRoot));
 		}
 		for (int tribe = 1; tribe <= 8; tribe++)
 		{
-			Prefab(string.Format("Model/Char/ch{0:D3}_000", tribe), typeof(Animator));
-			Prefab(string.Format("Model/Char/ch{0:D3}_000_r", tribe), typeof(Animator));
+			Prefab(COM + string.Format("Model/Char/ch{0:D3}_000", tribe), typeof(Animator));
+			Prefab(COM + string.Format("Model/Char/ch{0:D3}_000_r", tribe), typeof(Animator));
 		}
 		foreach (string model in new[] { "Model/Map/map_001", "Model/Base/base_001", "Model/Base/base_002" })
 		{
-			Prefab(model);
+			Prefab(COM + model);
 		}
-		CardPrefab("Sprite/Card/CardIcon", typeof(CardIconObject));
-		CardPrefab("Sprite/Card/Card", typeof(CardObject));
-		GameObject param = Prefab("Sprite/Battle/UnitParam");
-		Child(param.transform, "HpNum/Digit", typeof(Image));
-		Child(param.transform, "HpNum", typeof(ImageNumber));
-		Child(param.transform, "PointNum/Digit", typeof(Image));
-		Child(param.transform, "PointNum", typeof(ImageNumber));
+		CardIcon(Prefab(COM + "Sprite/Card/CardIcon"), "");
+		CardIcon(Prefab(COM + "Sprite/Card/Card"), "", typeof(CardObject));
+		GameObject param = Prefab(COM + "Sprite/Battle/UnitParam");
+		Number(param, "HpNum");
+		Number(param, "PointNum");
 		param.AddComponent<UnitParam>();
 		foreach (string color in new[] { "Red", "Green" })
 		{
-			GameObject number = Prefab("Sprite/Battle/BattleNumber" + color);
-			Child(number.transform, "Num/Digit", typeof(Image));
-			Child(number.transform, "Num", typeof(ImageNumber));
+			Number(Prefab(COM + "Sprite/Battle/BattleNumber" + color), "Num");
 		}
-	}
-
-	/// <summary>A card as CardIconObject and CardObject look it up.</summary>
-	static void CardPrefab(string path, Type script)
-	{
-		GameObject card = Prefab(path, typeof(BoxCollider2D));
-		Transform t = card.transform;
-		foreach (string num in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
-		{
-			Child(t, num + "/Digit", typeof(Image));
-			Child(t, num, typeof(ImageNumber));
-		}
-		foreach (string image in new[] { "Image", "CardBase", "CardBase/Param", "CardBase/TypeIcon", "CardBase/EditIcon", "CardBase/TribeIcon", "CardBase/BadIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon", "LockIcon" })
-		{
-			Child(t, image, typeof(Image));
-		}
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(t, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-		Child(t, "Filter");
-		Child(t, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		card.AddComponent(script);
-	}
-
-	/// <summary>An inactive object registered as the prefab of a path under Resources/com.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject go = new GameObject(Path.GetFileName(path));
-		go.SetActive(false);
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		Resources.Prefabs[GameDefine.RESOURCE_ROOT_COM + path] = go;
-		return go;
-	}
-
-	/// <summary>The object at a path below parent (made as needed), with the components asked for.</summary>
-	static GameObject Child(Transform parent, string path, params Type[] components)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform found = parent.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(parent, false);
-			}
-			parent = found;
-		}
-		foreach (Type type in components)
-		{
-			if (parent.GetComponent(type) == null)
-			{
-				parent.gameObject.AddComponent(type);
-			}
-		}
-		return parent.gameObject;
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
@@ -89,19 +88,6 @@ public class CardTests : Play
 			collection.SS5ViewRoot = GameObject.Find("SS5ViewRoot").transform;
 			collection.cardListView = GameObject.Find("CardList").GetComponent<CardListController>();
 		}
-	}
-
-	static void Run(MonoBehaviour owner, IEnumerator routine)
-	{
-		bool done = false;
-		owner.StartCoroutine(Then(routine, () => done = true));
-		Until(() => done);
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
 	}
 
 	UserCard Card(int cardId, int level, int hp = 0, int atk = 0, int mp = 0, int intel = 0, int insertDate = 0)
@@ -519,25 +505,6 @@ public class CardTests : Play
 		}
 	}
 
-	/// <summary>OverUI (where dialogs open) with the Header.</summary>
-	static void Header()
-	{
-		foreach (string path in new[] { "EventButton", "Level/NextExp/BaseText" })
-		{
-			Make("OverUI/Header/" + path);
-		}
-		foreach (string path in new[] { "Level/NextExp/ExpText", "ActionGauge/Text", "ActionGauge/Heal", "Coin/Text" })
-		{
-			Make("OverUI/Header/" + path, typeof(Text));
-		}
-		Make("OverUI/Header/BackButton", typeof(Image), typeof(Button));
-		Make("OverUI/Header/Level/Bar", typeof(Image));
-		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum/Digit", typeof(RectTransform), typeof(Image));
-		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
-		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
-	}
-
 	/// <summary>The CardListPanel with its node prefab.</summary>
 	static void CardList()
 	{
@@ -551,51 +518,15 @@ public class CardTests : Play
 		panel.CardNodePrefab = node;
 	}
 
-	/// <summary>The children CardIconObject and CardObject look up, under parent.</summary>
-	static GameObject CardIcon(GameObject parent, string name = "CardIcon", Type script = null)
-	{
-		GameObject icon = Child(parent, name);
-		foreach (string path in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
-		{
-			Image digit = Child(icon, path + "/Digit", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-			Child(icon, path, typeof(ImageNumber)).GetComponent<ImageNumber>().imageOrigin = digit;
-		}
-		foreach (string path in new[] { "CardBase", "CardBase/Param", "Image", "CardBase/TypeIcon", "CardBase/EditIcon", "LockIcon", "CardBase/TribeIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon" })
-		{
-			Child(icon, path, typeof(Image));
-		}
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(icon, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-		Child(icon, "Filter");
-		Child(icon, "HelpText", typeof(Text));
-		Child(icon, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(icon, "", typeof(BoxCollider2D), script ?? typeof(CardIconObject));
-		return icon;
-	}
-
 	/// <summary>The dialogs the card screens open (DialogManager loads them when it starts), and the effect of a tap.</summary>
 	static void DialogPrefabs()
 	{
 		Prefab(GameDefine.RESOURCE_ROOT_COM + "Sprite/Common/TouchEffect", typeof(RectTransform), typeof(Image));
 
-		const string dir = "ja/LocalTex/Share/Dialog/";
-		GameObject normal = Dialog(dir + "NormalDialog");
-		Child(normal, "Window/Message", typeof(Text));
-		Child(normal, "Window/Close", typeof(Image), typeof(Button));
-		Child(normal, "Window/Close2", typeof(Image), typeof(Button));
-		normal.AddComponent<NormalDialog>();
+		NormalDialogPrefab();
+		YesNoDialogPrefab();
 
-		GameObject yesNo = Dialog(dir + "YNDialog");
-		Child(yesNo, "Window/Message", typeof(Text));
-		Child(yesNo, "Window/Yes/Text", typeof(Text));
-		Child(yesNo, "Window/No/Text", typeof(Text));
-		Child(yesNo, "Window/Yes", typeof(Image), typeof(Button));
-		Child(yesNo, "Window/No", typeof(Image), typeof(Button));
-		yesNo.AddComponent<YesNoDialog>();
-
-		GameObject sort = Dialog(dir + "CardSortDialog");
+		GameObject sort = DialogPrefab("CardSortDialog");
 		Child(sort, "Window/Close", typeof(Image), typeof(Button));
 		Child(sort, "Window/Enter", typeof(Image), typeof(Button));
 		RadioButtonGroup group = Child(sort, "Window/SortType", typeof(RadioButtonGroup)).GetComponent<RadioButtonGroup>();
@@ -610,50 +541,5 @@ public class CardTests : Play
 		dialog.auraFilter = new CardSortDialog.SortSelectableButton[0];
 		dialog.tribeFilter = new CardSortDialog.SortSelectableButton[0];
 		dialog.sortType = group;
-	}
-
-	static GameObject Dialog(string path)
-	{
-		GameObject dialog = Prefab(path);
-		Child(dialog, "Window", typeof(RectTransform));
-		Child(dialog, "Mask", typeof(Image));
-		return dialog;
-	}
-
-	/// <summary>An object standing for a prefab: kept inactive in Resources.Prefabs, so that its copies start active.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		Resources.Prefabs[path] = go;
-		return go;
-	}
-
-	/// <summary>The object at a path under root (made as needed; "" is root), with the components asked for.</summary>
-	static GameObject Child(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-		{
-			Transform found = t.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(t, false);
-			}
-			t = found;
-		}
-		foreach (Type type in components)
-		{
-			if (t.gameObject.GetComponent(type) == null)
-			{
-				t.gameObject.AddComponent(type);
-			}
-		}
-		return t.gameObject;
 	}
 }

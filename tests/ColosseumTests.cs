@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -98,42 +96,21 @@ public class ColosseumTests : Play
 	/// </summary>
 	ColosseumScene EnterColosseum(int point)
 	{
-		m_user = new UserState();
-		m_user.social_id = "socialPlayer";
+		m_user = ServerUser("socialPlayer");
 		UserRecord data = m_user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = (100000000 + data.id).ToString();
-		data.name = "Player";
-		data.comment = string.Empty;
 		data.vital = data.vital_max = 20;
-		data.level = 1;
 		data.card_num_max = 100;
 		data.deck_num = 2;
-		data.tuto_state = 255;
 		data.last_vital_update = GameServer.Now();
-		Server.State.users.Add(m_user);
 		Server.Decks(m_user);
 		m_user.decks[0].user_card_id_1 = Server.AddCard(m_user, 1).id;
 		m_user.decks[1].user_card_id_1 = Server.AddCard(m_user, 2).id;
 		Server.Colosseum(m_user).point = point;
-
-		UserData userData = new UserData();
-		userData.m_id = data.id;
-		userData.m_social_id = m_user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = 255;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string xml in Directory.GetFiles(Server.MasterDir, "*.xml"))
-		{
-			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(xml) + ".dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(xml)));
-		}
+		SaveOnDevice(m_user, 255, false);
+		WriteMasters();
 
 		RegisterPrefabs();
-		LoadScene("TitleScene");
-		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
+		TitleLogin();
 
 		ScenePlayer.Install();
 		ScenePlayer.SceneObjects = scene => { if (scene == "ColosseumScene") BuildColosseum(); };
@@ -182,20 +159,7 @@ public class ColosseumTests : Play
 	/// <summary>The objects of the colosseum scene's file that the scene's code looks up.</summary>
 	static void BuildColosseum()
 	{
-		foreach (string path in new[] { "EventButton", "Level/NextExp/BaseText" })
-		{
-			Make("OverUI/Header/" + path);
-		}
-		foreach (string path in new[] { "Level/NextExp/ExpText", "ActionGauge/Text", "ActionGauge/Heal", "Coin/Text" })
-		{
-			Make("OverUI/Header/" + path, typeof(Text));
-		}
-		Make("OverUI/Header/BackButton", typeof(Image), typeof(Button));
-		Make("OverUI/Header/Level/Bar", typeof(Image));
-		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum/Digit", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
-		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
+		Header();
 
 		Make("HavePoint", typeof(Text));
 		Make("CountGauge", typeof(Image));
@@ -223,13 +187,7 @@ public class ColosseumTests : Play
 	/// <summary>The prefabs the colosseum loads (DialogManager loads its dialogs when it starts).</summary>
 	static void RegisterPrefabs()
 	{
-		GameObject normal = Prefab("ja/LocalTex/Share/Dialog/NormalDialog");
-		Child(normal, "Window", typeof(RectTransform));
-		Child(normal, "Mask", typeof(Image));
-		Child(normal, "Window/Message", typeof(Text));
-		Child(normal, "Window/Close", typeof(Image), typeof(Button));
-		Child(normal, "Window/Close2", typeof(Image), typeof(Button));
-		normal.AddComponent<NormalDialog>();
+		NormalDialogPrefab();
 
 		GameObject rank = Prefab("ja/LocalTex/Colosseum/BattleRankNode", typeof(RectTransform));
 		ColosseumBattleRankNode rankNode = rank.AddComponent<ColosseumBattleRankNode>();
@@ -241,101 +199,7 @@ public class ColosseumTests : Play
 		tradeNode.textNeedpt = Child(trade, "Needpt", typeof(Text)).GetComponent<Text>();
 		Prefab("ja/LocalTex/Gacha/IndicatorPoint", typeof(RectTransform), typeof(Animator));
 
-		GameObject deck = Prefab("com/Sprite/Card/DeckNode", typeof(RectTransform));
-		foreach (string path in new[] { "Panel/DeckName", "Panel/SkillName", "Panel/SkillDescription" })
-		{
-			Child(deck, path, typeof(Text));
-		}
-		Child(deck, "Panel/LeaderCardArea", typeof(RectTransform));
-		Child(deck, "Panel/CardList", typeof(RectTransform));
-		foreach (string path in new[] { "ManaIcon/ManaNum", "AtkkerIcon/AtkkerText", "ShooterIcon/ShooterText", "HealerIcon/HealerText", "BoosterIcon/BoosterText" })
-		{
-			Number(deck, "SubWindow/" + path);
-		}
-		deck.AddComponent<QuestDeckNode>();
-
-		CardIcon(Prefab("com/Sprite/Card/CardIcon", typeof(RectTransform)));
-		GameObject rect = Prefab("com/Sprite/Card/RectCardIcon", typeof(RectTransform));
-		CardIcon(Child(rect, "CardIcon", typeof(RectTransform)));
-		rect.AddComponent<RectCardIcon>();
-		GameObject card = Prefab("com/Sprite/Card/Card", typeof(RectTransform));
-		Number(card, "CardBase/ManaNum");
-		foreach (string path in new[] { "CardBase", "Image", "CardBase/TypeIcon", "CardBase/TribeIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon" })
-		{
-			Child(card, path, typeof(Image));
-		}
-		Stars(card);
-		Child(card, "Filter");
-		Child(card, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(card, "", typeof(BoxCollider2D), typeof(CardObject));
-	}
-
-	/// <summary>What CardIconObject looks up, under icon.</summary>
-	static void CardIcon(GameObject icon)
-	{
-		foreach (string path in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
-		{
-			Number(icon, path);
-		}
-		foreach (string path in new[] { "CardBase", "CardBase/Param", "Image", "CardBase/TypeIcon", "CardBase/EditIcon", "LockIcon", "CardBase/TribeIcon" })
-		{
-			Child(icon, path, typeof(Image));
-		}
-		Stars(icon);
-		Child(icon, "Filter");
-		Child(icon, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(icon, "", typeof(BoxCollider2D), typeof(CardIconObject));
-	}
-
-	static void Stars(GameObject card)
-	{
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(card, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-	}
-
-	/// <summary>An ImageNumber with its digit image.</summary>
-	static void Number(GameObject root, string path)
-	{
-		Child(root, path + "/Digit", typeof(Image));
-		Child(root, path, typeof(ImageNumber));
-	}
-
-	/// <summary>An object standing for a prefab: kept inactive in Resources.Prefabs, so that its copies start active.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		Resources.Prefabs[path] = go;
-		return go;
-	}
-
-	/// <summary>The object at a path under root (made as needed; "" is root), with the components asked for.</summary>
-	static GameObject Child(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-		{
-			Transform found = t.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(t, false);
-			}
-			t = found;
-		}
-		foreach (Type type in components)
-		{
-			if (t.gameObject.GetComponent(type) == null)
-			{
-				t.gameObject.AddComponent(type);
-			}
-		}
-		return t.gameObject;
+		DeckNodePrefab();
+		CardPrefabs();
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,24 +9,6 @@ using Xunit;
 /// </summary>
 public class FirstEntryTests : Play
 {
-	const string DIALOG_PATH = "ja/LocalTex/Share/Dialog/";
-
-	// The dialog prefabs the scene opens: a "Window" and a "Mask", with the parts each dialog looks up.
-	static void DialogPrefab(string name, Type script, params string[] parts)
-	{
-		GameObject root = Make(name);
-		Make(name + "/Window", typeof(RectTransform));
-		Make(name + "/Mask", typeof(Image));
-		foreach (string part in parts)
-		{
-			string[] pair = part.Split(':');
-			Make(name + "/Window/" + pair[0], pair[1] == "Text" ? typeof(Text) : pair[1] == "Button" ? typeof(Button) : typeof(InputField));
-		}
-		root.SetActive(false);
-		root.AddComponent(script);
-		Resources.Prefabs[DIALOG_PATH + name] = root;
-	}
-
 	Text m_terms;
 
 	// What FirstEntryScene's file holds: the objects its SceaneAwake finds by name.
@@ -67,8 +48,8 @@ public class FirstEntryTests : Play
 	GameServerStandIn.UserState ToNameEntry()
 	{
 		GameServerStandIn.GameServer server = Server;
-		DialogPrefab("NormalDialog", typeof(NormalDialog), "Message:Text", "Close:Button", "Close2:Button");
-		DialogPrefab("InputDialog", typeof(InputDialog), "Subject:Text", "Caution:Text", "InputField:InputField", "Enter:Button", "Close:Button");
+		NormalDialogPrefab();
+		InputDialogPrefab();
 		LoadScene("TitleScene");
 		ScenePlayer.SceneObjects = scene =>
 		{

@@ -22,15 +22,7 @@ public class FrameworkTests : Play
 	[Fact]
 	public void DialogManagerOpensANormalDialogAndClosesItWithItsCallback()
 	{
-		GameObject prefab = new GameObject("NormalDialog");
-		prefab.SetActive(false);
-		prefab.AddComponent<NormalDialog>();
-		Make(prefab, "Window", typeof(RectTransform));
-		Make(prefab, "Window/Message", typeof(Text));
-		Make(prefab, "Window/Close", typeof(Button));
-		Make(prefab, "Window/Close2");
-		Make(prefab, "Mask", typeof(Image));
-		Resources.Prefabs["ja/LocalTex/Share/Dialog/NormalDialog"] = prefab;
+		NormalDialogPrefab();
 
 		bool closed = false;
 		NormalDialog dialog = SingletonMonoBehaviour<DialogManager>.Instance.Normal(Make("Canvas"), "hello", () => closed = true);

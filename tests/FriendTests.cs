@@ -1,6 +1,3 @@
-using System;
-using System.Collections;
-using System.IO;
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -175,21 +172,8 @@ public class FriendTests : Play
 	{
 		UserState me = AddUser("Hero");
 		me.social_id = "friendtestplayer";
-		UserData userData = new UserData();
-		userData.m_id = me.data.id;
-		userData.m_social_id = me.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
-		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string table in new[] { "m_card", "m_leader_skill" })
-		{
-			byte[] xml = File.ReadAllBytes(Path.Combine(Server.MasterDir, table + ".xml"));
-			File.WriteAllText(Path.Combine(master, table + ".dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, xml));
-		}
+		SaveOnDevice(me, 0);
+		WriteMasters("m_card", "m_leader_skill");
 		return me;
 	}
 
@@ -199,33 +183,16 @@ public class FriendTests : Play
 		RegisterPrefabs();
 		LoadScene("FriendSearchScene", BuildFriendSearchScene);
 		UserDataAccessor accessor = SingletonMonoBehaviour<UserDataAccessor>.Instance;
-		bool done = false;
-		accessor.StartCoroutine(Then(accessor.SyncUserData(), () => done = true));
-		Until(() => done);
+		Run(accessor, accessor.SyncUserData());
 		Assert.True(accessor.IsSuccess());
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action done)
-	{
-		yield return routine;
-		done();
 	}
 
 	UserState AddUser(string name)
 	{
-		ServerState state = Server.State;
-		UserState user = new UserState();
-		int id = state.next_user_id++;
-		user.data.id = id;
-		user.data.user_id = id;
-		user.data.user_code = (100000000 + id).ToString();
-		user.data.name = name;
-		user.data.comment = string.Empty;
-		user.data.level = 1;
+		UserState user = ServerUser(null, name, 0);
 		user.data.friend_num_max = 20;
 		user.data.insert_date = GameServer.Now() - 7200;
 		user.data.last_login_date = GameServer.Now() - 3600;
-		state.users.Add(user);
 		user.data.leader_card_id = Server.AddCard(user, 1).id;
 		return user;
 	}
@@ -340,7 +307,7 @@ public class FriendTests : Play
 		Make("GUI/Canvas/AllDeniButton", typeof(Button));
 		BuildUserProfile("GUI/Canvas/Profile/UserProfile");
 		Make("GUI/Canvas/Profile", typeof(Image));
-		BuildOverUI();
+		Header("GUI/Canvas/OverUI");
 	}
 
 	static void BuildFriendSearchScene()
@@ -356,7 +323,7 @@ public class FriendTests : Play
 	static void BuildProfileScene()
 	{
 		BuildUserProfile("GUI/Canvas/UserProfile");
-		BuildOverUI();
+		Header("GUI/Canvas/OverUI");
 	}
 
 	static void BuildUserProfile(string path)
@@ -368,61 +335,18 @@ public class FriendTests : Play
 		Make(path, typeof(UserProfile));
 	}
 
-	// OverUI (the dialogs' parent) with the Header.
-	static void BuildOverUI()
-	{
-		const string header = "GUI/Canvas/OverUI/Header";
-		Make(header + "/EventButton");
-		Make(header + "/BackButton", typeof(Button));
-		Make(header + "/Level/NextExp/ExpText", typeof(Text));
-		Make(header + "/Level/NextExp/BaseText", typeof(Text));
-		Number(header + "/Level/LevelNum");
-		Make(header + "/Level/Bar", typeof(Image));
-		Make(header + "/ActionGauge/Bar", typeof(Image));
-		Make(header + "/ActionGauge/Text", typeof(Text));
-		Make(header + "/ActionGauge/Heal", typeof(Text));
-		Make(header + "/Coin/Text", typeof(Text));
-		Make(header, typeof(RectTransform), typeof(Header));
-	}
-
-	// An ImageNumber with its digit image.
-	static void Number(string path)
-	{
-		Make(path + "/Digit", typeof(Image));
-		Make(path, typeof(ImageNumber));
-	}
-
 	static void RegisterPrefabs()
 	{
-		GameObject normal = Prefab("ja/LocalTex/Share/Dialog/NormalDialog");
-		Child(normal, "Window/Message", typeof(Text));
-		Child(normal, "Window/Close", typeof(Button));
-		Child(normal, "Window/Close2", typeof(Button));
-		DialogParts(normal, typeof(NormalDialog));
-
-		GameObject yesNo = Prefab("ja/LocalTex/Share/Dialog/YNDialog");
-		Child(yesNo, "Window/Message", typeof(Text));
-		Child(yesNo, "Window/Yes/Text", typeof(Text));
-		Child(yesNo, "Window/Yes", typeof(Button));
-		Child(yesNo, "Window/No/Text", typeof(Text));
-		Child(yesNo, "Window/No", typeof(Button));
-		DialogParts(yesNo, typeof(YesNoDialog));
-
-		GameObject input = Prefab("ja/LocalTex/Share/Dialog/InputDialog");
-		Child(input, "Window/Subject", typeof(Text));
-		Child(input, "Window/Caution", typeof(Text));
-		Child(input, "Window/InputField", typeof(InputField));
-		Child(input, "Window/Enter", typeof(Button));
-		Child(input, "Window/Close", typeof(Button));
-		DialogParts(input, typeof(InputDialog));
+		NormalDialogPrefab();
+		YesNoDialogPrefab();
+		InputDialogPrefab();
 
 		GameObject node = Prefab("ja/LocalTex/Friend/FriendNode");
 		foreach (string text in new[] { "Name", "ModeRequest/Comment", "CardName", "LeaderSkill", "LoginValue" })
 		{
 			Child(node, text, typeof(Text));
 		}
-		Child(node, "RankValue/Digit", typeof(Image));
-		Child(node, "RankValue", typeof(ImageNumber));
+		Number(node, "RankValue");
 		Child(node, "IconRoot", typeof(RectTransform));
 		Child(node, "ModeNormal/Deteil", typeof(Button));
 		Child(node, "ModeRequest/Permit", typeof(Button));
@@ -430,86 +354,7 @@ public class FriendTests : Play
 		Child(node, "", typeof(Image), typeof(FriendNode));
 
 		// The leader card of the profile (CardObject) and the card icon of a friend node (CardIconObject).
-		GameObject card = Prefab("com/Sprite/Card/Card");
-		CardParts(card, "ManaNum", "TypeIcon", "TribeIcon", "SkillIcon", "AbilityIcon");
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(card, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-		Child(card, "", typeof(BoxCollider2D), typeof(CardObject));
-
-		GameObject icon = Prefab("com/Sprite/Card/CardIcon");
-		CardParts(icon, "ManaNum", "TypeIcon", "TribeIcon", "EditIcon", "EditState", "Param/AtkNum", "Param/HpNum", "Param/MpNum", "Param/IntNum");
-		Child(icon, "CardBase/Param", typeof(Image));
-		Child(icon, "LockIcon", typeof(Image));
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(icon, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-		Child(icon, "", typeof(RectTransform), typeof(BoxCollider2D), typeof(CardIconObject));
-	}
-
-	// The parts both card prefabs share; names ending in "Num" or "State" are ImageNumbers.
-	static void CardParts(GameObject card, params string[] baseParts)
-	{
-		Child(card, "Image", typeof(Image));
-		Child(card, "CardBase", typeof(Image));
-		Child(card, "Filter");
-		Child(card, "Button", typeof(Button), typeof(LongPressButton));
-		foreach (string part in baseParts)
-		{
-			if (part.EndsWith("Num") || part.EndsWith("State"))
-			{
-				Child(card, "CardBase/" + part + "/Digit", typeof(Image));
-				Child(card, "CardBase/" + part, typeof(ImageNumber));
-			}
-			else
-			{
-				Child(card, "CardBase/" + part, typeof(Image));
-			}
-		}
-	}
-
-	static void DialogParts(GameObject dialog, Type script)
-	{
-		Child(dialog, "Window", typeof(RectTransform));
-		Child(dialog, "Mask", typeof(Image));
-		Child(dialog, "", typeof(RectTransform), script);
-	}
-
-	// A prefab: an inactive object registered where the game loads it.
-	static GameObject Prefab(string path)
-	{
-		GameObject root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		root.SetActive(false);
-		Resources.Prefabs[path] = root;
-		return root;
-	}
-
-	// The object at a path under root ("" for root itself), made as needed, with the components asked for.
-	static GameObject Child(GameObject root, string path, params Type[] components)
-	{
-		Transform parent = root.transform;
-		if (path.Length > 0)
-		{
-			foreach (string name in path.Split('/'))
-			{
-				Transform found = parent.Find(name);
-				if (found == null)
-				{
-					found = new GameObject(name).transform;
-					found.SetParent(parent, false);
-				}
-				parent = found;
-			}
-		}
-		foreach (Type type in components)
-		{
-			if (parent.gameObject.GetComponent(type) == null)
-			{
-				parent.gameObject.AddComponent(type);
-			}
-		}
-		return parent.gameObject;
+		CardIcon(Prefab("com/Sprite/Card/Card"), "", typeof(CardObject));
+		CardIcon(Prefab("com/Sprite/Card/CardIcon", typeof(RectTransform)), "");
 	}
 }

@@ -11,8 +11,6 @@ using Xunit;
 /// </summary>
 public class GachaTests : Play
 {
-	const string DIALOG_PATH = "ja/LocalTex/Share/Dialog/";
-
 	static readonly Dictionary<string, Type[]> s_kinds = new Dictionary<string, Type[]>
 	{
 		{ "Rect", new[] { typeof(RectTransform) } },
@@ -85,26 +83,13 @@ public class GachaTests : Play
 			"Window/UsePointBase:Text", "Window/UsePoint:Text", "Window/HavePointBase:Text", "Window/HavePoint:Text"), typeof(GachaDialog));
 		Prefab(DIALOG_PATH + "GachaResultDialog", Tree("GachaResultDialog", "Mask:Image", "Window:Rect", "Window/Close:Button",
 			"Window/Retry:Button", "Window/Retry/Image:Image", "Window/Retry/Image/Text:Text", "Window/Back:Button", "Window/ListRoot:Rect"), typeof(GachaResultDialog));
-		Prefab(DIALOG_PATH + "NormalDialog", Tree("NormalDialog", "Mask:Image", "Window:Rect", "Window/Message:Text", "Window/Close:Button", "Window/Close2:Button"), typeof(NormalDialog));
+		NormalDialogPrefab();
 		Prefab(DIALOG_PATH + "PromoActDialog", Tree("PromoActDialog", "Mask:Image", "Window:Rect", "Window/Message:Text",
 			"Window/OK:Button", "Window/OK/Image:Image", "Window/OK/Image/Text:Text", "Window/Close:Button"), typeof(PromoActDialog));
 
-		List<string> icon = new List<string> { "CardIcon/Image:Image", "CardIcon/CardBase:Image", "CardIcon/CardBase/ManaNum:Number",
-			"CardIcon/CardBase/Param:Image", "CardIcon/CardBase/Param/AtkNum:Number", "CardIcon/CardBase/Param/HpNum:Number",
-			"CardIcon/CardBase/Param/MpNum:Number", "CardIcon/CardBase/Param/IntNum:Number", "CardIcon/CardBase/TypeIcon:Image",
-			"CardIcon/CardBase/EditIcon:Image", "CardIcon/CardBase/EditState:Number", "CardIcon/CardBase/TribeIcon:Image",
-			"CardIcon/LockIcon:Image", "CardIcon/Filter:Rect", "CardIcon/Button:Button", "CardIcon/New:Rect" };
-		for (int i = 1; i <= 10; i++)
-		{
-			icon.Add(string.Format("CardIcon/CardBase/Rare/Star{0:D2}:Image", i));
-		}
-		GameObject rectIcon = Tree("RectCardIcon", icon.ToArray());
-		Transform cardIcon = rectIcon.transform.Find("CardIcon");
-		cardIcon.Find("New").gameObject.SetActive(false);
-		cardIcon.Find("Button").gameObject.AddComponent<LongPressButton>();
-		cardIcon.gameObject.AddComponent<BoxCollider2D>();
-		cardIcon.gameObject.AddComponent<CardIconObject>();
-		Prefab("com/Sprite/Card/RectCardIcon", rectIcon, typeof(RectCardIcon));
+		GameObject rectIcon = Prefab("com/Sprite/Card/RectCardIcon", typeof(RectTransform));
+		Child(CardIcon(rectIcon), "New", typeof(RectTransform)).SetActive(false);
+		rectIcon.AddComponent<RectCardIcon>();
 
 		// Sprite Studio animations: their objects only (without animation data they end at once).
 		foreach (string name in new[] { "gca_0000", "gacha0000", "gca_star00", "first_forward00" })

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -155,35 +154,13 @@ public class HomeTests : Play, IDisposable
 	/// </summary>
 	UserState ReturningUser()
 	{
-		UserState user = new UserState();
-		user.social_id = "returningplayer01";
+		UserState user = ServerUser("returningplayer01");
 		UserRecord data = user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = "100000001";
-		data.name = "Player";
-		data.comment = string.Empty;
 		data.vital = data.vital_max = 20;
-		data.level = 1;
 		data.card_num_max = 100;
-		data.tuto_state = 255;
 		data.last_vital_update = GameServer.Now();
-		Server.State.users.Add(user);
-
-		UserData userData = new UserData();
-		userData.m_id = data.id;
-		userData.m_social_id = user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = 255;
-		save.m_PlayerData.m_tutoFlgHome = true;
-		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
-		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		byte[] xml = File.ReadAllBytes(Path.Combine(Server.MasterDir, "m_home_character.xml"));
-		File.WriteAllText(Path.Combine(master, "m_home_character.dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, xml));
+		SaveOnDevice(user, 255, true, save => save.m_PlayerData.m_tutoFlgHome = true);
+		WriteMasters("m_home_character");
 		return user;
 	}
 
@@ -226,18 +203,7 @@ public class HomeTests : Play, IDisposable
 		Make("UIRoot/Left", typeof(RectTransform));
 		Make("UIRoot/Right", typeof(RectTransform));
 
-		Make("OverUI/Header/EventButton");
-		Make("OverUI/Header/BackButton", typeof(Button));
-		Make("OverUI/Header/Level/NextExp/ExpText", typeof(Text));
-		Make("OverUI/Header/Level/NextExp/BaseText", typeof(Text));
-		Make("OverUI/Header/Level/Bar", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum/Digit", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
-		Make("OverUI/Header/Coin/Text", typeof(Text));
-		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
-		Make("OverUI/Header/ActionGauge/Text", typeof(Text));
-		Make("OverUI/Header/ActionGauge/Heal", typeof(Text));
-		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
+		Header();
 		Make("OverUI/Footer/Friend/Icon");
 		Make("OverUI/Footer", typeof(RectTransform), typeof(Footer));
 
@@ -252,15 +218,7 @@ public class HomeTests : Play, IDisposable
 	/// <summary>The dialog prefabs that DialogManager loads for this path, with what their scripts look up.</summary>
 	static void RegisterDialogs()
 	{
-		const string dir = "ja/LocalTex/Share/Dialog/";
-		Prefab(dir + "NormalDialog", root =>
-		{
-			DialogFrame(root);
-			Child(root, "Window/Message", typeof(Text));
-			Child(root, "Window/Close", typeof(Button));
-			Child(root, "Window/Close2", typeof(Button));
-			root.gameObject.AddComponent<NormalDialog>();
-		});
+		NormalDialogPrefab();
 
 		GameObject node = Prefab("test/PresentNode", root =>
 		{
@@ -271,7 +229,7 @@ public class HomeTests : Play, IDisposable
 			script.commentText = Child(root, "Comment", typeof(Text)).GetComponent<Text>();
 			script.receiveButton = Child(root, "Receive", typeof(Button), typeof(LongPressButton)).GetComponent<LongPressButton>();
 		});
-		Prefab(dir + "PresentDialog", root =>
+		Prefab(DIALOG_PATH + "PresentDialog", root =>
 		{
 			DialogFrame(root);
 			Child(root, "Window/allreceive/Image", typeof(Image));
@@ -288,7 +246,7 @@ public class HomeTests : Play, IDisposable
 			Child(root, "Name", typeof(Text));
 			Child(root, "Value", typeof(Text));
 		});
-		Prefab(dir + "PresentAllReceiveDialog", root =>
+		Prefab(DIALOG_PATH + "PresentAllReceiveDialog", root =>
 		{
 			DialogFrame(root);
 			Child(root, "Window/Close", typeof(Button));
@@ -296,45 +254,6 @@ public class HomeTests : Play, IDisposable
 			Child(root, "Window/Caution", typeof(Text));
 			root.gameObject.AddComponent<PresentAllReceiveDialog>().allRecieveNodePrefab = row;
 		});
-	}
-
-	static void DialogFrame(Transform root)
-	{
-		Child(root, "Window", typeof(RectTransform));
-		Child(root, "Mask", typeof(Image));
-	}
-
-	/// <summary>An inactive object registered in Resources.Prefabs under path, built by build.</summary>
-	static GameObject Prefab(string path, Action<Transform> build)
-	{
-		GameObject root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		root.SetActive(false);
-		build(root.transform);
-		Resources.Prefabs[path] = root;
-		return root;
-	}
-
-	/// <summary>The object at a path under parent (made as needed), with the components asked for.</summary>
-	static GameObject Child(Transform parent, string path, params Type[] components)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform found = parent.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(parent, false);
-			}
-			parent = found;
-		}
-		foreach (Type type in components)
-		{
-			if (parent.gameObject.GetComponent(type) == null)
-			{
-				parent.gameObject.AddComponent(type);
-			}
-		}
-		return parent.gameObject;
 	}
 
 	// ---------------------------------------------------------------- reading the screen

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
@@ -11,8 +10,6 @@ using Xunit;
 /// </summary>
 public class MiscTests : Play
 {
-	const string DIALOG_PATH = "ja/LocalTex/Share/Dialog/";
-
 	// ---------------------------------------------------------------- help and Q&A
 
 	[Fact]
@@ -253,13 +250,6 @@ public class MiscTests : Play
 
 	// ---------------------------------------------------------------- the player and the scenes
 
-	void StartTitle()
-	{
-		Server.ToString();
-		LoadScene("TitleScene");
-		Until(() => SceneManager.GetActiveScene().name == "FirstEntryScene");
-	}
-
 	/// <summary>A user of another device, named Alice, with a take-over code, past the name entry.</summary>
 	UserState OtherUser(string code)
 	{
@@ -306,44 +296,11 @@ public class MiscTests : Play
 		return config;
 	}
 
-	/// <summary>The header of the scene files (OverUI/Header), with the parts its script looks up.</summary>
-	static void Header()
-	{
-		Make("OverUI/Header/EventButton");
-		Make("OverUI/Header/BackButton", typeof(Image), typeof(Button));
-		Make("OverUI/Header/Level/NextExp/ExpText", typeof(Text));
-		Make("OverUI/Header/Level/NextExp/BaseText", typeof(Text));
-		Make("OverUI/Header/Level/Bar", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum/Digit", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
-		Make("OverUI/Header/Coin/Text", typeof(Text));
-		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
-		Make("OverUI/Header/ActionGauge/Text", typeof(Text));
-		Make("OverUI/Header/ActionGauge/Heal", typeof(Text));
-		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
-	}
-
 	/// <summary>The dialog prefabs these scenes open through DialogManager.</summary>
 	static void RegisterDialogs()
 	{
-		Prefab(DIALOG_PATH + "NormalDialog", root =>
-		{
-			DialogFrame(root);
-			Child(root, "Window/Message", typeof(Text));
-			Child(root, "Window/Close", typeof(Image), typeof(Button));
-			Child(root, "Window/Close2", typeof(Image), typeof(Button));
-			root.gameObject.AddComponent<NormalDialog>();
-		});
-		Prefab(DIALOG_PATH + "InputDialog", root =>
-		{
-			DialogFrame(root);
-			Child(root, "Window/Subject", typeof(Text));
-			Child(root, "Window/Caution", typeof(Text));
-			Child(root, "Window/InputField", typeof(InputField));
-			Child(root, "Window/Enter", typeof(Image), typeof(Button));
-			Child(root, "Window/Close", typeof(Image), typeof(Button));
-			root.gameObject.AddComponent<InputDialog>();
-		});
+		NormalDialogPrefab();
+		InputDialogPrefab();
 		GameObject textNode = Prefab("test/InfoText", root => root.gameObject.AddComponent<Text>());
 		Prefab(DIALOG_PATH + "CreateInfoView", root => root.gameObject.AddComponent<CreateInfoView>().InfoDetailTextNode = textNode);
 		Prefab(DIALOG_PATH + "HelpImageDialog", root =>
@@ -398,44 +355,5 @@ public class MiscTests : Play
 	{
 		GameObject.Find("OverUI/NormalDialog(Clone)/Window/Close").GetComponent<Button>().onClick.Invoke();
 		Until(() => GameObject.Find("OverUI/NormalDialog(Clone)") == null);
-	}
-
-	static void DialogFrame(Transform root)
-	{
-		Child(root, "Window", typeof(RectTransform));
-		Child(root, "Mask", typeof(Image));
-	}
-
-	/// <summary>An inactive object registered in Resources.Prefabs under path, built by build.</summary>
-	static GameObject Prefab(string path, Action<Transform> build)
-	{
-		GameObject root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		root.SetActive(false);
-		build(root.transform);
-		Resources.Prefabs[path] = root;
-		return root;
-	}
-
-	/// <summary>The object at a path under parent (made as needed), with the components asked for.</summary>
-	static GameObject Child(Transform parent, string path, params Type[] components)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform found = parent.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(parent, false);
-			}
-			parent = found;
-		}
-		foreach (Type type in components)
-		{
-			if (parent.gameObject.GetComponent(type) == null)
-			{
-				parent.gameObject.AddComponent(type);
-			}
-		}
-		return parent.gameObject;
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,7 +12,7 @@ using Xunit;
 /// Each test runs in a fresh persistentDataPath, with the game server stand-in on a free port when it
 /// asks for one; at its end every object is destroyed, as at the end of a run.
 /// </summary>
-public abstract class Play : IDisposable
+public abstract partial class Play : IDisposable
 {
 	protected readonly string m_dir;
 	GameServerStandIn.GameServer m_server;
@@ -84,6 +86,90 @@ public abstract class Play : IDisposable
 	protected static void Until(Func<bool> done, float seconds = 20f)
 	{
 		Assert.True(EngineLoop.RunUntil(done, seconds), "timed out");
+	}
+
+	/// <summary>A user the server knows, at level 1 and tutoState (255: the tutorial cleared).</summary>
+	protected GameServerStandIn.UserState ServerUser(string socialId, string name = "Player", int tutoState = 255)
+	{
+		GameServerStandIn.UserState user = new GameServerStandIn.UserState();
+		user.social_id = socialId;
+		GameServerStandIn.UserRecord data = user.data;
+		data.id = data.user_id = Server.State.next_user_id++;
+		data.user_code = (100000000 + data.id).ToString();
+		data.name = name;
+		data.comment = string.Empty;
+		data.level = 1;
+		data.tuto_state = tutoState;
+		Server.State.users.Add(user);
+		return user;
+	}
+
+	/// <summary>What an earlier run left on this device for user: its id and social id, and the game's save at tutoState
+	/// with the server's master and resource versions (unless versions is false), then changed by more.</summary>
+	protected void SaveOnDevice(GameServerStandIn.UserState user, int tutoState, bool versions = true, Action<SaveData> more = null)
+	{
+		UserData userData = new UserData();
+		userData.m_id = user.data.id;
+		userData.m_social_id = user.social_id;
+		new SaveDataCtroler<UserData>("UserData").Save(userData);
+		SaveData save = new SaveData();
+		save.m_PlayerData.m_tutoState = tutoState;
+		if (versions)
+		{
+			save.m_AppVersion.m_versionMaster = Server.MasterVersion;
+			save.m_AppVersion.m_versionResource = Server.ResourceVersion;
+		}
+		if (more != null)
+		{
+			more(save);
+		}
+		new SaveDataCtroler<SaveData>("GameData").Save(save);
+	}
+
+	/// <summary>The server's master data as the master update leaves it on this device: the tables named, or all.</summary>
+	protected void WriteMasters(params string[] tables)
+	{
+		string master = Path.Combine(Application.persistentDataPath, "master");
+		Directory.CreateDirectory(master);
+		if (tables.Length == 0)
+		{
+			tables = Directory.GetFiles(Server.MasterDir, "*.xml").Select(Path.GetFileNameWithoutExtension).ToArray();
+		}
+		foreach (string table in tables)
+		{
+			byte[] xml = File.ReadAllBytes(Path.Combine(Server.MasterDir, table + ".xml"));
+			File.WriteAllText(Path.Combine(master, table + ".dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, xml));
+		}
+	}
+
+	/// <summary>The title logs the saved user in.</summary>
+	protected static void TitleLogin()
+	{
+		LoadScene("TitleScene");
+		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
+	}
+
+	/// <summary>The title of a first start, which makes a new user and goes on to FirstEntryScene; the user's id.</summary>
+	protected int StartTitle()
+	{
+		Server.ToString();
+		LoadScene("TitleScene");
+		Until(() => SceneManager.GetActiveScene().name == "FirstEntryScene");
+		return GameWork.UserData.m_id;
+	}
+
+	/// <summary>Runs routine on owner to its end.</summary>
+	protected static void Run(MonoBehaviour owner, IEnumerator routine)
+	{
+		bool done = false;
+		owner.StartCoroutine(Then(routine, () => done = true));
+		Until(() => done);
+	}
+
+	static IEnumerator Then(IEnumerator routine, Action end)
+	{
+		yield return routine;
+		end();
 	}
 
 	public void Dispose()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using GameServerStandIn;
 using UnityEngine;
@@ -14,8 +13,6 @@ using Xunit;
 /// </summary>
 public class PurchaseTests : Play, IDisposable
 {
-	const string DIALOG_PATH = "ja/LocalTex/Share/Dialog/";
-
 	PurchaseDialog m_dialog;
 	UserState m_user;
 
@@ -44,10 +41,7 @@ public class PurchaseTests : Play, IDisposable
 	void OpenShop(int coin)
 	{
 		Server.ToString();
-		GameObject normal = Tree("NormalDialog", "Mask", new[] { typeof(Image) }, "Window", RECT,
-			"Window/Message", TEXT, "Window/Close", BUTTON, "Window/Close2", BUTTON);
-		normal.AddComponent<NormalDialog>();
-		Resources.Prefabs[DIALOG_PATH + "NormalDialog"] = normal;
+		NormalDialogPrefab();
 
 		LoadScene("PurchaseScene", () =>
 		{
@@ -69,9 +63,7 @@ public class PurchaseTests : Play, IDisposable
 			m_dialog.m_PanelNode = node;
 		});
 		UserDataAccessor accessor = SingletonMonoBehaviour<UserDataAccessor>.Instance;
-		bool synced = false;
-		accessor.StartCoroutine(Then(accessor.SyncUserData(), () => synced = true));
-		Until(() => synced);
+		Run(accessor, accessor.SyncUserData());
 		m_user = Server.State.FindUser(DB_T_UserData.Instance.m_indexMine);
 		m_user.data.coin = DB_T_UserData.Instance.GetMine().coin = coin;
 		// The age check was answered "yes" on an earlier visit.
@@ -79,12 +71,6 @@ public class PurchaseTests : Play, IDisposable
 
 		m_dialog.callOpen();
 		Until(() => Content.childCount == Server.StoreItems.Count);
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
 	}
 
 	Transform Content

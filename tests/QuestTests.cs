@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -100,24 +98,11 @@ public class QuestTests : Play
 		Deck(m_user, 2, 2);
 		Deck(m_helper, 1, 3);
 
-		UserData userData = new UserData();
-		userData.m_id = m_user.data.id;
-		userData.m_social_id = m_user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = 255;
-		save.m_PlayerData.SetTutorialFlg(TUTO_FLG.QUEST_START, true);
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string xml in Directory.GetFiles(Server.MasterDir, "*.xml"))
-		{
-			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(xml) + ".dat"), Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(xml)));
-		}
+		SaveOnDevice(m_user, 255, false, save => save.m_PlayerData.SetTutorialFlg(TUTO_FLG.QUEST_START, true));
+		WriteMasters();
 
 		RegisterPrefabs();
-		LoadScene("TitleScene");
-		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
+		TitleLogin();
 		LoadScene("QuestScene", BuildQuest);
 		Until(() => GameObject.Find("AreaRoot/ListRoot/Scroll/Content").transform.childCount > 0);
 		return Object.FindObjectOfType<QuestScene>();
@@ -125,25 +110,17 @@ public class QuestTests : Play
 
 	UserState NewUser(string name, int vital, int coin)
 	{
-		UserState user = new UserState();
 		// The game's save keeps letters and digits of the social id (SaveDataCtroler.Load drops a '-').
-		user.social_id = "social" + name;
+		UserState user = ServerUser("social" + name, name);
 		UserRecord data = user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = (100000000 + data.id).ToString();
-		data.name = name;
-		data.comment = string.Empty;
 		data.vital = vital;
 		data.vital_max = 20;
 		data.coin = coin;
-		data.level = 1;
 		data.card_num_max = 100;
 		data.deck_num = 3;
-		data.tuto_state = 255;
 		data.last_vital_update = GameServer.Now();
 		// The stories so far are seen.
 		user.played_stories.AddRange(Server.ReadMaster<M_QuestAdvRecord>("m_quest_adv").ConvertAll(adv => adv.id));
-		Server.State.users.Add(user);
 		return user;
 	}
 
@@ -188,20 +165,7 @@ public class QuestTests : Play
 	/// <summary>The objects of the quest scene's file that the scene's code looks up.</summary>
 	static void BuildQuest()
 	{
-		foreach (string path in new[] { "EventButton", "Level/NextExp/BaseText" })
-		{
-			Make("OverUI/Header/" + path);
-		}
-		foreach (string path in new[] { "Level/NextExp/ExpText", "ActionGauge/Text", "ActionGauge/Heal", "Coin/Text" })
-		{
-			Make("OverUI/Header/" + path, typeof(Text));
-		}
-		Make("OverUI/Header/BackButton", typeof(Image), typeof(Button));
-		Make("OverUI/Header/Level/Bar", typeof(Image));
-		Make("OverUI/Header/ActionGauge/Bar", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum/Digit", typeof(Image));
-		Make("OverUI/Header/Level/LevelNum", typeof(ImageNumber));
-		Make("OverUI/Header", typeof(RectTransform), typeof(Header));
+		Header();
 		Make("OverUI/Footer", typeof(RectTransform), typeof(Footer));
 		Make("UIRoot/Left", typeof(RectTransform));
 		Make("PopupRoot", typeof(RectTransform));
@@ -241,13 +205,8 @@ public class QuestTests : Play
 	/// <summary>The prefabs the quest select loads (DialogManager loads its dialogs when it starts).</summary>
 	static void RegisterPrefabs()
 	{
-		const string dialogs = "ja/LocalTex/Share/Dialog/";
-		GameObject normal = Dialog(dialogs + "NormalDialog");
-		Child(normal, "Window/Message", typeof(Text));
-		Child(normal, "Window/Close", typeof(Image), typeof(Button));
-		Child(normal, "Window/Close2", typeof(Image), typeof(Button));
-		normal.AddComponent<NormalDialog>();
-		GameObject notAp = Dialog(dialogs + "QuestNotApDialog");
+		NormalDialogPrefab();
+		GameObject notAp = DialogPrefab("QuestNotApDialog");
 		Child(notAp, "Window/Message", typeof(Text));
 		Child(notAp, "Window/Button/Image/Text", typeof(Text));
 		Child(notAp, "Window/Button", typeof(Image), typeof(Button));
@@ -271,127 +230,7 @@ public class QuestTests : Play
 		FriendNode(helper);
 		Child(helper, "", typeof(Button), typeof(FuncButton));
 
-		GameObject deck = Prefab("com/Sprite/Card/DeckNode", typeof(RectTransform));
-		foreach (string path in new[] { "Panel/DeckName", "Panel/SkillName", "Panel/SkillDescription" })
-		{
-			Child(deck, path, typeof(Text));
-		}
-		Child(deck, "Panel/LeaderCardArea", typeof(RectTransform));
-		Child(deck, "Panel/CardList", typeof(RectTransform));
-		foreach (string path in new[] { "ManaIcon/ManaNum", "AtkkerIcon/AtkkerText", "ShooterIcon/ShooterText", "HealerIcon/HealerText", "BoosterIcon/BoosterText" })
-		{
-			Number(deck, "SubWindow/" + path);
-		}
-		deck.AddComponent<QuestDeckNode>();
-
-		CardIcon(Prefab("com/Sprite/Card/CardIcon", typeof(RectTransform)));
-		GameObject rect = Prefab("com/Sprite/Card/RectCardIcon", typeof(RectTransform));
-		CardIcon(Child(rect, "CardIcon", typeof(RectTransform)));
-		rect.AddComponent<RectCardIcon>();
-		GameObject card = Prefab("com/Sprite/Card/Card", typeof(RectTransform));
-		Number(card, "CardBase/ManaNum");
-		foreach (string path in new[] { "CardBase", "Image", "CardBase/TypeIcon", "CardBase/TribeIcon", "CardBase/SkillIcon", "CardBase/AbilityIcon" })
-		{
-			Child(card, path, typeof(Image));
-		}
-		Stars(card);
-		Child(card, "Filter");
-		Child(card, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(card, "", typeof(BoxCollider2D), typeof(CardObject));
-	}
-
-	/// <summary>What QuestFriendNode looks up, under root.</summary>
-	static void FriendNode(GameObject root)
-	{
-		Child(root, "", typeof(Image));
-		Number(root, "FriendRankValue");
-		Child(root, "Friendname", typeof(Text));
-		Child(root, "FriendptValue", typeof(Text));
-		Child(root, "Unit/CardIconArea", typeof(RectTransform));
-		foreach (string path in new[] { "HpValue", "AtkValue", "MpValue", "IntValue" })
-		{
-			Number(root, "Unit/" + path);
-		}
-		Child(root, "Unit/SkillDescription/Text", typeof(Text));
-		Child(root, "Unit/SkillDescription", typeof(RectTransform), typeof(TextMarquee));
-		Child(root, "Unit/SkillName", typeof(Text));
-		Child(root, "", typeof(QuestFriendNode));
-	}
-
-	/// <summary>What CardIconObject looks up, under icon.</summary>
-	static void CardIcon(GameObject icon)
-	{
-		foreach (string path in new[] { "CardBase/ManaNum", "CardBase/Param/AtkNum", "CardBase/Param/HpNum", "CardBase/Param/MpNum", "CardBase/Param/IntNum", "CardBase/EditState" })
-		{
-			Number(icon, path);
-		}
-		foreach (string path in new[] { "CardBase", "CardBase/Param", "Image", "CardBase/TypeIcon", "CardBase/EditIcon", "LockIcon", "CardBase/TribeIcon" })
-		{
-			Child(icon, path, typeof(Image));
-		}
-		Stars(icon);
-		Child(icon, "Filter");
-		Child(icon, "Button", typeof(Image), typeof(Button), typeof(LongPressButton));
-		Child(icon, "", typeof(BoxCollider2D), typeof(CardIconObject));
-	}
-
-	static void Stars(GameObject card)
-	{
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(card, string.Format("CardBase/Rare/Star{0:D2}", i), typeof(Image));
-		}
-	}
-
-	/// <summary>An ImageNumber with its digit image.</summary>
-	static void Number(GameObject root, string path)
-	{
-		Child(root, path + "/Digit", typeof(Image));
-		Child(root, path, typeof(ImageNumber));
-	}
-
-	static GameObject Dialog(string path)
-	{
-		GameObject dialog = Prefab(path);
-		Child(dialog, "Window", typeof(RectTransform));
-		Child(dialog, "Mask", typeof(Image));
-		return dialog;
-	}
-
-	/// <summary>An object standing for a prefab: kept inactive in Resources.Prefabs, so that its copies start active.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		Resources.Prefabs[path] = go;
-		return go;
-	}
-
-	/// <summary>The object at a path under root (made as needed; "" is root), with the components asked for.</summary>
-	static GameObject Child(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-		{
-			Transform found = t.Find(name);
-			if (found == null)
-			{
-				found = new GameObject(name).transform;
-				found.SetParent(t, false);
-			}
-			t = found;
-		}
-		foreach (Type type in components)
-		{
-			if (t.gameObject.GetComponent(type) == null)
-			{
-				t.gameObject.AddComponent(type);
-			}
-		}
-		return t.gameObject;
+		DeckNodePrefab();
+		CardPrefabs();
 	}
 }

@@ -1,17 +1,9 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartTests : Play
 {
-	static int StartTitle()
-	{
-		LoadScene("TitleScene");
-		Until(() => SceneManager.GetActiveScene().name == "FirstEntryScene");
-		return GameWork.UserData.m_id;
-	}
-
 	[Fact]
 	public void FirstStartCreatesTheUserAndTheSecondLogsInAsTheSameUser()
 	{
@@ -37,17 +29,9 @@ public class StartTests : Play
 		GameDefine.StratUp(string.Empty);
 		GameObject go = new GameObject("Master");
 		WWW_MasterUpdate update = go.AddComponent<WWW_MasterUpdate>();
-		bool done = false;
-		update.StartCoroutine(Run(update.CheckUpdate(), () => done = true));
-		Until(() => done);
+		Run(update, update.CheckUpdate());
 
 		Assert.NotEmpty(SingletonMonoBehaviour<DB_M_Card>.Instance.GetAll());
 		Assert.NotNull(SingletonMonoBehaviour<DB_M_QuestEvent>.Instance.GetEnable());
-	}
-
-	static System.Collections.IEnumerator Run(System.Collections.IEnumerator inner, System.Action end)
-	{
-		yield return inner;
-		end();
 	}
 }

@@ -119,35 +119,10 @@ public class StoryTests : Play
 	/// <summary>A user at a tutorial state with the master data, logged in by the title.</summary>
 	UserState LoggedIn(int tutoState)
 	{
-		UserState user = new UserState();
-		user.social_id = "storyplayer";
-		user.data.id = user.data.user_id = Server.State.next_user_id++;
-		user.data.user_code = "100000001";
-		user.data.name = "Player";
-		user.data.comment = string.Empty;
-		user.data.level = 1;
-		user.data.tuto_state = tutoState;
-		Server.State.users.Add(user);
-
-		UserData userData = new UserData();
-		userData.m_id = user.data.id;
-		userData.m_social_id = user.social_id;
-		new SaveDataCtroler<UserData>("UserData").Save(userData);
-		SaveData save = new SaveData();
-		save.m_PlayerData.m_tutoState = tutoState;
-		save.m_AppVersion.m_versionMaster = Server.MasterVersion;
-		save.m_AppVersion.m_versionResource = Server.ResourceVersion;
-		new SaveDataCtroler<SaveData>("GameData").Save(save);
-		string master = Path.Combine(Application.persistentDataPath, "master");
-		Directory.CreateDirectory(master);
-		foreach (string file in Directory.GetFiles(Server.MasterDir, "*.xml"))
-		{
-			File.WriteAllText(Path.Combine(master, Path.GetFileNameWithoutExtension(file) + ".dat"),
-				Encrypt.EncryptRJ256(GameDefine.ENC_KEY, GameDefine.ENC_IV, File.ReadAllBytes(file)));
-		}
-
-		LoadScene("TitleScene");
-		Until(() => SingletonMonoBehaviour<UserDataAccessor>.Instance.IsSuccess());
+		UserState user = ServerUser("storyplayer", "Player", tutoState);
+		SaveOnDevice(user, tutoState);
+		WriteMasters();
+		TitleLogin();
 		return user;
 	}
 
@@ -183,18 +158,5 @@ public class StoryTests : Play
 		Make("AdvMain/LogWindow/ScrollArea", typeof(RectTransform));
 		m_adv.logWindow = Make("AdvMain/LogWindow", typeof(RectTransform), typeof(LogWindow)).GetComponent<LogWindow>();
 		Make("AdvMain/LogButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(m_adv.onLogButton);
-	}
-
-	/// <summary>An inactive object standing for a prefab, registered by the path the game loads.</summary>
-	static GameObject Prefab(string path, params Type[] components)
-	{
-		GameObject root = new GameObject(Path.GetFileName(path));
-		root.SetActive(false);
-		foreach (Type type in components)
-		{
-			root.AddComponent(type);
-		}
-		Resources.Prefabs[path] = root;
-		return root;
 	}
 }

@@ -270,31 +270,58 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
+		public virtual bool OverlapPoint(Vector2 point)
+		{
+			return false;
+		}
 	}
 
+	// An axis-aligned box (rotation is not taken into account).
 	public sealed class BoxCollider2D : Collider2D
 	{
+		public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 offset { get; set; }
+
+		public override bool OverlapPoint(Vector2 point)
+		{
+			Vector3 scale = transform.lossyScale;
+			Vector3 centre = transform.TransformPoint(new Vector3(offset.x, offset.y, 0f));
+			return Mathf.Abs(point.x - centre.x) <= Mathf.Abs(size.x * scale.x) / 2f
+				&& Mathf.Abs(point.y - centre.y) <= Mathf.Abs(size.y * scale.y) / 2f;
+		}
 	}
 
-	// No physics world: nothing is ever hit.
+	// The enabled 2D colliders of active objects in the x/y plane; where several hold a point, the one of the lowest z.
 	public class Physics2D
 	{
+		// Only the collider that holds the origin is found (queriesStartInColliders): a ray that starts outside
+		// every collider hits nothing here.
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
 		{
-			return new RaycastHit2D();
+			return new RaycastHit2D { m_collider = OverlapPoint(origin) };
 		}
 
 		public static Collider2D OverlapPoint(Vector2 point)
 		{
-			return null;
+			Collider2D found = null;
+			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+			{
+				if (c.isActiveAndEnabled && c.OverlapPoint(point) && (found == null || c.transform.position.z < found.transform.position.z))
+				{
+					found = c;
+				}
+			}
+			return found;
 		}
 	}
 
 	public struct RaycastHit2D
 	{
+		internal Collider2D m_collider;
+
 		public Collider2D collider
 		{
-			get { return null; }
+			get { return m_collider; }
 		}
 
 		public static implicit operator bool(RaycastHit2D hit)
