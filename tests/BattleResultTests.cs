@@ -257,7 +257,7 @@ public class BattleResultTests : Play
 	UserState ReturningUser(string socialId, int tutoState)
 	{
 		UserState user = ServerUser(socialId, "Player", tutoState);
-		UserRecord data = user.data;
+		T_UserDataRecord data = user.data;
 		data.vital = data.vital_max = 20;
 		data.base_hp = 100;
 		data.money = 1000;
@@ -276,8 +276,8 @@ public class BattleResultTests : Play
 		UserState helper = ServerUser("helper", "Helper");
 		helper.data.level = 5;
 		helper.data.friend_num_max = 20;
-		UserCard card = Server.AddCard(helper, 2);
-		helper.decks.Add(new UserDeck { id = Server.State.next_user_deck_id++, user_data_id = helper.data.id, deck_id = 1, deck_name = "Deck", user_card_id_1 = card.id });
+		T_UserCardRecord card = Server.AddCard(helper, 2);
+		helper.decks.Add(new T_UserDeckRecord { id = Server.State.next_user_deck_id++, user_data_id = helper.data.id, deck_id = 1, deck_name = "Deck", user_card_id_1 = card.id });
 		return helper;
 	}
 

@@ -17,7 +17,7 @@ public class BattleTests : Play
 	public void AnAutoBattleLeftMidwayResumesFromItsLogAndGoesOnToAWinThatSendsTheQuestEnd()
 	{
 		UserState user = ReturningUser();
-		UserCard drake;
+		T_UserCardRecord drake;
 		BattleState battle = OpenBattle(user, out drake);
 		int moneyBefore = user.data.money;
 		int reward = battle.point + battle.drops[0].value;
@@ -136,10 +136,10 @@ public class BattleTests : Play
 	/// defence): the user moves first; the enemy has one Forest Healer (hp 160, atk 30 at its max) and, with 0 mana and
 	/// 1 a turn, can only pay its cost 2 on its second turn; with no cards left it loses.
 	/// </summary>
-	BattleState OpenBattle(UserState user, out UserCard drake)
+	BattleState OpenBattle(UserState user, out T_UserCardRecord drake)
 	{
 		drake = Server.AddCard(user, 1, 30);
-		UserDeck deck = new UserDeck();
+		T_UserDeckRecord deck = new T_UserDeckRecord();
 		deck.id = Server.State.next_user_deck_id++;
 		deck.user_data_id = user.data.id;
 		deck.deck_id = 1;
@@ -559,7 +559,7 @@ public class BattleTests : Play
 	UserState ReturningUser()
 	{
 		UserState user = ServerUser("battleplayer");
-		UserRecord data = user.data;
+		T_UserDataRecord data = user.data;
 		data.vital = data.vital_max = 20;
 		data.base_hp = 100;
 		data.money = 1000;

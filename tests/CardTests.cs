@@ -90,9 +90,9 @@ public class CardTests : Play
 		}
 	}
 
-	UserCard Card(int cardId, int level, int hp = 0, int atk = 0, int mp = 0, int intel = 0, int insertDate = 0)
+	T_UserCardRecord Card(int cardId, int level, int hp = 0, int atk = 0, int mp = 0, int intel = 0, int insertDate = 0)
 	{
-		UserCard card = Server.AddCard(m_user, cardId, level);
+		T_UserCardRecord card = Server.AddCard(m_user, cardId, level);
 		if (hp != 0)
 		{
 			card.prm_hp = hp;

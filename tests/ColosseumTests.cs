@@ -34,7 +34,7 @@ public class ColosseumTests : Play
 		Assert.Equal("プレゼントBOXに送りました。", DialogMessage());
 		Assert.Equal("20P", GameObject.Find("HavePoint").GetComponent<Text>().text);
 		Assert.Equal(20, m_user.colosseum.point);
-		PresentRecord present = Assert.Single(m_user.presents);
+		T_UserPresentRecord present = Assert.Single(m_user.presents);
 		Assert.Equal(new[] { 4, 1 }, new[] { present.item_type, present.item_value });
 	}
 
@@ -97,7 +97,7 @@ public class ColosseumTests : Play
 	ColosseumScene EnterColosseum(int point)
 	{
 		m_user = ServerUser("socialPlayer");
-		UserRecord data = m_user.data;
+		T_UserDataRecord data = m_user.data;
 		data.vital = data.vital_max = 20;
 		data.card_num_max = 100;
 		data.deck_num = 2;

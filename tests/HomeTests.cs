@@ -63,7 +63,7 @@ public class HomeTests : Play, IDisposable
 		UserState user = ReturningUser();
 		user.tuto_reward_given = true;
 		user.data.coin = 5;
-		PresentRecord coin = Server.AddPresent(user, 4, 10, "Campaign");
+		T_UserPresentRecord coin = Server.AddPresent(user, 4, 10, "Campaign");
 		Server.AddPresent(user, 2, 500, "Gold");
 		HomeScene home = EnterHome();
 		Assert.Equal("2", PresentBadge());
@@ -155,7 +155,7 @@ public class HomeTests : Play, IDisposable
 	UserState ReturningUser()
 	{
 		UserState user = ServerUser("returningplayer01");
-		UserRecord data = user.data;
+		T_UserDataRecord data = user.data;
 		data.vital = data.vital_max = 20;
 		data.card_num_max = 100;
 		data.last_vital_update = GameServer.Now();

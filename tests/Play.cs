@@ -93,7 +93,7 @@ public abstract partial class Play : IDisposable
 	{
 		GameServerStandIn.UserState user = new GameServerStandIn.UserState();
 		user.social_id = socialId;
-		GameServerStandIn.UserRecord data = user.data;
+		T_UserDataRecord data = user.data;
 		data.id = data.user_id = Server.State.next_user_id++;
 		data.user_code = (100000000 + data.id).ToString();
 		data.name = name;

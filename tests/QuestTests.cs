@@ -112,7 +112,7 @@ public class QuestTests : Play
 	{
 		// The game's save keeps letters and digits of the social id (SaveDataCtroler.Load drops a '-').
 		UserState user = ServerUser("social" + name, name);
-		UserRecord data = user.data;
+		T_UserDataRecord data = user.data;
 		data.vital = vital;
 		data.vital_max = 20;
 		data.coin = coin;
@@ -127,10 +127,10 @@ public class QuestTests : Play
 	/// <summary>Deck deckId of the user led by a new card of the master card cardId.</summary>
 	void Deck(UserState user, int deckId, int cardId)
 	{
-		UserCard card = Server.AddCard(user, cardId);
+		T_UserCardRecord card = Server.AddCard(user, cardId);
 		while (user.decks.Count < deckId)
 		{
-			user.decks.Add(new UserDeck { id = Server.State.next_user_deck_id++, user_data_id = user.data.id, deck_id = user.decks.Count + 1, deck_name = "Deck" });
+			user.decks.Add(new T_UserDeckRecord { id = Server.State.next_user_deck_id++, user_data_id = user.data.id, deck_id = user.decks.Count + 1, deck_name = "Deck" });
 		}
 		user.decks[deckId - 1].user_card_id_1 = card.id;
 	}

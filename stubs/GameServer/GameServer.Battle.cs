@@ -143,10 +143,10 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>An enemy's card of the master data at its max parameters (the scene numbers the enemy's cards itself).</summary>
-		private UserCard EnemyCard(int cardId)
+		private T_UserCardRecord EnemyCard(int cardId)
 		{
 			M_CardRecord m = MasterCard(cardId);
-			UserCard card = new UserCard();
+			T_UserCardRecord card = new T_UserCardRecord();
 			card.card_id = cardId;
 			card.level = m.max_level;
 			card.prm_hp = m.prm_hp_max;
@@ -256,7 +256,7 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Free coins first, then paid ones (as T_UserDataRecord.UseCoin).</summary>
-		private static void UseCoin(UserRecord data, int value)
+		private static void UseCoin(T_UserDataRecord data, int value)
 		{
 			int free = Math.Min(data.coin, value);
 			data.coin -= free;

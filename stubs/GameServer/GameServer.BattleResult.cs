@@ -32,7 +32,7 @@ namespace GameServerStandIn
 			for (int i = 0; i < TUTO_PLAYER_CARDS.Length; i++)
 			{
 				M_CardRecord m = MasterCard(TUTO_PLAYER_CARDS[i]);
-				UserCard card = new UserCard();
+				T_UserCardRecord card = new T_UserCardRecord();
 				card.id = i + 1;
 				card.user_data_id = user.data.id;
 				card.card_id = m.id;

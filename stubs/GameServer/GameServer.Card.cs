@@ -63,14 +63,14 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The highest level a card can reach at its level cap step.</summary>
-		private int MaxLevel(UserCard card)
+		private int MaxLevel(T_UserCardRecord card)
 		{
 			M_CardLevelcapRecord cap = card.levelcap_step > 0 ? Levelcap(card.card_id, card.levelcap_step) : null;
 			return cap != null ? cap.max_level : MasterCard(card.card_id).max_level;
 		}
 
 		/// <summary>Sets a card's level, exp and parameters, and notes it in the user's collection.</summary>
-		private void SetLevel(UserState user, UserCard card, int level, int exp)
+		private void SetLevel(UserState user, T_UserCardRecord card, int level, int exp)
 		{
 			M_CardRecord m = MasterCard(card.card_id);
 			card.level = level;
@@ -93,15 +93,15 @@ namespace GameServerStandIn
 			entry.max_level |= level >= m.max_level;
 		}
 
-		public static int SellMoney(M_CardRecord master, UserCard card)
+		public static int SellMoney(M_CardRecord master, T_UserCardRecord card)
 		{
 			return 100 * master.rarity + 10 * (card.level - 1);
 		}
 
 		/// <summary>The cards of an id list "5_9_12" (0s skipped); null when one is not the user's.</summary>
-		private static List<UserCard> Cards(UserState user, string ids)
+		private static List<T_UserCardRecord> Cards(UserState user, string ids)
 		{
-			List<UserCard> cards = new List<UserCard>();
+			List<T_UserCardRecord> cards = new List<T_UserCardRecord>();
 			foreach (string s in (ids ?? string.Empty).Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				int id;
@@ -110,7 +110,7 @@ namespace GameServerStandIn
 				{
 					continue;
 				}
-				UserCard card = user.FindCard(id);
+				T_UserCardRecord card = user.FindCard(id);
 				if (card == null || cards.Contains(card))
 				{
 					return null;
@@ -126,6 +126,14 @@ namespace GameServerStandIn
 			return index < args.Length ? args[index] : string.Empty;
 		}
 
+		/// <summary>A path segment as a number, 0 when absent or not a number.</summary>
+		private static int IntArg(Request req, int index)
+		{
+			int value;
+			int.TryParse(Arg(req, index), out value);
+			return value;
+		}
+
 		/// <summary>card/set_lock/user card id/0 or 1; res: the card.</summary>
 		[Route("api/card/set_lock/*/*")]
 		private Reply CardSetLock(Request req)
@@ -134,7 +142,7 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			UserCard card = req.User.FindCard(int.Parse(Arg(req, 3)));
+			T_UserCardRecord card = req.User.FindCard(IntArg(req, 3));
 			if (card == null)
 			{
 				return Answer(Map("status", "NG"));
@@ -157,7 +165,7 @@ namespace GameServerStandIn
 			{
 				int id;
 				int.TryParse(s, out id);
-				UserCard card = req.User.FindCard(id);
+				T_UserCardRecord card = req.User.FindCard(id);
 				money.Add(card == null ? 0 : SellMoney(MasterCard(card.card_id), card));
 			}
 			return Answer(Map("money", money));
@@ -171,19 +179,19 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			List<UserCard> cards = Cards(req.User, Arg(req, 3));
+			List<T_UserCardRecord> cards = Cards(req.User, Arg(req, 3));
 			if (cards == null || cards.Count == 0)
 			{
 				return Answer(Map("status", "NG", "error_text", "unknown card"));
 			}
-			foreach (UserCard card in cards)
+			foreach (T_UserCardRecord card in cards)
 			{
 				if (card.is_lock != 0 || req.User.InDeck(card.id))
 				{
 					return Answer(Map("status", "NG", "error_text", "card " + card.id + " is locked or in a deck"));
 				}
 			}
-			foreach (UserCard card in cards)
+			foreach (T_UserCardRecord card in cards)
 			{
 				req.User.data.money += SellMoney(MasterCard(card.card_id), card);
 				req.User.cards.Remove(card);
@@ -204,12 +212,12 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The fusion's outcome; null when a material is the base, locked or in a deck.</summary>
-		private Fusion Fuse(UserState user, UserCard baseCard, List<UserCard> materials)
+		private Fusion Fuse(UserState user, T_UserCardRecord baseCard, List<T_UserCardRecord> materials)
 		{
 			M_CardRecord baseMaster = MasterCard(baseCard.card_id);
 			Fusion f = new Fusion();
 			int gain = 0;
-			foreach (UserCard m in materials)
+			foreach (T_UserCardRecord m in materials)
 			{
 				if (m == baseCard || m.is_lock != 0 || user.InDeck(m.id))
 				{
@@ -236,7 +244,7 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>need_exp: the exp of the level's span (0 at the cap); now_exp: the exp into it.</summary>
-		private Dictionary<string, object> CardWithExp(UserCard card)
+		private Dictionary<string, object> CardWithExp(T_UserCardRecord card)
 		{
 			Dictionary<string, object> map = ToMap(card);
 			bool atCap = card.level >= MaxLevel(card);
@@ -254,10 +262,9 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int baseId;
-			int.TryParse(Arg(req, 3), out baseId);
-			UserCard baseCard = req.User.FindCard(baseId);
-			List<UserCard> materials = Cards(req.User, Arg(req, 4));
+			int baseId = IntArg(req, 3);
+			T_UserCardRecord baseCard = req.User.FindCard(baseId);
+			List<T_UserCardRecord> materials = Cards(req.User, Arg(req, 4));
 			Fusion f = baseCard == null || materials == null ? null : Fuse(req.User, baseCard, materials);
 			if (f == null)
 			{
@@ -282,10 +289,9 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int baseId;
-			int.TryParse(Arg(req, 3), out baseId);
-			UserCard baseCard = req.User.FindCard(baseId);
-			List<UserCard> materials = Cards(req.User, Arg(req, 4));
+			int baseId = IntArg(req, 3);
+			T_UserCardRecord baseCard = req.User.FindCard(baseId);
+			List<T_UserCardRecord> materials = Cards(req.User, Arg(req, 4));
 			Fusion f = baseCard == null || materials == null || materials.Count == 0 ? null : Fuse(req.User, baseCard, materials);
 			if (f == null || req.User.data.money < f.Money)
 			{
@@ -298,7 +304,7 @@ namespace GameServerStandIn
 				needExpLevel.Add(TotalExp(level + 1));
 			}
 			req.User.data.money -= f.Money;
-			foreach (UserCard m in materials)
+			foreach (T_UserCardRecord m in materials)
 			{
 				req.User.cards.Remove(m);
 			}
@@ -341,9 +347,8 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int id;
-			int.TryParse(Arg(req, 3), out id);
-			UserCard card = req.User.FindCard(id);
+			int id = IntArg(req, 3);
+			T_UserCardRecord card = req.User.FindCard(id);
 			M_CardLevelcapRecord next = card == null ? null : Levelcap(card.card_id, card.levelcap_step + 1);
 			if (next == null || card.level < next.need_level || card.levelcap_step >= LEVELCAP_MONEY.Length)
 			{
@@ -397,8 +402,7 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int cardId;
-			int.TryParse(Arg(req, 3), out cardId);
+			int cardId = IntArg(req, 3);
 			CollectionEntry entry = req.User.collection.Find(c => c.card_id == cardId);
 			if (entry == null || !entry.max_level || entry.rewarded)
 			{

@@ -13,20 +13,7 @@ namespace GameServerStandIn
 	public partial class UserState
 	{
 		/// <summary>The user's colosseum record, made on first use.</summary>
-		public ColosseumRecord colosseum;
-	}
-
-	/// <summary>The fields of the game's T_UserColosseumRecord, under the names the game reads.</summary>
-	public class ColosseumRecord
-	{
-		public int id;
-		public int user_data_id;
-		public int point;
-		public int last_battle_cnt_1;
-		public int last_battle_cnt_2;
-		public int battle_cnt_recover_time;
-		public int insert_date;
-		public int update_date;
+		public T_UserColosseumRecord colosseum;
 	}
 
 	/// <summary>A battle rank as ColosseumBattleRankNode reads it, with the level it asks for.</summary>
@@ -70,13 +57,13 @@ namespace GameServerStandIn
 		};
 
 		/// <summary>The user's colosseum record, made the first time, with the battle counts refilled when their time has come.</summary>
-		public ColosseumRecord Colosseum(UserState user)
+		public T_UserColosseumRecord Colosseum(UserState user)
 		{
-			ColosseumRecord rec = user.colosseum;
+			T_UserColosseumRecord rec = user.colosseum;
 			int now = Now();
 			if (rec == null)
 			{
-				rec = new ColosseumRecord();
+				rec = new T_UserColosseumRecord();
 				rec.id = rec.user_data_id = user.data.id;
 				rec.last_battle_cnt_1 = rec.last_battle_cnt_2 = COLOSSEUM_BATTLE_MAX;
 				rec.insert_date = rec.update_date = now;
@@ -123,10 +110,9 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int id;
-			int.TryParse(Arg(req, 3), out id);
+			int id = IntArg(req, 3);
 			ColosseumTrade trade = System.Array.Find(COLOSSEUM_TRADES, t => t.id == id);
-			ColosseumRecord rec = Colosseum(req.User);
+			T_UserColosseumRecord rec = Colosseum(req.User);
 			if (trade == null)
 			{
 				return Answer(Map("state", "NG", "mess", "交換できません。"));
@@ -153,12 +139,11 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int rankId, deckId;
-			int.TryParse(Arg(req, 3), out rankId);
-			int.TryParse(Arg(req, 4), out deckId);
+			int rankId = IntArg(req, 3);
+			int deckId = IntArg(req, 4);
 			ColosseumRank rank = System.Array.Find(COLOSSEUM_RANKS, r => r.id == rankId && r.need_level <= user.data.level);
-			UserDeck deck = Decks(user).Find(d => d.deck_id == deckId);
-			ColosseumRecord rec = Colosseum(user);
+			T_UserDeckRecord deck = Decks(user).Find(d => d.deck_id == deckId);
+			T_UserColosseumRecord rec = Colosseum(user);
 			int left = rank == null ? 0 : (rank.category == 1 ? rec.last_battle_cnt_1 : rec.last_battle_cnt_2);
 			if (rank == null || deck == null || user.FindCard(deck.user_card_id_1) == null || left <= 0)
 			{

@@ -14,12 +14,12 @@ namespace GameServerStandIn
 
 	public partial class UserState
 	{
-		/// <summary>The user's cards (T_UserCardRecord's fields).</summary>
-		public List<UserCard> cards = new List<UserCard>();
-		/// <summary>The user's decks (T_UserDeckRecord's fields), made on first use, data.deck_num of them.</summary>
-		public List<UserDeck> decks = new List<UserDeck>();
+		/// <summary>The user's cards.</summary>
+		public List<T_UserCardRecord> cards = new List<T_UserCardRecord>();
+		/// <summary>The user's decks, made on first use, data.deck_num of them.</summary>
+		public List<T_UserDeckRecord> decks = new List<T_UserDeckRecord>();
 
-		public UserCard FindCard(int id)
+		public T_UserCardRecord FindCard(int id)
 		{
 			return id == 0 ? null : cards.Find(c => c.id == id);
 		}
@@ -31,90 +31,26 @@ namespace GameServerStandIn
 		}
 	}
 
-	/// <summary>The fields of the game's T_UserCardRecord, under the names the game reads.</summary>
-	public class UserCard
-	{
-		public int id;
-		public int user_data_id;
-		public int card_id;
-		public int level;
-		public int levelcap_step;
-		public int exp;
-		public int prm_hp;
-		public int prm_atk;
-		public int prm_mp;
-		public int prm_int;
-		public int ability_id_1;
-		public int ability_id_2;
-		public int ability_id_3;
-		public int ability_id_4;
-		public int ability_id_5;
-		public int skill_id_1;
-		public int skill_id_2;
-		public int skill_id_3;
-		public int ability_exp_1;
-		public int ability_exp_2;
-		public int ability_exp_3;
-		public int ability_exp_4;
-		public int ability_exp_5;
-		public int skill_exp_1;
-		public int skill_exp_2;
-		public int skill_exp_3;
-		public int leader_skill_id;
-		public int is_lock;
-		public int image_number;
-		public int is_delete;
-		public int insert_date;
-		public int update_date;
-	}
-
-	/// <summary>The fields of the game's T_UserDeckRecord, under the names the game reads.</summary>
-	public class UserDeck
+	/// <summary>The slots user_card_id_1 to _20 of the game's T_UserDeckRecord, by index.</summary>
+	public static class DeckSlots
 	{
 		public const int SLOTS = 20;
 
-		public int id;
-		public int user_data_id;
-		public int deck_id;
-		public string deck_name;
-		public int user_card_id_1;
-		public int user_card_id_2;
-		public int user_card_id_3;
-		public int user_card_id_4;
-		public int user_card_id_5;
-		public int user_card_id_6;
-		public int user_card_id_7;
-		public int user_card_id_8;
-		public int user_card_id_9;
-		public int user_card_id_10;
-		public int user_card_id_11;
-		public int user_card_id_12;
-		public int user_card_id_13;
-		public int user_card_id_14;
-		public int user_card_id_15;
-		public int user_card_id_16;
-		public int user_card_id_17;
-		public int user_card_id_18;
-		public int user_card_id_19;
-		public int user_card_id_20;
-		public int insert_date;
-		public int update_date;
-
 		/// <summary>The user card ids of slots 1 to 20 (0: empty).</summary>
-		public int[] Slots()
+		public static int[] Slots(this T_UserDeckRecord deck)
 		{
 			int[] slots = new int[SLOTS];
 			for (int i = 0; i < SLOTS; i++)
 			{
-				slots[i] = (int)typeof(UserDeck).GetField("user_card_id_" + (i + 1)).GetValue(this);
+				slots[i] = (int)typeof(T_UserDeckRecord).GetField("user_card_id_" + (i + 1)).GetValue(deck);
 			}
 			return slots;
 		}
 
 		/// <summary>Sets slot index (0 to 19).</summary>
-		public void SetSlot(int index, int userCardId)
+		public static void SetSlot(this T_UserDeckRecord deck, int index, int userCardId)
 		{
-			typeof(UserDeck).GetField("user_card_id_" + (index + 1)).SetValue(this, userCardId);
+			typeof(T_UserDeckRecord).GetField("user_card_id_" + (index + 1)).SetValue(deck, userCardId);
 		}
 	}
 
@@ -147,10 +83,10 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Gives a user a new card of the master data at a level (its parameters grow with it), counted in card_num.</summary>
-		public UserCard AddCard(UserState user, int cardId, int level = 1)
+		public T_UserCardRecord AddCard(UserState user, int cardId, int level = 1)
 		{
 			M_CardRecord master = MasterCard(cardId);
-			UserCard card = new UserCard();
+			T_UserCardRecord card = new T_UserCardRecord();
 			card.id = State.next_user_card_id++;
 			card.user_data_id = user.data.id;
 			card.card_id = cardId;
@@ -165,11 +101,11 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The user's decks, made as the user's deck_num asks the first time.</summary>
-		public List<UserDeck> Decks(UserState user)
+		public List<T_UserDeckRecord> Decks(UserState user)
 		{
 			while (user.decks.Count < user.data.deck_num)
 			{
-				UserDeck deck = new UserDeck();
+				T_UserDeckRecord deck = new T_UserDeckRecord();
 				deck.id = State.next_user_deck_id++;
 				deck.user_data_id = user.data.id;
 				deck.deck_id = user.decks.Count + 1;
@@ -190,12 +126,12 @@ namespace GameServerStandIn
 				return SessionError();
 			}
 			List<object> decks = new List<object>();
-			foreach (UserDeck deck in Decks(req.User))
+			foreach (T_UserDeckRecord deck in Decks(req.User))
 			{
 				decks.Add(ToMap(deck));
 			}
 			List<object> cards = new List<object>();
-			foreach (UserCard card in req.User.cards)
+			foreach (T_UserCardRecord card in req.User.cards)
 			{
 				cards.Add(ToMap(card));
 			}
@@ -213,21 +149,19 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			string[] args = req.Path.Split('/');
-			int deckId, index, userCardId;
-			int.TryParse(args[3], out deckId);
-			int.TryParse(args[4], out index);
-			int.TryParse(args[5], out userCardId);
-			UserDeck deck = Decks(req.User).Find(d => d.deck_id == deckId);
-			UserCard card = req.User.FindCard(userCardId);
-			if (deck == null || index < 0 || index >= UserDeck.SLOTS || (userCardId != 0 && card == null) || (userCardId == 0 && index == 0))
+			int deckId = IntArg(req, 3);
+			int index = IntArg(req, 4);
+			int userCardId = IntArg(req, 5);
+			T_UserDeckRecord deck = Decks(req.User).Find(d => d.deck_id == deckId);
+			T_UserCardRecord card = req.User.FindCard(userCardId);
+			if (deck == null || index < 0 || index >= DeckSlots.SLOTS || (userCardId != 0 && card == null) || (userCardId == 0 && index == 0))
 			{
 				return Answer(Map("status", "NG"));
 			}
 			int[] slots = deck.Slots();
 			for (int i = 0; i < slots.Length; i++)
 			{
-				UserCard other = req.User.FindCard(slots[i]);
+				T_UserCardRecord other = req.User.FindCard(slots[i]);
 				if (i == index || other == null || card == null)
 				{
 					continue;

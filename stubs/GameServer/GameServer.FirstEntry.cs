@@ -52,7 +52,7 @@ namespace GameServerStandIn
 			string name = (req.Field("name") ?? string.Empty).Trim();
 			if (name.Length == 0)
 			{
-				return Answer(Map("status", "NG", "res", 20002));
+				return Answer(Map("status", "NG", "res", EMPTY_TEXT_ERROR));
 			}
 			if (name.Length > NAME_LENGTH_MAX)
 			{

@@ -89,7 +89,7 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			FriendRequestState request = RequestTo(req.User, LastInt(req));
+			FriendRequestState request = RequestTo(req.User, IntArg(req, 3));
 			UserState from = request == null ? null : State.FindUser(request.from_user_id);
 			if (from == null || IsFriendFull(req.User) || IsFriendFull(from))
 			{
@@ -111,7 +111,7 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			FriendRequestState request = RequestTo(req.User, LastInt(req));
+			FriendRequestState request = RequestTo(req.User, IntArg(req, 3));
 			if (request == null)
 			{
 				return FriendNg(FRIEND_ERROR);
@@ -141,7 +141,7 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			UserState friend = State.FindUser(LastInt(req));
+			UserState friend = State.FindUser(IntArg(req, 3));
 			if (friend == null || !req.User.friend_ids.Contains(friend.data.id))
 			{
 				return FriendNg(FRIEND_ERROR);
@@ -161,7 +161,7 @@ namespace GameServerStandIn
 				return SessionError();
 			}
 			int me = req.User.data.id;
-			UserState to = State.FindUser(LastInt(req));
+			UserState to = State.FindUser(IntArg(req, 3));
 			if (to == null || to == req.User || req.User.friend_ids.Contains(to.data.id)
 				|| State.friend_requests.Exists(r => (r.from_user_id == me && r.to_user_id == to.data.id) || (r.from_user_id == to.data.id && r.to_user_id == me))
 				|| IsFriendFull(req.User) || IsFriendFull(to))
@@ -244,13 +244,6 @@ namespace GameServerStandIn
 			return Answer(Map("status", "NG", "res", code));
 		}
 
-		private static int LastInt(Request req)
-		{
-			string[] segments = req.Path.Split('/');
-			int value;
-			return int.TryParse(segments[segments.Length - 1], out value) ? value : 0;
-		}
-
 		private Dictionary<string, object> FriendEntry(UserState user, FriendRequestState request)
 		{
 			Dictionary<string, object> entry = Map("user_data", ToMap(user.data), "leader_card", LeaderCard(user));
@@ -295,7 +288,7 @@ namespace GameServerStandIn
 		/// the first deck; null when the user has none.</summary>
 		private Dictionary<string, object> LeaderCard(UserState user)
 		{
-			UserCard card = user.FindCard(user.data.leader_card_id) ?? LeaderOf(user);
+			T_UserCardRecord card = user.FindCard(user.data.leader_card_id) ?? LeaderOf(user);
 			return card == null ? null : ToMap(card);
 		}
 	}

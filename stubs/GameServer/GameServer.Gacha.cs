@@ -143,7 +143,7 @@ namespace GameServerStandIn
 			}
 			int type;
 			GachaDef def = int.TryParse(req.Path.Substring(req.Path.LastIndexOf('/') + 1), out type) ? FindGacha(type, user) : null;
-			UserRecord data = user.data;
+			T_UserDataRecord data = user.data;
 			if (def == null)
 			{
 				return GachaRefusal(Gachas.Exists(g => g.Type == type) ? GACHA_ERR_PERIOD : GACHA_ERR_NONE);

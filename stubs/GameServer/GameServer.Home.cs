@@ -79,9 +79,8 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int id;
-			int.TryParse(req.Path.Substring(req.Path.LastIndexOf('/') + 1), out id);
-			PresentRecord present = user.presents.Find(p => p.id == id);
+			int id = IntArg(req, 3);
+			T_UserPresentRecord present = user.presents.Find(p => p.id == id);
 			if (present == null || !Receive(user, present))
 			{
 				return Answer(Map("status", "NG"));
@@ -104,7 +103,7 @@ namespace GameServerStandIn
 			}
 			List<string> ids = new List<string>();
 			Dictionary<int, int> sums = new Dictionary<int, int>();
-			foreach (PresentRecord present in user.presents.ToArray())
+			foreach (T_UserPresentRecord present in user.presents.ToArray())
 			{
 				if (!Receive(user, present))
 				{
@@ -159,9 +158,9 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Puts a present into the user's box.</summary>
-		public PresentRecord AddPresent(UserState user, int itemType, int itemValue, string comment)
+		public T_UserPresentRecord AddPresent(UserState user, int itemType, int itemValue, string comment)
 		{
-			PresentRecord present = new PresentRecord();
+			T_UserPresentRecord present = new T_UserPresentRecord();
 			present.id = State.next_present_id++;
 			present.user_data_id = user.data.id;
 			present.item_type = itemType;
@@ -176,7 +175,7 @@ namespace GameServerStandIn
 		private static List<object> PresentList(UserState user)
 		{
 			List<object> list = new List<object>();
-			foreach (PresentRecord present in user.presents)
+			foreach (T_UserPresentRecord present in user.presents)
 			{
 				list.Add(ToMap(present));
 			}
@@ -184,9 +183,9 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Gives the present to the user and takes it out of the box; false when a card would pass card_num_max.</summary>
-		private static bool Receive(UserState user, PresentRecord present)
+		private static bool Receive(UserState user, T_UserPresentRecord present)
 		{
-			UserRecord data = user.data;
+			T_UserDataRecord data = user.data;
 			switch (present.item_type)
 			{
 			case PRESENT_CARD:
@@ -211,7 +210,7 @@ namespace GameServerStandIn
 			return true;
 		}
 
-		private static string ItemName(PresentRecord present)
+		private static string ItemName(T_UserPresentRecord present)
 		{
 			switch (present.item_type)
 			{
@@ -255,22 +254,8 @@ namespace GameServerStandIn
 	public partial class UserState
 	{
 		/// <summary>The presents not received yet.</summary>
-		public List<PresentRecord> presents = new List<PresentRecord>();
+		public List<T_UserPresentRecord> presents = new List<T_UserPresentRecord>();
 		public bool tuto_reward_given;
-	}
-
-	/// <summary>A present, under the names of T_UserPresentRecord.</summary>
-	public class PresentRecord
-	{
-		public int id;
-		public int user_data_id;
-		public int item_type;
-		public int item_value;
-		public string comment;
-		public int receive_date;
-		public int delete_flag;
-		public int insert_date;
-		public int update_date;
 	}
 
 	/// <summary>A home banner as HomeBannerNode reads it (link_type 1: scene name, 2: web page).</summary>

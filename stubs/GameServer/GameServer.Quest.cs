@@ -22,7 +22,7 @@ namespace GameServerStandIn
 		public const int OTHER_POINT = 5;
 
 		/// <summary>The user's AP now, with what came back since last_vital_update (as T_UserDataRecord.GetVital).</summary>
-		public static int CurrentVital(UserRecord data)
+		public static int CurrentVital(T_UserDataRecord data)
 		{
 			if (data.vital >= data.vital_max)
 			{
@@ -32,7 +32,7 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Sets the AP, keeping the time already run towards the next point while it stays below the max.</summary>
-		private static void SetVital(UserRecord data, int vital)
+		private static void SetVital(T_UserDataRecord data, int vital)
 		{
 			int now = Now();
 			if (data.vital < data.vital_max && CurrentVital(data) < data.vital_max)
@@ -105,12 +105,12 @@ namespace GameServerStandIn
 			}
 
 			List<object> decks = new List<object>();
-			foreach (UserDeck deck in Decks(user))
+			foreach (T_UserDeckRecord deck in Decks(user))
 			{
 				decks.Add(ToMap(deck));
 			}
 			List<object> cards = new List<object>();
-			foreach (UserCard card in user.cards)
+			foreach (T_UserCardRecord card in user.cards)
 			{
 				cards.Add(ToMap(card));
 			}
@@ -151,7 +151,7 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>Slot 1 of the user's first deck, or null.</summary>
-		private static UserCard LeaderOf(UserState user)
+		private static T_UserCardRecord LeaderOf(UserState user)
 		{
 			return user.decks.Count == 0 ? null : user.FindCard(user.decks[0].user_card_id_1);
 		}
@@ -198,12 +198,11 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int stageId, deckId, friendId;
-			int.TryParse(Arg(req, 3), out stageId);
-			int.TryParse(Arg(req, 4), out deckId);
-			int.TryParse(Arg(req, 5), out friendId);
+			int stageId = IntArg(req, 3);
+			int deckId = IntArg(req, 4);
+			int friendId = IntArg(req, 5);
 			M_QuestStageRecord stage = OpenStages(user).Find(s => s.id == stageId);
-			UserDeck deck = Decks(user).Find(d => d.deck_id == deckId);
+			T_UserDeckRecord deck = Decks(user).Find(d => d.deck_id == deckId);
 			bool helperOk = friendId == 0 || QuestHelpers(user).Exists(h => h.data.id == friendId);
 			if (stage == null || deck == null || user.FindCard(deck.user_card_id_1) == null || !helperOk || CurrentVital(user.data) < stage.need_cost)
 			{

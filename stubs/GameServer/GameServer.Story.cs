@@ -22,8 +22,8 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			int advId;
-			if (!int.TryParse(req.Path.Split('/')[3], out advId) || ReadMaster<M_QuestAdvRecord>("m_quest_adv").Find(a => a.id == advId) == null)
+			int advId = IntArg(req, 3);
+			if (ReadMaster<M_QuestAdvRecord>("m_quest_adv").Find(a => a.id == advId) == null)
 			{
 				// No such story: nothing is kept, and the answer holds no record.
 				return Answer(new List<object>());

@@ -53,7 +53,7 @@ namespace GameServerStandIn
 			UserState user = new UserState();
 			int id = State.next_user_id++;
 			user.social_id = NewToken(24);
-			UserRecord data = user.data;
+			T_UserDataRecord data = user.data;
 			data.id = id;
 			data.user_id = id;
 			data.user_code = (100000000 + id).ToString();

@@ -30,11 +30,6 @@ public abstract class AbstractTweenProperty
 	{
 		return new Vector3(Lerp(from.x, to.x, t), Lerp(from.y, to.y, t), Lerp(from.z, to.z, t));
 	}
-
-	internal static Vector3 Add(Vector3 a, Vector3 b)
-	{
-		return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-	}
 }
 
 // A property or field of the given type, named on the target.
@@ -107,11 +102,6 @@ public class FloatTweenProperty : AbstractTweenProperty
 	{
 		_member.Value = Lerp(_startValue, _targetValue, easedProgress);
 	}
-
-	public override string ToString()
-	{
-		return "FloatTweenProperty(" + _propertyName + ")";
-	}
 }
 
 public class ColorTweenProperty : AbstractTweenProperty
@@ -137,9 +127,7 @@ public class ColorTweenProperty : AbstractTweenProperty
 	internal override void prepareForUse(object target)
 	{
 		_startValue = (Color)_member.Value;
-		_targetValue = _isRelative
-			? new Color(_startValue.r + _endValue.r, _startValue.g + _endValue.g, _startValue.b + _endValue.b, _startValue.a + _endValue.a)
-			: _endValue;
+		_targetValue = _isRelative ? _startValue + _endValue : _endValue;
 	}
 
 	internal override void tick(float easedProgress)
@@ -150,78 +138,75 @@ public class ColorTweenProperty : AbstractTweenProperty
 			Lerp(_startValue.b, _targetValue.b, easedProgress),
 			Lerp(_startValue.a, _targetValue.a, easedProgress));
 	}
+}
 
-	public override string ToString()
+// A Vector3 of a transform, read and set by the subclass.
+public abstract class TransformVector3TweenProperty : AbstractTweenProperty
+{
+	private readonly Vector3 _endValue;
+	protected Transform _target;
+	private Vector3 _startValue;
+	private Vector3 _targetValue;
+
+	protected TransformVector3TweenProperty(Vector3 endValue, bool isRelative) : base(isRelative)
 	{
-		return "ColorTweenProperty(" + _propertyName + ")";
+		_endValue = endValue;
+	}
+
+	protected abstract Vector3 Value { get; set; }
+
+	internal override bool validateTarget(object target)
+	{
+		return target is Transform;
+	}
+
+	internal override void prepareForUse(object target)
+	{
+		_target = (Transform)target;
+		_startValue = Value;
+		_targetValue = _isRelative ? _startValue + _endValue : _endValue;
+	}
+
+	internal override void tick(float easedProgress)
+	{
+		Value = Lerp(_startValue, _targetValue, easedProgress);
 	}
 }
 
 // The transform's localScale.
-public class ScaleTweenProperty : AbstractTweenProperty
+public class ScaleTweenProperty : TransformVector3TweenProperty
 {
-	private readonly Vector3 _endValue;
-	private Transform _target;
-	private Vector3 _startValue;
-	private Vector3 _targetValue;
-
-	public ScaleTweenProperty(Vector3 endValue, bool isRelative = false) : base(isRelative)
+	public ScaleTweenProperty(Vector3 endValue, bool isRelative = false) : base(endValue, isRelative)
 	{
-		_endValue = endValue;
 	}
 
-	internal override bool validateTarget(object target)
+	protected override Vector3 Value
 	{
-		return target is Transform;
-	}
-
-	internal override void prepareForUse(object target)
-	{
-		_target = (Transform)target;
-		_startValue = _target.localScale;
-		_targetValue = _isRelative ? Add(_startValue, _endValue) : _endValue;
-	}
-
-	internal override void tick(float easedProgress)
-	{
-		_target.localScale = Lerp(_startValue, _targetValue, easedProgress);
+		get { return _target.localScale; }
+		set { _target.localScale = value; }
 	}
 }
 
 // The transform's position, or its localPosition.
-internal class PositionTweenProperty : AbstractTweenProperty
+internal class PositionTweenProperty : TransformVector3TweenProperty
 {
-	private readonly Vector3 _endValue;
 	private readonly bool _useLocalPosition;
-	private Transform _target;
-	private Vector3 _startValue;
-	private Vector3 _targetValue;
 
-	public PositionTweenProperty(Vector3 endValue, bool isRelative, bool useLocalPosition) : base(isRelative)
+	public PositionTweenProperty(Vector3 endValue, bool isRelative, bool useLocalPosition) : base(endValue, isRelative)
 	{
-		_endValue = endValue;
 		_useLocalPosition = useLocalPosition;
 	}
 
-	internal override bool validateTarget(object target)
+	protected override Vector3 Value
 	{
-		return target is Transform;
-	}
-
-	internal override void prepareForUse(object target)
-	{
-		_target = (Transform)target;
-		_startValue = _useLocalPosition ? _target.localPosition : _target.position;
-		_targetValue = _isRelative ? Add(_startValue, _endValue) : _endValue;
-	}
-
-	internal override void tick(float easedProgress)
-	{
-		Vector3 value = Lerp(_startValue, _targetValue, easedProgress);
-		if (_useLocalPosition)
-			_target.localPosition = value;
-		else
-			_target.position = value;
+		get { return _useLocalPosition ? _target.localPosition : _target.position; }
+		set
+		{
+			if (_useLocalPosition)
+				_target.localPosition = value;
+			else
+				_target.position = value;
+		}
 	}
 }
 
@@ -247,7 +232,7 @@ internal class AnchoredPositionTweenProperty : AbstractTweenProperty
 	{
 		_target = (RectTransform)target;
 		_startValue = _target.anchoredPosition;
-		_targetValue = _isRelative ? new Vector2(_startValue.x + _endValue.x, _startValue.y + _endValue.y) : _endValue;
+		_targetValue = _isRelative ? _startValue + _endValue : _endValue;
 	}
 
 	internal override void tick(float easedProgress)
@@ -257,33 +242,16 @@ internal class AnchoredPositionTweenProperty : AbstractTweenProperty
 }
 
 // The transform's localEulerAngles, angle by angle.
-internal class EulerAnglesTweenProperty : AbstractTweenProperty
+internal class EulerAnglesTweenProperty : TransformVector3TweenProperty
 {
-	private readonly Vector3 _endValue;
-	private Transform _target;
-	private Vector3 _startValue;
-	private Vector3 _targetValue;
-
-	public EulerAnglesTweenProperty(Vector3 endValue, bool isRelative) : base(isRelative)
+	public EulerAnglesTweenProperty(Vector3 endValue, bool isRelative) : base(endValue, isRelative)
 	{
-		_endValue = endValue;
 	}
 
-	internal override bool validateTarget(object target)
+	protected override Vector3 Value
 	{
-		return target is Transform;
-	}
-
-	internal override void prepareForUse(object target)
-	{
-		_target = (Transform)target;
-		_startValue = _target.localEulerAngles;
-		_targetValue = _isRelative ? Add(_startValue, _endValue) : _endValue;
-	}
-
-	internal override void tick(float easedProgress)
-	{
-		_target.localEulerAngles = Lerp(_startValue, _targetValue, easedProgress);
+		get { return _target.localEulerAngles; }
+		set { _target.localEulerAngles = value; }
 	}
 }
 

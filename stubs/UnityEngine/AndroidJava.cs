@@ -8,11 +8,8 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		readonly string m_className;
-
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			m_className = className;
 		}
 
 		static T Empty<T>(string name)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types (Texture, Texture2D, Sprite, Material, Shader, Mesh, AudioClip, Font, TextAsset,
+// Stand-in for Unity's asset types (Texture, Texture2D, Sprite, Material, Shader, Mesh, AudioClip, TextAsset,
 // ScriptableObject, RuntimeAnimatorController): plain state, no pixels.
 using System;
 using System.Collections.Generic;
@@ -31,12 +31,6 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
 	}
 
 	public sealed class Texture2D : Texture
@@ -221,10 +215,6 @@ namespace UnityEngine
 			get { return 44100; }
 		}
 
-	}
-
-	public class Font : Object
-	{
 	}
 
 	public class RuntimeAnimatorController : Object

@@ -30,11 +30,6 @@ namespace UnityEngine
 			set { m_gameObject.tag = value; }
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
@@ -53,16 +48,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return m_gameObject.GetComponentInParent<T>();
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			return m_gameObject.GetComponentInParent(type);
 		}
 
 	}

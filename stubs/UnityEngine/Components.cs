@@ -8,12 +8,7 @@ namespace UnityEngine
 {
 	public enum PrimitiveType
 	{
-		Sphere,
-		Capsule,
-		Cylinder,
-		Cube,
-		Plane,
-		Quad,
+		Plane = 4,
 	}
 
 	public class Renderer : Component
@@ -229,27 +224,27 @@ namespace UnityEngine
 			}
 		}
 
-		public float pixelWidth
+		float PixelWidth
 		{
 			get { return rect.width * Screen.width; }
 		}
 
-		public float pixelHeight
+		float PixelHeight
 		{
 			get { return rect.height * Screen.height; }
 		}
 
 		float UnitsPerPixel
 		{
-			get { return pixelHeight == 0f ? 0f : orthographicSize * 2f / pixelHeight; }
+			get { return PixelHeight == 0f ? 0f : orthographicSize * 2f / PixelHeight; }
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			float u = UnitsPerPixel;
 			Vector3 p = transform.position;
-			float sx = position.x - rect.x * Screen.width - pixelWidth / 2f;
-			float sy = position.y - rect.y * Screen.height - pixelHeight / 2f;
+			float sx = position.x - rect.x * Screen.width - PixelWidth / 2f;
+			float sy = position.y - rect.y * Screen.height - PixelHeight / 2f;
 			return new Vector3(p.x + sx * u, p.y + sy * u, p.z + position.z);
 		}
 
@@ -259,7 +254,7 @@ namespace UnityEngine
 			Vector3 p = transform.position;
 			float sx = u == 0f ? 0f : (position.x - p.x) / u;
 			float sy = u == 0f ? 0f : (position.y - p.y) / u;
-			return new Vector3(sx + rect.x * Screen.width + pixelWidth / 2f, sy + rect.y * Screen.height + pixelHeight / 2f, position.z - p.z);
+			return new Vector3(sx + rect.x * Screen.width + PixelWidth / 2f, sy + rect.y * Screen.height + PixelHeight / 2f, position.z - p.z);
 		}
 	}
 
@@ -332,22 +327,15 @@ namespace UnityEngine
 
 	public enum TextAnchor
 	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight,
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleCenter = 4,
 	}
 
 	public struct TextGenerationSettings
 	{
-		public Font font;
 		public int fontSize;
-		public Vector2 generationExtents;
 	}
 
 	// Rough sizes: one fontSize per character, as the UI Text stand-in measures.
@@ -366,10 +354,6 @@ namespace UnityEngine
 		int m_Left;
 		[SerializeField]
 		int m_Right;
-		[SerializeField]
-		int m_Top;
-		[SerializeField]
-		int m_Bottom;
 
 		public RectOffset()
 		{
@@ -379,13 +363,9 @@ namespace UnityEngine
 		{
 			m_Left = left;
 			m_Right = right;
-			m_Top = top;
-			m_Bottom = bottom;
 		}
 
 		public int left { get { return m_Left; } set { m_Left = value; } }
 		public int right { get { return m_Right; } set { m_Right = value; } }
-		public int top { get { return m_Top; } set { m_Top = value; } }
-		public int bottom { get { return m_Bottom; } set { m_Bottom = value; } }
 	}
 }

@@ -56,7 +56,6 @@ namespace UnityEngine
 		static readonly List<DestroyEntry> s_destroys = new List<DestroyEntry>();
 		static readonly Dictionary<Type, Callbacks> s_callbacks = new Dictionary<Type, Callbacks>();
 		static string s_pendingScene;
-		static int s_pendingSceneIndex;
 		static bool s_inFrame;
 		static double s_lastFrameStart = -1;
 		static float s_fixedTime;
@@ -128,7 +127,7 @@ namespace UnityEngine
 			OpenedURLs.Clear();
 			Input.Touches.Clear();
 			Resources.Prefabs.Clear();
-			SceneManager.SetActiveScene("", -1);
+			SceneManager.SetActiveScene("");
 			Time.timeScale = 1f;
 		}
 
@@ -246,9 +245,8 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null)
-						AddComponent(go, req);
+				if (go.GetComponent(rc.m_Type0) == null)
+					AddComponent(go, rc.m_Type0);
 			Component c;
 			try
 			{
@@ -483,10 +481,9 @@ namespace UnityEngine
 
 		// Scenes ------------------------------------------------------------------
 
-		internal static void QueueSceneLoad(string name, int index)
+		internal static void QueueSceneLoad(string name)
 		{
 			s_pendingScene = name;
-			s_pendingSceneIndex = index;
 		}
 
 		static void RunSceneLoad()
@@ -494,7 +491,6 @@ namespace UnityEngine
 			if (s_pendingScene == null)
 				return;
 			string name = s_pendingScene;
-			int index = s_pendingSceneIndex;
 			s_pendingScene = null;
 			foreach (GameObject go in s_gameObjects.ToArray())
 				if (!go.m_destroyed && go.m_transform != null && go.m_transform.m_parent == null && !go.m_dontDestroyOnLoad
@@ -503,7 +499,7 @@ namespace UnityEngine
 			foreach (DestroyEntry e in s_destroys.ToArray())
 				if (Object.IsNull(e.Target))
 					s_destroys.Remove(e);
-			SceneManager.SetActiveScene(name, index);
+			SceneManager.SetActiveScene(name);
 			SceneManager.RaiseSceneLoaded();
 		}
 

@@ -164,32 +164,6 @@ namespace UnityEngine
 			return ret.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				if (!t.m_gameObject.activeInHierarchy)
-					continue;
-				T c = t.m_gameObject.GetComponent<T>();
-				if (c != null)
-					return c;
-			}
-			return default(T);
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				if (!t.m_gameObject.activeInHierarchy)
-					continue;
-				Component c = t.m_gameObject.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
-
 		static void Collect<T>(GameObject go, List<T> into)
 		{
 			foreach (Component c in go.m_components)

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
@@ -37,11 +36,6 @@ namespace UnityEngine
 		public static float Clamp01(float value)
 		{
 			return value < 0f ? 0f : value > 1f ? 1f : value;
-		}
-
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp01(t);
 		}
 
 		public static float Repeat(float t, float length)
@@ -118,16 +112,6 @@ namespace UnityEngine
 			m_extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_center; } set { m_center = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 min { get { return m_center - m_extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_center + m_extents; } set { SetMinMax(min, value); } }
-
-		public void SetMinMax(Vector3 min, Vector3 max)
-		{
-			m_extents = (max - min) * 0.5f;
-			m_center = min + m_extents;
-		}
+		public Vector3 max { get { return m_center + m_extents; } }
 	}
 }

@@ -52,12 +52,6 @@ namespace UnityEngine
 		{
 			EngineLoop.StopCoroutines(this, c => c.m_methodName == methodName);
 		}
-
-		public void StopAllCoroutines()
-		{
-			EngineLoop.StopCoroutines(this, c => true);
-		}
-
 	}
 
 	public class YieldInstruction

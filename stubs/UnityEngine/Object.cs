@@ -90,13 +90,6 @@ namespace UnityEngine
 			EngineLoop.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
-		{
-			if (IsNull(obj))
-				return;
-			EngineLoop.DestroyNow(obj);
-		}
-
 		[Obsolete("use Object.Destroy instead.")]
 		public static void DestroyObject(Object obj, float t = 0f)
 		{

@@ -78,8 +78,6 @@ namespace UnityEngine
 				o = new Texture2D(1, 1);
 			else if (type == typeof(AudioClip))
 				o = new AudioClip();
-			else if (type == typeof(Font))
-				o = new Font();
 			else if (type == typeof(Material))
 				o = new Material(Shader.Find("Sprites/Default"));
 			else if (type == typeof(RuntimeAnimatorController))

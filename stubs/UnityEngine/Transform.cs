@@ -67,12 +67,6 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
@@ -218,11 +212,6 @@ namespace UnityEngine
 			return Find(n);
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_parent == null)
@@ -321,24 +310,6 @@ namespace UnityEngine
 		{
 			get { return m_sizeDelta; }
 			set { m_sizeDelta = value; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return m_pivot; }
-			set { m_pivot = value; }
-		}
-
-		public Vector2 anchorMin
-		{
-			get { return m_anchorMin; }
-			set { m_anchorMin = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_anchorMax; }
-			set { m_anchorMax = value; }
 		}
 
 		public Rect rect

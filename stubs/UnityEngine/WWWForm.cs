@@ -42,18 +42,6 @@ namespace UnityEngine
 			m_types.Add(mimeType ?? "application/octet-stream");
 		}
 
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> result = new Dictionary<string, string>();
-				result["Content-Type"] = m_containsFiles
-					? "multipart/form-data; boundary=\"" + m_boundary + "\""
-					: "application/x-www-form-urlencoded";
-				return result;
-			}
-		}
-
 		public byte[] data
 		{
 			get

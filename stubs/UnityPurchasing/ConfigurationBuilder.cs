@@ -60,14 +60,11 @@ namespace UnityEngine.Purchasing
 
 	public class ConfigurationBuilder
 	{
-		// The one store configuration: it keeps the public key it is given.
+		// The one store configuration: no receipt is checked, so the public key is not kept.
 		private class GooglePlayConfiguration : IGooglePlayConfiguration
 		{
-			public string publicKey;
-
 			public void SetPublicKey(string key)
 			{
-				publicKey = key;
 			}
 		}
 

@@ -26,12 +26,6 @@ namespace UnityEngine.Events
 		{
 			m_calls.Add(call);
 		}
-
-		internal void Remove(Delegate call)
-		{
-			m_calls.Remove(call);
-		}
-
 	}
 
 	[Serializable]
@@ -40,11 +34,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke()
@@ -61,11 +50,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke(T0 arg0)

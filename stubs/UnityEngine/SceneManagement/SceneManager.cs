@@ -7,22 +7,15 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		string m_name;
-		int m_buildIndex;
 
-		internal Scene(string name, int buildIndex)
+		internal Scene(string name)
 		{
 			m_name = name;
-			m_buildIndex = buildIndex;
 		}
 
 		public string name
 		{
 			get { return m_name ?? ""; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_buildIndex; }
 		}
 	}
 
@@ -34,7 +27,7 @@ namespace UnityEngine.SceneManagement
 
 	public class SceneManager
 	{
-		static Scene s_active = new Scene("", -1);
+		static Scene s_active = new Scene("");
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -46,20 +39,19 @@ namespace UnityEngine.SceneManagement
 		// The load happens at the end of the current frame: every root not kept by DontDestroyOnLoad is destroyed.
 		public static void LoadScene(string sceneName)
 		{
-			int index = Array.IndexOf(EngineLoop.SceneNames, sceneName);
-			EngineLoop.QueueSceneLoad(sceneName, index);
+			EngineLoop.QueueSceneLoad(sceneName);
 		}
 
 		public static void LoadScene(int sceneBuildIndex)
 		{
 			string[] names = EngineLoop.SceneNames;
 			string name = sceneBuildIndex >= 0 && sceneBuildIndex < names.Length ? names[sceneBuildIndex] : "";
-			EngineLoop.QueueSceneLoad(name, sceneBuildIndex);
+			EngineLoop.QueueSceneLoad(name);
 		}
 
-		internal static void SetActiveScene(string name, int index)
+		internal static void SetActiveScene(string name)
 		{
-			s_active = new Scene(name, index);
+			s_active = new Scene(name);
 		}
 
 		internal static void RaiseSceneLoaded()

@@ -9,18 +9,11 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
 		[SerializeField]
 		protected string m_Text = string.Empty;
 
 		[SerializeField]
 		private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-
-		[SerializeField]
-		private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
 		public string text
 		{
@@ -38,12 +31,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_OnValueChanged; }
 			set { m_OnValueChanged = value; }
-		}
-
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
 		}
 	}
 }

@@ -48,7 +48,6 @@ namespace UnityEngine.UI
 		{
 			TextGenerationSettings settings = new TextGenerationSettings();
 			settings.fontSize = m_FontSize;
-			settings.generationExtents = extents;
 			return settings;
 		}
 
