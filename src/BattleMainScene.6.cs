@@ -1117,7 +1117,7 @@ public partial class BattleMainScene : MainSceneBase
 	{
 		int n;
 
-		// Card stat leader skills are not applied before the tutorial reaches CreateDeck_2.
+		// Card stat leader skills are not applied before the tutorial reaches DECK_02.
 		if (SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().tuto_state < (int)TUTO_STATE.DECK_02)
 		{
 			return;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-
 public partial class BattleMainScene : MainSceneBase
 {
     // プレイヤーのターン状態

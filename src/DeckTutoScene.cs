@@ -186,7 +186,7 @@ public class DeckTutoScene : MainSceneBase
 		}
 
 		// Leave for the quest screen only when the tutorial is idle and the state has reached
-		// DECK_04.
+		// QUEST_01.
 		if (!m_tutorial.IsUpdate())
 		{
 			T_UserDataRecord ud = DB_T_UserData.Instance.GetMine();

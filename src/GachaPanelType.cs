@@ -1,7 +1,7 @@
 /// <summary>
 /// The panel of a draw (GachaPanelData.panelType): 1 point, 2 coin, 3 event. GachaScene sets it from
-/// an int, and GachaNode and GachaSelector build sprite names from it with {0:D2}, so it converts to
-/// and from int and formats as its number.
+/// an int, and GachaNode and GachaSelector build sprite names from it with {0:D2}, so it converts from int and formats
+/// as its number.
 /// </summary>
 public struct GachaPanelType : System.IFormattable
 {
@@ -14,18 +14,8 @@ public struct GachaPanelType : System.IFormattable
 		return type;
 	}
 
-	public static implicit operator int(GachaPanelType type)
-	{
-		return type.m_value;
-	}
-
 	public string ToString(string format, System.IFormatProvider formatProvider)
 	{
 		return m_value.ToString(format, formatProvider);
-	}
-
-	public override string ToString()
-	{
-		return m_value.ToString();
 	}
 }

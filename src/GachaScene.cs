@@ -479,7 +479,6 @@ public class GachaScene : MainSceneBase
 			// No tutorial check here, unlike the scene start.
 			bool isPointFree = (gachaData[1].needCount == 0);
 			yield return StartCoroutine(selector.SetData(panelData, onGachaButton, isPointFree, onInfoButton));
-			selector.UpdateFriendPt(DB_T_UserData.Instance.GetMine().point);
 		}
 
 		CloseUI (false, true, true,true);

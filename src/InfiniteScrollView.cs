@@ -40,14 +40,22 @@ public class InfiniteScrollView<T> : MonoBehaviour where T : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Replaces the nodes with nodeNum new copies of nodePrefab, one node width apart, centred
-	/// on nodeRoot. Node i starts on entry (i - selectIndex) wrapped into 0..dataNum-1; filling
-	/// them is the caller's.
+	/// Lays out nodeNum copies of nodePrefab (the nodes it has when their number is already nodeNum,
+	/// else new ones), one node width apart, centred on nodeRoot. Node i starts on entry
+	/// (i - selectIndex) wrapped into 0..dataNum-1; filling them is the caller's.
 	/// </summary>
 	protected void InitLoop(int nodeNum, int dataNum, GameObject nodePrefab, ScrollState state)
 	{
-		for( int i = 0; i < nodeList.Length; i++ ){
-			Destroy( nodeList[i].gameObject );
+		if( nodeList.Length != nodeNum ){
+			for( int i = 0; i < nodeList.Length; i++ ){
+				Destroy( nodeList[i].gameObject );
+			}
+			nodeList = new T[nodeNum];
+			for( int i = 0; i < nodeNum; i++ ){
+				GameObject obj = Instantiate( nodePrefab );
+				obj.transform.SetParent( nodeRoot, false );
+				nodeList[i] = obj.GetComponent<T>();
+			}
 		}
 
 		m_scrollState = state;
@@ -57,13 +65,6 @@ public class InfiniteScrollView<T> : MonoBehaviour where T : MonoBehaviour
 		isPlayTween = false;
 		m_posRoot = nodeRoot.localPosition;
 		m_nodeSpan = nodePrefab.GetComponent<RectTransform>().sizeDelta.x;
-
-		nodeList = new T[nodeNum];
-		for( int i = 0; i < nodeNum; i++ ){
-			GameObject obj = Instantiate( nodePrefab );
-			obj.transform.SetParent( nodeRoot, false );
-			nodeList[i] = obj.GetComponent<T>();
-		}
 		SetNodePosition();
 	}
 

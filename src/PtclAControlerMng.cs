@@ -60,7 +60,7 @@ public class PtclAControlerMng : ResourcesMng<PtclAControlerMng,GameObject>
         return null;
 	}
 
-	public PtclAControler Play(int index , Transform parent , Vector3 pos,float delay = 0.0f)
+	public PtclAControler Play(int index , Transform parent , Vector3 pos,float delay)
 	{
 		PtclAControler cont = Instantiate(index,parent,pos);
 		if(cont != null){

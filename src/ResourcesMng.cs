@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using Ionic.Zip;
 
 //------------------------------------
 //リソース管理の基底
@@ -26,7 +25,7 @@ public class ResourcesMng<T, TRes> : SingletonMonoBehaviour<T> where T : MonoBeh
 		public TRes		m_data;
 		public string	m_name;
 		/// <summary>
-		/// Pack (sprite sheet or zip) the data came from; empty for a single resource.
+		/// Pack (sprite sheet) the data came from; empty for a single resource.
 		/// </summary>
 		public string	m_packName;
 		public int		m_level;
@@ -230,9 +229,8 @@ public class ResourcesMng<T, TRes> : SingletonMonoBehaviour<T> where T : MonoBeh
 	}
 
 	/// <summary>
-	/// One resource of a pack. A pack downloaded under persistentDataPath (a zip at the same
-	/// path as under Resources) is read first; otherwise the pack is the sprite sheet under
-	/// Resources whose sub-assets are named e.g. "battle2_13".
+	/// One resource of a pack: the sprite sheet under Resources whose sub-assets are named
+	/// e.g. "battle2_13".
 	/// </summary>
 	public int LoadPack(string fileName, string name, int level = -1)
 	{
@@ -245,34 +243,12 @@ public class ResourcesMng<T, TRes> : SingletonMonoBehaviour<T> where T : MonoBeh
 
 		string path = GetResourcePath(fileName);
 		TRes data = null;
-		string zipPath = GameDefine.STRAGE_ROOT_ASSETS + path + ".zip";
-		if (File.Exists(zipPath))
+		foreach (TRes res in Resources.LoadAll<TRes>(path))
 		{
-			using (ZipFile zip = ZipFile.Read(zipPath))
+			if (res.name == name)
 			{
-				foreach (ZipEntry entry in zip)
-				{
-					if (!entry.IsDirectory && Path.GetFileNameWithoutExtension(entry.FileName) == name)
-					{
-						using (MemoryStream stream = new MemoryStream())
-						{
-							entry.Extract(stream);
-							data = CreateData(stream.ToArray(), name);
-						}
-						break;
-					}
-				}
-			}
-		}
-		else
-		{
-			foreach (TRes res in Resources.LoadAll<TRes>(path))
-			{
-				if (res.name == name)
-				{
-					data = res;
-					break;
-				}
+				data = res;
+				break;
 			}
 		}
 

@@ -21,7 +21,6 @@ public class TextMarquee : MonoBehaviour
 	/// Setting the text puts it back at its start.
 	/// </summary>
 	public string text {
-		get { Init(); return m_text.text; }
 		set { SetText( value ); }
 	}
 

@@ -20,7 +20,7 @@ public class BattleResultTests : Play
 	[Fact]
 	public void AWonQuestShowsItsRewardsLevelUpAndHelperThenSendsOneFriendRequestAndPlaysTheStory()
 	{
-		UserState user = ReturningUser("resultplayer", 255);
+		UserState user = ReturningUser("resultplayer");
 		UserState helper = Helper();
 		// Stage 1 (cost 3) gives 30 exp and 150 money; 80 of the 100 exp of level 1 are there already.
 		user.data.exp = 80;
@@ -46,6 +46,9 @@ public class BattleResultTests : Play
 		LoadScene("BattleResultScene", BuildResultScene);
 		Until(() => Text("Exp/TextAddPoint") == "+30");
 		Assert.Equal("Meadow Road", Text("DungeonName/Text"));
+		// The win opens stage 2, whose dungeon and area are open already: nothing new to tell.
+		Assert.Equal(string.Empty, GameWork.TempWork.m_NewAreaMess);
+		Assert.Equal(string.Empty, GameWork.TempWork.m_NewDungeonMess);
 
 		// Left alone, the gauge fills twice (the level up), the drops pop in and the money counts them.
 		Image touch = GameObject.Find("TouchIcon").GetComponent<Image>();
@@ -87,12 +90,24 @@ public class BattleResultTests : Play
 		Assert.Contains(user.cards, c => c.card_id == 2);
 		Assert.Equal(3, Assert.Single(user.levelcap_items).item_id);
 		Assert.Equal(2, Assert.Single(user.reward_items).item_id);
+
+		// With stage 2 won too, a win on stage 3 opens stage 4, in a new dungeon of a new area: the result names both.
+		user.cleared_stages.Add(2);
+		battle = Server.StartBattle(user, 3, 1, 0, "normal");
+		GameWork.BattleWork.m_isEnable = true;
+		GameWork.BattleWork.m_win = 1;
+		GameWork.BattleWork.m_battleID = (uint)battle.battle_id;
+		GameWork.BattleWork.m_questStageID = 3;
+		LoadScene("BattleResultScene", BuildResultScene);
+		Until(() => Text("Exp/TextAddPoint") == "+80");
+		Assert.Equal("新しいエリアが開放されました\n\n【Ash Mountains】", GameWork.TempWork.m_NewAreaMess);
+		Assert.Equal("新しいダンジョンが開放されました\n\n【Burning Pass】", GameWork.TempWork.m_NewDungeonMess);
 	}
 
 	[Fact]
 	public void TheEndOfABattleThatIsNotRunningIsRefusedAndLeadsBackToTheQuests()
 	{
-		UserState user = ReturningUser("resultplayer", 255);
+		UserState user = ReturningUser("resultplayer");
 		BattleState battle = Server.StartBattle(user, 1, 1, 0, "normal");
 		int moneyBefore = user.data.money;
 		RegisterResultPrefabs();
@@ -252,23 +267,6 @@ public class BattleResultTests : Play
 	}
 
 	// ---------------------------------------------------------------- users
-
-	/// <summary>A user known to the server and saved on this device at a tutorial state, with the master data.</summary>
-	UserState ReturningUser(string socialId, int tutoState)
-	{
-		UserState user = ServerUser(socialId, "Player", tutoState);
-		T_UserDataRecord data = user.data;
-		data.vital = data.vital_max = 20;
-		data.base_hp = 100;
-		data.money = 1000;
-		data.card_num_max = 100;
-		data.deck_num = 3;
-		data.friend_num_max = 20;
-		data.last_vital_update = GameServer.Now();
-		SaveOnDevice(user, tutoState);
-		WriteMasters();
-		return user;
-	}
 
 	/// <summary>Another user, not a friend, whose first deck is led by a Stone Guard.</summary>
 	UserState Helper()

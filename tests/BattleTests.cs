@@ -16,7 +16,9 @@ public class BattleTests : Play
 	[Fact]
 	public void AnAutoBattleLeftMidwayResumesFromItsLogAndGoesOnToAWinThatSendsTheQuestEnd()
 	{
-		UserState user = ReturningUser();
+		// The player has chosen 60 frames a second.
+		UserState user = ReturningUser("battleplayer", 255, save => save.m_QualityWork.fpsType = true);
+		user.data.coin = 3;
 		T_UserCardRecord drake;
 		BattleState battle = OpenBattle(user, out drake);
 		int moneyBefore = user.data.money;
@@ -215,6 +217,21 @@ public class BattleTests : Play
 		Assert.True(scene.ExecSkill(0, 1));
 		Assert.Equal(60, red.GetAtk(archer));
 		Assert.Equal(25, blue.GetAtk(archer));
+	}
+
+	[Fact]
+	public void TheSampleMastersPowerUpAbilityAndFlameBreathRaiseTheAtk()
+	{
+		BattleMainScene scene = Board();
+		// Power Up (ability 1, atk +10) is worked out as the user's cards are loaded.
+		T_UserCardRecord card = new T_UserCardRecord { id = 1, user_data_id = 1, card_id = 1, prm_hp = 120, prm_atk = 40, ability_id_1 = 1 };
+		SingletonMonoBehaviour<DB_T_UserCard>.Instance.Add(card);
+		Assert.Equal("120 50", card.GetHp() + " " + card.GetAtk());
+
+		// Flame Breath (skill 1, atk +2%) on a unit: 40 * 1.02 = 40.8, rounded up.
+		GameUnitObject drake = Unit(scene, 0, 2, 0, 1);		// atk 40, int 20
+		Assert.True(drake.GetGrantEffect().AddSkill(1));
+		Assert.Equal("41 20", drake.GetAtk() + " " + drake.GetInt());
 	}
 
 	[Fact]
@@ -554,23 +571,6 @@ public class BattleTests : Play
 	}
 
 	// ---------------------------------------------------------------- user, scenes and prefabs
-
-	/// <summary>A user who has cleared the tutorial, known to the server and saved on this device, with the master data.</summary>
-	UserState ReturningUser()
-	{
-		UserState user = ServerUser("battleplayer");
-		T_UserDataRecord data = user.data;
-		data.vital = data.vital_max = 20;
-		data.base_hp = 100;
-		data.money = 1000;
-		data.coin = 3;
-		data.card_num_max = 100;
-		data.deck_num = 3;
-		// The player has chosen 60 frames a second.
-		SaveOnDevice(user, 255, true, save => { save.m_PlayerData.m_tutoFlgHome = true; save.m_QualityWork.fpsType = true; });
-		WriteMasters();
-		return user;
-	}
 
 	/// <summary>Loads BattleMain and waits until its SceaneStart has built the board; touch: the object that asks for the touch ending the battle.</summary>
 	static BattleMainScene StartBattleScene(out GameObject touch)

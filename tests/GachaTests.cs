@@ -17,7 +17,6 @@ public class GachaTests : Play
 		{ "Text", new[] { typeof(Text) } },
 		{ "Image", new[] { typeof(Image) } },
 		{ "Button", new[] { typeof(Image), typeof(Button) } },
-		{ "Number", new[] { typeof(ImageNumber) } },
 	};
 
 	GachaScene m_scene;
@@ -32,26 +31,13 @@ public class GachaTests : Play
 		foreach (string part in parts)
 		{
 			string[] pair = part.Split(':');
-			Transform t = root.transform;
-			foreach (string step in pair[0].Split('/'))
-			{
-				Transform found = t.Find(step);
-				if (found == null)
-				{
-					found = new GameObject(step).transform;
-					found.SetParent(t, false);
-				}
-				t = found;
-			}
-			foreach (Type type in s_kinds[pair[1]])
-			{
-				t.gameObject.AddComponent(type);
-			}
 			if (pair[1] == "Number")
 			{
-				GameObject digit = new GameObject("Digit");
-				digit.transform.SetParent(t, false);
-				digit.AddComponent<Image>();
+				Number(root, pair[0]);
+			}
+			else
+			{
+				Child(root, pair[0], s_kinds[pair[1]]);
 			}
 		}
 		return root;
@@ -235,7 +221,8 @@ public class GachaTests : Play
 		// The event and coin panels loop on three nodes, the middle one on the first (event) panel.
 		Assert.Equal(3, GameObject.Find("GachaScroll/Content").transform.childCount);
 		GachaPanelData shown = Node(1).GetComponent<GachaNode>().gachaData;
-		Assert.Equal(new[] { 3, 7, 8, 1, 2 }, new[] { (int)shown.panelType, shown.coinOnceID, shown.coinMultiGachaID, shown.pointOnceID, shown.pointMultiID });
+		Assert.Equal("03", string.Format("{0:D2}", shown.panelType));
+		Assert.Equal(new[] { 7, 8, 1, 2 }, new[] { shown.coinOnceID, shown.coinMultiGachaID, shown.pointOnceID, shown.pointMultiID });
 		Assert.Equal(5, Node(0).GetComponent<GachaNode>().gachaData.coinOnceID);
 		Assert.True(GameObject.Find("GachaScroll/Right").activeSelf);
 		Assert.True(Node(1).Find("PointGachaPanel/Once").gameObject.activeSelf);

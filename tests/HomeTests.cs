@@ -18,7 +18,7 @@ public class HomeTests : Play, IDisposable
 	[Fact]
 	public void HomeFillsHeaderAndBannersThenShowsTheNoticesInOrderAndTheCharacter()
 	{
-		UserState user = ReturningUser();
+		UserState user = ReturningUser("returningplayer01");
 		user.data.level = 7;
 		user.data.exp = 630;
 		user.data.coin = 12;
@@ -60,21 +60,24 @@ public class HomeTests : Play, IDisposable
 	[Fact]
 	public void APresentIsReceivedOnceAndASecondReceiveIsRefused()
 	{
-		UserState user = ReturningUser();
+		UserState user = ReturningUser("returningplayer01");
 		user.tuto_reward_given = true;
 		user.data.coin = 5;
 		T_UserPresentRecord coin = Server.AddPresent(user, 4, 10, "Campaign");
 		Server.AddPresent(user, 2, 500, "Gold");
+		T_UserPresentRecord card = Server.AddPresent(user, 1, 2, "Card");
+		T_UserPresentRecord seal = Server.AddPresent(user, 6, 3, "Seal");
+		CardPrefabs();
 		HomeScene home = EnterHome();
-		Assert.Equal("2", PresentBadge());
+		Assert.Equal("4", PresentBadge());
 
 		home.callOpenPresentDialog();
 		PresentNode node = PresentNodes(home.presentDlg).Find(n => n.presentID == coin.id);
 		node.receiveButton.OnPointerClick(new PointerEventData(EventSystem.current));
-		Until(() => PresentNodes(home.presentDlg).Count == 1);
+		Until(() => PresentNodes(home.presentDlg).Count == 3);
 
 		Assert.Equal("霊石10個を受け取りました", DialogText(Object.FindObjectOfType<NormalDialog>()));
-		Assert.Equal("1", PresentBadge());
+		Assert.Equal("3", PresentBadge());
 		Assert.Equal(15, user.data.coin);
 		Until(() => GameObject.Find("OverUI/Header/Coin/Text").GetComponent<Text>().text == "15");
 
@@ -84,18 +87,31 @@ public class HomeTests : Play, IDisposable
 		Until(() => Object.FindObjectOfType<NormalDialog>() != null);
 		Assert.StartsWith("所持数限界に達しているため", DialogText(Object.FindObjectOfType<NormalDialog>()));
 		Assert.Equal(15, user.data.coin);
+		Assert.Equal("3", PresentBadge());
+
+		// A card present puts a card of its master card into the box; a level-cap item present gives one such item.
+		Close(Object.FindObjectOfType<NormalDialog>());
+		home.presentDlg.onReceiveButton(card.id);
+		Until(() => PresentNodes(home.presentDlg).Count == 2);
+		Assert.Equal(new[] { 2 }, user.cards.ConvertAll(c => c.card_id).ToArray());
+		Assert.Equal(1, user.data.card_num);
+		Close(Object.FindObjectOfType<NormalDialog>());
+		home.presentDlg.onReceiveButton(seal.id);
+		Until(() => PresentNodes(home.presentDlg).Count == 1);
+		Assert.Equal(1, user.ItemNum(3));
 		Assert.Equal("1", PresentBadge());
 	}
 
 	[Fact]
 	public void ReceiveAllEmptiesTheBoxAndTheDialogListsTheSumsByKind()
 	{
-		UserState user = ReturningUser();
+		UserState user = ReturningUser("returningplayer01");
 		user.tuto_reward_given = true;
 		user.data.money = 100;
 		Server.AddPresent(user, 4, 10, "Coin");
 		Server.AddPresent(user, 2, 500, "Gold");
 		Server.AddPresent(user, 2, 300, "Gold");
+		Server.AddPresent(user, 6, 3, "Seal");
 		HomeScene home = EnterHome();
 
 		home.callOpenPresentDialog();
@@ -111,18 +127,19 @@ public class HomeTests : Play, IDisposable
 				rows.Add(row.Find("Name").GetComponent<Text>().text + " " + row.Find("Value").GetComponent<Text>().text);
 			}
 		}
-		Assert.Equal(new[] { "霊石 10個", "ゴールド 800G" }, rows.ToArray());
+		Assert.Equal(new[] { "霊石 10個", "ゴールド 800G", "限凸素材 1個" }, rows.ToArray());
 		Assert.Equal(string.Empty, dialog.transform.Find("Window/Caution").GetComponent<Text>().text);
 		Until(() => PresentNodes(home.presentDlg).Count == 0);
 		Assert.Null(PresentBadge());
 		Assert.Equal(900, user.data.money);
+		Assert.Equal(1, user.ItemNum(3));
 		Assert.Empty(user.presents);
 	}
 
 	[Fact]
 	public void APreregistrationCodeFromTheLaunchUrlPutsItsRewardInTheBoxOnce()
 	{
-		UserState user = ReturningUser();
+		UserState user = ReturningUser("returningplayer01");
 		user.tuto_reward_given = true;
 		Server.State.preregist_codes.Add(new PreregistCode { code = "ABC123", item_type = 4, item_value = 50 });
 		HomeScene home = EnterHome();
@@ -147,22 +164,6 @@ public class HomeTests : Play, IDisposable
 	}
 
 	// ---------------------------------------------------------------- the player and the scene
-
-	/// <summary>
-	/// A user the server knows, with the tutorial cleared, whose saves are on this device (as after the first
-	/// entry: user id, versions, the home tutorial seen, the master data of the home character).
-	/// </summary>
-	UserState ReturningUser()
-	{
-		UserState user = ServerUser("returningplayer01");
-		T_UserDataRecord data = user.data;
-		data.vital = data.vital_max = 20;
-		data.card_num_max = 100;
-		data.last_vital_update = GameServer.Now();
-		SaveOnDevice(user, 255, true, save => save.m_PlayerData.m_tutoFlgHome = true);
-		WriteMasters("m_home_character");
-		return user;
-	}
 
 	/// <summary>Starts the title and waits until HomeScene has loaded its data.</summary>
 	HomeScene EnterHome()

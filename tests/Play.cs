@@ -126,6 +126,31 @@ public abstract partial class Play : IDisposable
 		new SaveDataCtroler<SaveData>("GameData").Save(save);
 	}
 
+	/// <summary>A user known to the server at tutoState, with room for cards and decks, saved on this device (the home
+	/// tutorial seen once the tutorial is cleared, then changed by more) with all the master data.</summary>
+	protected GameServerStandIn.UserState ReturningUser(string socialId, int tutoState = 255, Action<SaveData> more = null)
+	{
+		GameServerStandIn.UserState user = ServerUser(socialId, "Player", tutoState);
+		T_UserDataRecord data = user.data;
+		data.vital = data.vital_max = 20;
+		data.base_hp = 100;
+		data.money = 1000;
+		data.card_num_max = 100;
+		data.deck_num = 3;
+		data.friend_num_max = 20;
+		data.last_vital_update = GameServerStandIn.GameServer.Now();
+		SaveOnDevice(user, tutoState, true, save =>
+		{
+			save.m_PlayerData.m_tutoFlgHome = tutoState == 255;
+			if (more != null)
+			{
+				more(save);
+			}
+		});
+		WriteMasters();
+		return user;
+	}
+
 	/// <summary>The server's master data as the master update leaves it on this device: the tables named, or all.</summary>
 	protected void WriteMasters(params string[] tables)
 	{

@@ -24,11 +24,7 @@ public class PurchaseTests : Play, IDisposable
 		root.AddComponent<RectTransform>();
 		for (int i = 0; i < parts.Length; i += 2)
 		{
-			GameObject part = Make(root, (string)parts[i], (Type[])parts[i + 1]);
-			if (part.GetComponent<RectTransform>() == null)
-			{
-				part.AddComponent<RectTransform>();
-			}
+			Child(Child(root, (string)parts[i], (Type[])parts[i + 1]), "", RECT);
 		}
 		return root;
 	}
@@ -156,6 +152,40 @@ public class PurchaseTests : Play, IDisposable
 		Assert.Equal("これ以上コインを購入出来ません。", Message());
 		Assert.Equal(PURCHASING_STATUS.INIT_SUCCESS, PurchasingWork.AppPurchasing.GetStatus());
 		Assert.False(m_dialog.transform.Find("Filter").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AReceiptThatNoStoreSignedIsRefused()
+	{
+		OpenShop(50);
+		// A made-up Google Play receipt for a pack on sale: a finished purchase with a new order id and a
+		// signature of the right shape that no store made.
+		Product product = PurchasingWork.AppPurchasing.GetItemData(2);
+		LitJson.JsonData purchase = new LitJson.JsonData();
+		purchase["orderId"] = "GPA.1234-5678-9012-34567";
+		purchase["productId"] = product.definition.storeSpecificId;
+		purchase["purchaseTime"] = 1500000000000L;
+		purchase["purchaseState"] = 0;
+		purchase["purchaseToken"] = "made-up";
+		LitJson.JsonData payload = new LitJson.JsonData();
+		payload["json"] = purchase.ToJson();
+		payload["signature"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("made up, thirty-two bytes long!!"));
+		LitJson.JsonData receipt = new LitJson.JsonData();
+		receipt["Store"] = StandInBilling.StoreName;
+		receipt["TransactionID"] = "GPA.1234-5678-9012-34567";
+		receipt["Payload"] = payload.ToJson();
+		// The billing stand-in lets no one set a receipt: it is given as a store would hand it over.
+		typeof(Product).GetProperty("receipt").SetValue(product, receipt.ToJson());
+		PurchaseEventArgs handed = (PurchaseEventArgs)Activator.CreateInstance(typeof(PurchaseEventArgs),
+			System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { product }, null);
+		PurchasingWork.AppPurchasing.ProcessPurchase(handed);
+
+		m_dialog.StartCoroutine(m_dialog.AddPayCoin(50));
+		Assert.Equal("購入に失敗しました。", Message());
+		Assert.Equal("ERR_INJUSTICE_RECEIPT", m_dialog.GetComponent<WWW_Array>().m_Dict["state"]);
+		Assert.Equal(0, m_user.data.pay_coin);
+		Assert.Equal(50, m_user.data.coin);
+		Assert.Empty(Server.State.used_order_ids);
 	}
 
 	void IDisposable.Dispose()

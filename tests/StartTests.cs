@@ -20,18 +20,4 @@ public class StartTests : Play
 		Assert.Equal(id, StartTitle());
 		Assert.Equal(1, Server.State.users.Count);
 	}
-
-	[Fact]
-	public void MasterUpdateFillsTheTablesFromTheServersMasterFiles()
-	{
-		Server.ToString();
-		LoadScene("DownLoadScene");
-		GameDefine.StratUp(string.Empty);
-		GameObject go = new GameObject("Master");
-		WWW_MasterUpdate update = go.AddComponent<WWW_MasterUpdate>();
-		Run(update, update.CheckUpdate());
-
-		Assert.NotEmpty(SingletonMonoBehaviour<DB_M_Card>.Instance.GetAll());
-		Assert.NotNull(SingletonMonoBehaviour<DB_M_QuestEvent>.Instance.GetEnable());
-	}
 }

@@ -90,6 +90,16 @@ public class StoryTests : Play
 		Assert.Equal(new[] { 1 }, user.played_stories.ToArray());
 		Assert.Equal((int)TUTO_STATE.PROLOG_ADV_2, user.data.tuto_state);
 		Assert.True(GameWork.PlayerData.IsTutoExec(TUTO_STATE.PROLOG_ADV_2));
+
+		// FirstEntryScene routes on to the prologue's part 2 (adv_0002), which shows its own first line.
+		Until(() => Application.loadedLevelName == "QuestAdvScene");
+		Object.FindObjectOfType<QuestAdvScene>().advMain = m_adv;
+		Assert.Equal(2, GameWork.TempWork.m_questAdvID);
+		TextMesh text = m_adv.textMess.GetComponent<TextMesh>();
+		Until(() => m_adv.textMess.IsEnable() && text.text.Length >= 5);
+		m_next.onClick.Invoke();
+		Until(() => !m_adv.textMess.IsEnable());
+		Assert.Equal("This is the first forest. Stay on the path.", text.text);
 	}
 
 	[Fact]

@@ -174,7 +174,8 @@ namespace GameServerStandIn
 		/// <summary>
 		/// The end of the running battle, sent encrypted in "data" (win 1: won, 2: lost; turn, battle_id, stage_id,
 		/// use_coin, quest_type). ret 0 when it is not the running battle; a win gives the exp, money and drops and
-		/// records the stage; the coins of continues are spent either way.
+		/// records the stage, answering the areas and dungeons that this opens (OpenDungeonsAndAreas before and after);
+		/// the coins of continues are spent either way.
 		/// </summary>
 		[Route("api/quest/qeust_end")]
 		private Reply QuestEnd(Request req)
@@ -191,7 +192,7 @@ namespace GameServerStandIn
 				return Answer(Map("battle_result", Map("ret", 0), "stage_clear", null, "user_data", ToMap(user.data)));
 			}
 			user.battle = null;
-			UseCoin(user.data, Convert.ToInt32(sent["use_coin"]));
+			user.data.UseCoin(Convert.ToInt32(sent["use_coin"]));
 			if (Convert.ToInt32(sent["win"]) != 1)
 			{
 				return Answer(Map("battle_result", Map("ret", 2), "stage_clear", null, "user_data", ToMap(user.data)));
@@ -226,10 +227,13 @@ namespace GameServerStandIn
 				GiveReward(user, drop);
 				drops.Add(ToMap(drop));
 			}
+			List<int> dungeonsBefore, areasBefore, dungeonsAfter, areasAfter;
+			OpenDungeonsAndAreas(user, out dungeonsBefore, out areasBefore);
 			if (!user.cleared_stages.Contains(battle.quest_stage_id))
 			{
 				user.cleared_stages.Add(battle.quest_stage_id);
 			}
+			OpenDungeonsAndAreas(user, out dungeonsAfter, out areasAfter);
 
 			Dictionary<string, object> result = Map("ret", 1, "exp", battle.exp, "point", battle.point, "name", DungeonName(battle.quest_stage_id), "drop", drops);
 			UserState friend = State.FindUser(battle.friend_user_id);
@@ -245,22 +249,14 @@ namespace GameServerStandIn
 					"is_level_up", user.data.level > oldLevel ? 1 : 0,
 					"new_user_data", ToMap(user.data),
 					"adv", StoriesOpenedBy(user, battle.quest_stage_id),
-					"new_area", new List<object>(),
-					"new_dungeon", new List<object>(),
+					"new_area", areasAfter.FindAll(id => !areasBefore.Contains(id)).ConvertAll(id => (object)id),
+					"new_dungeon", dungeonsAfter.FindAll(id => !dungeonsBefore.Contains(id)).ConvertAll(id => (object)id),
 					"get_reward", new List<object>(),
 					"base_hp_up_mess", user.data.level > oldLevel ? "拠点耐久力が" + (10 * (user.data.level - oldLevel)) + "上がりました" : string.Empty,
 					"next_exp", needNow - intoNow,
 					"gauge_param", gauge,
 					"start_rate", startRate),
 				"next_exp", Map("now_exp", intoNow, "needExp", needNow)));
-		}
-
-		/// <summary>Free coins first, then paid ones (as T_UserDataRecord.UseCoin).</summary>
-		private static void UseCoin(T_UserDataRecord data, int value)
-		{
-			int free = Math.Min(data.coin, value);
-			data.coin -= free;
-			data.pay_coin = Math.Max(0, data.pay_coin - (value - free));
 		}
 
 		private void GiveReward(UserState user, BattleReward drop)

@@ -161,11 +161,8 @@ namespace GameServerStandIn
 				return GachaRefusal(GACHA_ERR_CARD_FULL);
 			}
 
-			// Free coins go first, then paid ones (T_UserDataRecord.UseCoin).
 			data.point -= def.NeedPoint;
-			int fromFree = Math.Min(data.coin, def.NeedCoin);
-			data.coin -= fromFree;
-			data.pay_coin -= def.NeedCoin - fromFree;
+			data.UseCoin(def.NeedCoin);
 
 			List<object> ids = new List<object>();
 			user.gacha_last_ids.Clear();

@@ -12,6 +12,7 @@ namespace GameServerStandIn
 		private const int PRESENT_COIN = 4;
 		private const int PRESENT_FRIEND_PT = 5;
 		private const int PRESENT_LEVELCAP_ITEM = 6;
+		private const int PRESENT_COLOSSEUM_PT = 7;
 		private const int PRESENT_ITEM = 9;
 
 		// The tutorial's clear reward that HomeScene's notice announces (4 free coins).
@@ -92,7 +93,10 @@ namespace GameServerStandIn
 				"new_user_data", ToMap(user.data)));
 		}
 
-		/// <summary>Receives every present it can; present_id lists them joined by "_", with the sums by kind.</summary>
+		/// <summary>
+		/// Receives every present it can; present_id lists them joined by "_", with the sums by kind (a card, a level-cap
+		/// item or an item counts one per present, the other kinds their item_value).
+		/// </summary>
 		[Route("api/present/all_receive")]
 		private Reply PresentAllReceive(Request req)
 		{
@@ -112,7 +116,8 @@ namespace GameServerStandIn
 				ids.Add(present.id.ToString());
 				int sum;
 				sums.TryGetValue(present.item_type, out sum);
-				sums[present.item_type] = sum + (present.item_type == PRESENT_CARD ? 1 : present.item_value);
+				bool counted = present.item_type == PRESENT_CARD || present.item_type == PRESENT_LEVELCAP_ITEM || present.item_type == PRESENT_ITEM;
+				sums[present.item_type] = sum + (counted ? 1 : present.item_value);
 			}
 			return Answer(Map(
 				"status", "OK",
@@ -182,8 +187,11 @@ namespace GameServerStandIn
 			return list;
 		}
 
-		/// <summary>Gives the present to the user and takes it out of the box; false when a card would pass card_num_max.</summary>
-		private static bool Receive(UserState user, T_UserPresentRecord present)
+		/// <summary>
+		/// Gives the present to the user and takes it out of the box; false when a card would pass card_num_max.
+		/// Event points (kind 8) have no store here: such a present only leaves the box.
+		/// </summary>
+		private bool Receive(UserState user, T_UserPresentRecord present)
 		{
 			T_UserDataRecord data = user.data;
 			switch (present.item_type)
@@ -193,7 +201,7 @@ namespace GameServerStandIn
 				{
 					return false;
 				}
-				data.card_num++;
+				AddCard(user, present.item_value);
 				break;
 			case PRESENT_MONEY:
 				data.money += present.item_value;
@@ -203,6 +211,16 @@ namespace GameServerStandIn
 				break;
 			case PRESENT_FRIEND_PT:
 				data.point += present.item_value;
+				break;
+			case PRESENT_LEVELCAP_ITEM:
+				AddItem(user.levelcap_items, present.item_value);
+				break;
+			case PRESENT_COLOSSEUM_PT:
+				Colosseum(user).point += present.item_value;
+				user.colosseum.update_date = Now();
+				break;
+			case PRESENT_ITEM:
+				AddItem(user.reward_items, present.item_value);
 				break;
 			}
 			data.update_date = Now();

@@ -1,10 +1,13 @@
 // Stand-in for the game's server: the coin shop (PurchaseDialog: purchase/get_store_item/and lists the
 // products, purchase/comp_purchases_and takes a store receipt and adds its coins).
-// No store signs anything here (the billing stand-in's signature is empty), so a receipt counts as one
-// this server sold when its product is one of the store items, it is a finished purchase and its order
-// id has not been used before; a repeated order id is refused.
+// The billing stand-in signs the purchase JSON it issues (HMAC-SHA256 with a key that only the two
+// stand-ins hold), so a receipt counts as one this server sold when its signature matches, its product
+// is one of the store items, it is a finished purchase and its order id has not been used before; a
+// repeated order id is refused.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace GameServerStandIn
 {
@@ -16,6 +19,10 @@ namespace GameServerStandIn
 
 	public partial class GameServer
 	{
+		// The store's signing key: the same as ReceiptKey in stubs/UnityPurchasing/UnityPurchasing.cs,
+		// which signs the receipts (change both together).
+		private const string ReceiptKey = "StandInStore.ReceiptKey.7f3c9a1e5b2d4086";
+
 		/// <summary>One coin pack: the store's product id, its type, the paid coins, the text shown, the bonus (free) coins.</summary>
 		public sealed class StoreItem
 		{
@@ -75,9 +82,13 @@ namespace GameServerStandIn
 				return SessionError();
 			}
 			string signedData = req.Field("signed_data");
-			if (string.IsNullOrEmpty(signedData) || req.Field("signature") == null)
+			if (string.IsNullOrEmpty(signedData))
 			{
 				return Answer(Map("state", "ERR_NO_AUGUMENT"));
+			}
+			if (req.Field("signature") != ReceiptSignature(signedData))
+			{
+				return Answer(Map("state", "ERR_INJUSTICE_RECEIPT"));
 			}
 			LitJson.JsonData purchase;
 			try
@@ -110,6 +121,15 @@ namespace GameServerStandIn
 			req.User.data.coin += bought.Bonus;
 			req.User.data.update_date = Now();
 			return Answer(Map("state", "OK", "user_data", ToMap(req.User.data)));
+		}
+
+		/// <summary>The signature the billing stand-in gives a purchase's JSON: Base64 of its HMAC-SHA256 with ReceiptKey.</summary>
+		private static string ReceiptSignature(string signedData)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(ReceiptKey)))
+			{
+				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signedData)));
+			}
 		}
 	}
 }

@@ -62,6 +62,26 @@ namespace GameServerStandIn
 			return open;
 		}
 
+		/// <summary>The ids of the dungeons and of the areas open to the user (those of an open stage), in the order of the open stages.</summary>
+		private void OpenDungeonsAndAreas(UserState user, out List<int> dungeonIds, out List<int> areaIds)
+		{
+			List<M_QuestDungeonRecord> dungeons = ReadMaster<M_QuestDungeonRecord>("m_quest_dungeon");
+			dungeonIds = new List<int>();
+			areaIds = new List<int>();
+			foreach (M_QuestStageRecord stage in OpenStages(user))
+			{
+				M_QuestDungeonRecord dungeon = dungeons.Find(d => d.id == stage.dungeon_id);
+				if (dungeon != null && !dungeonIds.Contains(dungeon.id))
+				{
+					dungeonIds.Add(dungeon.id);
+					if (!areaIds.Contains(dungeon.area_id))
+					{
+						areaIds.Add(dungeon.area_id);
+					}
+				}
+			}
+		}
+
 		/// <summary>
 		/// get_opend_area / get_opend_dungeon / get_opend_stage: the user's open ones; get_quest_friend: the helpers;
 		/// get_user_deck: {deck, card}; get_story_oepn: the stories; quest_event: the event pages (none kept here).
@@ -74,25 +94,16 @@ namespace GameServerStandIn
 			{
 				return SessionError();
 			}
-			List<M_QuestDungeonRecord> dungeons = ReadMaster<M_QuestDungeonRecord>("m_quest_dungeon");
-			List<int> dungeonIds = new List<int>();
-			List<int> areaIds = new List<int>();
 			List<object> stageList = new List<object>();
 			foreach (M_QuestStageRecord stage in OpenStages(user))
 			{
 				stageList.Add(Map("id", stage.id, "user_data_id", user.data.id, "stage_id", stage.id, "is_clear", user.cleared_stages.Contains(stage.id) ? 1 : 0,
 					"reward_get_1", 0, "reward_get_2", 0, "reward_get_3", 0, "reward_get_4", 0, "reward_get_5", 0,
 					"start_date", 0, "end_date", 0, "insert_date", 0, "update_date", 0));
-				M_QuestDungeonRecord dungeon = dungeons.Find(d => d.id == stage.dungeon_id);
-				if (dungeon != null && !dungeonIds.Contains(dungeon.id))
-				{
-					dungeonIds.Add(dungeon.id);
-					if (!areaIds.Contains(dungeon.area_id))
-					{
-						areaIds.Add(dungeon.area_id);
-					}
-				}
 			}
+			List<int> dungeonIds;
+			List<int> areaIds;
+			OpenDungeonsAndAreas(user, out dungeonIds, out areaIds);
 			List<object> dungeonList = new List<object>();
 			foreach (int id in dungeonIds)
 			{
@@ -181,7 +192,7 @@ namespace GameServerStandIn
 			{
 				return Answer(Map("state", "NG"));
 			}
-			UseCoin(user.data, 1);
+			user.data.UseCoin(1);
 			SetVital(user.data, CurrentVital(user.data) + user.data.vital_max);
 			return Answer(Map("state", "OK", "user_data", ToMap(user.data)));
 		}

@@ -2,9 +2,11 @@
 // (UnityEngine.Purchasing). No store is reached: initialisation makes the builder's products
 // (plain metadata, no price) and every purchase answers unpaid (PaymentDeclined), unless a test
 // has set StandInBilling.PayNextPurchase. As with a real store, every answer comes on a later
-// frame, from a hidden object's Update.
+// frame, from a hidden object's Update. A paid purchase's receipt is signed with a key that only
+// this stand-in and the game server stand-in hold.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine.Purchasing
@@ -34,6 +36,10 @@ namespace UnityEngine.Purchasing
 	internal class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
 	{
 		private readonly IStoreListener m_listener;
+
+		// The store's signing key: the same as ReceiptKey in stubs/GameServer/GameServer.Purchase.cs,
+		// which checks the signature (change both together).
+		private const string ReceiptKey = "StandInStore.ReceiptKey.7f3c9a1e5b2d4086";
 
 		public StandInStore(IStoreListener listener, ProductCollection products)
 		{
@@ -78,7 +84,7 @@ namespace UnityEngine.Purchasing
 		}
 
 		// Unity IAP's unified receipt of the Google Play store: the Payload is itself JSON holding the
-		// purchase data ("json") and its "signature" (empty: the stand-in signs nothing).
+		// purchase data ("json") and its "signature" (Base64 of the HMAC-SHA256 of "json" with ReceiptKey).
 		private static string Receipt(Product product)
 		{
 			string json = "{\"orderId\":" + Quote(product.transactionID)
@@ -86,10 +92,18 @@ namespace UnityEngine.Purchasing
 				+ ",\"purchaseTime\":" + (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds
 				+ ",\"purchaseState\":0"
 				+ ",\"purchaseToken\":" + Quote(product.transactionID) + "}";
-			string payload = "{\"json\":" + Quote(json) + ",\"signature\":\"\"}";
+			string payload = "{\"json\":" + Quote(json) + ",\"signature\":" + Quote(Sign(json)) + "}";
 			return "{\"Store\":" + Quote(StandInBilling.StoreName)
 				+ ",\"TransactionID\":" + Quote(product.transactionID)
 				+ ",\"Payload\":" + Quote(payload) + "}";
+		}
+
+		private static string Sign(string json)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(ReceiptKey)))
+			{
+				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(json)));
+			}
 		}
 
 		private static string Quote(string s)
