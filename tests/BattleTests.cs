@@ -446,15 +446,7 @@ public class BattleTests : Play
 		/// <summary>A card (at its master's level 1 parameters) made for a player, with the leader skills run on it.</summary>
 		public string Created(int player, int cardId, int userCardId)
 		{
-			M_CardRecord m = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(cardId);
-			T_UserCardRecord card = new T_UserCardRecord();
-			card.id = userCardId;
-			card.card_id = cardId;
-			card.level = 1;
-			card.prm_hp = m.prm_hp;
-			card.prm_atk = m.prm_atk;
-			card.prm_mp = m.prm_mp;
-			card.prm_int = m.prm_int;
+			T_UserCardRecord card = LevelOne(cardId, userCardId);
 			CardIconObject icon = ((GameObject)Instantiate(Resources.Load<GameObject>(GameDefine.RESOURCE_ROOT_COM + "Sprite/Card/CardIcon"))).GetComponent<CardIconObject>();
 			icon.SetUserData(card);
 			ExecLeaderSkillCardObjCreateAll(icon, player);
@@ -505,18 +497,17 @@ public class BattleTests : Play
 		return scene;
 	}
 
+	/// <summary>A user card of a master card, at its level 1 parameters.</summary>
+	static T_UserCardRecord LevelOne(int cardId, int id)
+	{
+		M_CardRecord m = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(cardId);
+		return new T_UserCardRecord { id = id, card_id = cardId, level = 1, prm_hp = m.prm_hp, prm_atk = m.prm_atk, prm_mp = m.prm_mp, prm_int = m.prm_int };
+	}
+
 	/// <summary>A unit of a player on a square, of a master card at its level 1 parameters, with a skill and abilities.</summary>
 	static GameUnitObject Unit(BattleMainScene scene, int player, int x, int y, int cardId, int skillId = 0, int abilityId = 0)
 	{
-		M_CardRecord m = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(cardId);
-		T_UserCardRecord card = new T_UserCardRecord();
-		card.id = 100 + x * 10 + y;
-		card.card_id = cardId;
-		card.level = 1;
-		card.prm_hp = m.prm_hp;
-		card.prm_atk = m.prm_atk;
-		card.prm_mp = m.prm_mp;
-		card.prm_int = m.prm_int;
+		T_UserCardRecord card = LevelOne(cardId, 100 + x * 10 + y);
 		card.skill_id_1 = skillId;
 		card.ability_id_1 = abilityId;
 		GameObject go = new GameObject("Unit" + x + y);

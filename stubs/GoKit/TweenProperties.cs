@@ -277,17 +277,7 @@ internal class RotationQuaternionTweenProperty : AbstractTweenProperty
 	{
 		_target = (Transform)target;
 		_startValue = _target.localRotation;
-		_targetValue = _isRelative ? Multiply(_startValue, _endValue) : _endValue;
-	}
-
-	// The rotation a followed by b (Hamilton product).
-	private static Quaternion Multiply(Quaternion a, Quaternion b)
-	{
-		return new Quaternion(
-			a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-			a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-			a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-			a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		_targetValue = _isRelative ? _startValue * _endValue : _endValue;
 	}
 
 	internal override void tick(float easedProgress)

@@ -19,13 +19,11 @@ namespace UnityEngine
 		public virtual int width
 		{
 			get { return m_width; }
-			set { m_width = value; }
 		}
 
 		public virtual int height
 		{
 			get { return m_height; }
-			set { m_height = value; }
 		}
 	}
 
@@ -139,11 +137,6 @@ namespace UnityEngine
 			get { return m_rect; }
 		}
 
-		public float pixelsPerUnit
-		{
-			get { return m_pixelsPerUnit; }
-		}
-
 		public Bounds bounds
 		{
 			get
@@ -170,10 +163,6 @@ namespace UnityEngine
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		internal Material()
-		{
 		}
 
 		public Shader shader { get; set; }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Color and UnityEngine.Color32: only the members the game calls.
-using System;
 
 namespace UnityEngine
 {
@@ -28,10 +27,6 @@ namespace UnityEngine
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-		public static Color operator *(Color a, float f) { return new Color(a.r * f, a.g * f, a.b * f, a.a * f); }
-		public static Color operator /(Color a, float f) { return new Color(a.r / f, a.g / f, a.b / f, a.a / f); }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 
@@ -49,11 +44,6 @@ namespace UnityEngine
 		{
 			return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
 		}
-
-		public override string ToString()
-		{
-			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 
 	public struct Color32
@@ -69,21 +59,6 @@ namespace UnityEngine
 			this.g = g;
 			this.b = b;
 			this.a = a;
-		}
-
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		static byte ToByte(float f)
-		{
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		}
-
-		public override string ToString()
-		{
-			return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 		}
 	}
 }

@@ -27,17 +27,11 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
 		}
 
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_gameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)

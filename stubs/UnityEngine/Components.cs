@@ -97,7 +97,6 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		public string name { get; set; }
 		public float speed { get; set; } = 1f;
 	}
 
@@ -171,7 +170,6 @@ namespace UnityEngine
 		public int timeSamples
 		{
 			get { return m_clip == null ? 0 : (int)(time * m_clip.frequency); }
-			set { time = m_clip == null ? 0f : (float)value / m_clip.frequency; }
 		}
 
 		public void Play()
@@ -365,7 +363,7 @@ namespace UnityEngine
 			m_Right = right;
 		}
 
-		public int left { get { return m_Left; } set { m_Left = value; } }
-		public int right { get { return m_Right; } set { m_Right = value; } }
+		public int left { get { return m_Left; } }
+		public int right { get { return m_Right; } }
 	}
 }

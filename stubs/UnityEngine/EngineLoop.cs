@@ -164,7 +164,7 @@ namespace UnityEngine
 					continue;
 				IEnumerator routine = Call(mb, start) as IEnumerator;
 				if (routine != null)
-					StartCoroutine(mb, routine, "Start");
+					StartCoroutine(mb, routine);
 			}
 		}
 
@@ -505,7 +505,7 @@ namespace UnityEngine
 
 		// Coroutines --------------------------------------------------------------
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -519,8 +519,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine();
 			c.m_owner = owner;
-			c.m_routine = routine;
-			c.m_methodName = methodName;
 			c.m_stack.Push(routine);
 			s_coroutines.Add(c);
 			Step(c);

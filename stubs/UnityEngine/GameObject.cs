@@ -157,13 +157,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> ret = new List<T>();
-			Collect(this, ret);
-			return ret.ToArray();
-		}
-
 		static void Collect<T>(GameObject go, List<T> into)
 		{
 			foreach (Component c in go.m_components)

@@ -15,7 +15,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return EngineLoop.StartCoroutine(this, routine, null);
+			return EngineLoop.StartCoroutine(this, routine);
 		}
 
 		public Coroutine StartCoroutine(string methodName)
@@ -35,22 +35,12 @@ namespace UnityEngine
 			IEnumerator routine = m.Invoke(this, args) as IEnumerator;
 			if (routine == null)
 				return null;
-			return EngineLoop.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutines(this, c => c.m_routine == routine);
+			return EngineLoop.StartCoroutine(this, routine);
 		}
 
 		public void StopCoroutine(Coroutine routine)
 		{
 			EngineLoop.StopCoroutines(this, c => ReferenceEquals(c, routine));
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			EngineLoop.StopCoroutines(this, c => c.m_methodName == methodName);
 		}
 	}
 
@@ -61,8 +51,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_routine;
-		internal string m_methodName;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;
 		internal EngineLoop.Wait m_wait;

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 		public float spacing
 		{
 			get { return m_Spacing; }
-			set { m_Spacing = value; }
 		}
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 	}
 }

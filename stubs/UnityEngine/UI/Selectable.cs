@@ -43,7 +43,6 @@ namespace UnityEngine.UI
 		public Image image
 		{
 			get { return m_TargetGraphic as Image; }
-			set { m_TargetGraphic = value; }
 		}
 
 		// The editor gives a new Selectable the Graphic beside it as its target; there are no
