@@ -273,7 +273,6 @@ public class BattleResultTests : Play
 	{
 		UserState helper = ServerUser("helper", "Helper");
 		helper.data.level = 5;
-		helper.data.friend_num_max = 20;
 		T_UserCardRecord card = Server.AddCard(helper, 2);
 		helper.decks.Add(new T_UserDeckRecord { id = Server.State.next_user_deck_id++, user_data_id = helper.data.id, deck_id = 1, deck_name = "Deck", user_card_id_1 = card.id });
 		return helper;

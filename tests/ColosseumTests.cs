@@ -97,11 +97,7 @@ public class ColosseumTests : Play
 	ColosseumScene EnterColosseum(int point)
 	{
 		m_user = ServerUser("socialPlayer");
-		T_UserDataRecord data = m_user.data;
-		data.vital = data.vital_max = 20;
-		data.card_num_max = 100;
-		data.deck_num = 2;
-		data.last_vital_update = GameServer.Now();
+		m_user.data.deck_num = 2;
 		Server.Decks(m_user);
 		m_user.decks[0].user_card_id_1 = Server.AddCard(m_user, 1).id;
 		m_user.decks[1].user_card_id_1 = Server.AddCard(m_user, 2).id;

@@ -190,7 +190,6 @@ public class FriendTests : Play
 	UserState AddUser(string name)
 	{
 		UserState user = ServerUser(null, name, 0);
-		user.data.friend_num_max = 20;
 		user.data.insert_date = GameServer.Now() - 7200;
 		user.data.last_login_date = GameServer.Now() - 3600;
 		user.data.leader_card_id = Server.AddCard(user, 1).id;

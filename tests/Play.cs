@@ -88,19 +88,12 @@ public abstract partial class Play : IDisposable
 		Assert.True(EngineLoop.RunUntil(done, seconds), "timed out");
 	}
 
-	/// <summary>A user the server knows, at level 1 and tutoState (255: the tutorial cleared).</summary>
+	/// <summary>A user the server knows, as user/create makes one, named and at tutoState (255: the tutorial cleared).</summary>
 	protected GameServerStandIn.UserState ServerUser(string socialId, string name = "Player", int tutoState = 255)
 	{
-		GameServerStandIn.UserState user = new GameServerStandIn.UserState();
-		user.social_id = socialId;
-		T_UserDataRecord data = user.data;
-		data.id = data.user_id = Server.State.next_user_id++;
-		data.user_code = (100000000 + data.id).ToString();
-		data.name = name;
-		data.comment = string.Empty;
-		data.level = 1;
-		data.tuto_state = tutoState;
-		Server.State.users.Add(user);
+		GameServerStandIn.UserState user = Server.NewUser(socialId);
+		user.data.name = name;
+		user.data.tuto_state = tutoState;
 		return user;
 	}
 
@@ -126,19 +119,11 @@ public abstract partial class Play : IDisposable
 		new SaveDataCtroler<SaveData>("GameData").Save(save);
 	}
 
-	/// <summary>A user known to the server at tutoState, with room for cards and decks, saved on this device (the home
-	/// tutorial seen once the tutorial is cleared, then changed by more) with all the master data.</summary>
+	/// <summary>A user known to the server at tutoState, saved on this device (the home tutorial seen once the tutorial
+	/// is cleared, then changed by more) with all the master data.</summary>
 	protected GameServerStandIn.UserState ReturningUser(string socialId, int tutoState = 255, Action<SaveData> more = null)
 	{
 		GameServerStandIn.UserState user = ServerUser(socialId, "Player", tutoState);
-		T_UserDataRecord data = user.data;
-		data.vital = data.vital_max = 20;
-		data.base_hp = 100;
-		data.money = 1000;
-		data.card_num_max = 100;
-		data.deck_num = 3;
-		data.friend_num_max = 20;
-		data.last_vital_update = GameServerStandIn.GameServer.Now();
 		SaveOnDevice(user, tutoState, true, save =>
 		{
 			save.m_PlayerData.m_tutoFlgHome = tutoState == 255;

@@ -114,11 +114,7 @@ public class QuestTests : Play
 		UserState user = ServerUser("social" + name, name);
 		T_UserDataRecord data = user.data;
 		data.vital = vital;
-		data.vital_max = 20;
 		data.coin = coin;
-		data.card_num_max = 100;
-		data.deck_num = 3;
-		data.last_vital_update = GameServer.Now();
 		// The stories so far are seen.
 		user.played_stories.AddRange(Server.ReadMaster<M_QuestAdvRecord>("m_quest_adv").ConvertAll(adv => adv.id));
 		return user;

@@ -49,10 +49,22 @@ namespace GameServerStandIn
 			}
 			req.Session.Key = null;
 
+			UserState user = NewUser(NewToken(24));
+			req.Session.UserId = user.data.id;
+
+			return Answer(Map(
+				"user", Map("id", user.data.id, "social_id", user.social_id),
+				"user_data", ToMap(user.data),
+				"client_url", ClientUrl));
+		}
+
+		/// <summary>A new user of this social id, at the start of the tutorial, kept in the state.</summary>
+		public UserState NewUser(string socialId)
+		{
 			int now = Now();
 			UserState user = new UserState();
 			int id = State.next_user_id++;
-			user.social_id = NewToken(24);
+			user.social_id = socialId;
 			T_UserDataRecord data = user.data;
 			data.id = id;
 			data.user_id = id;
@@ -75,12 +87,7 @@ namespace GameServerStandIn
 			data.insert_date = now;
 			data.update_date = now;
 			State.users.Add(user);
-			req.Session.UserId = id;
-
-			return Answer(Map(
-				"user", Map("id", id, "social_id", user.social_id),
-				"user_data", ToMap(data),
-				"client_url", ClientUrl));
+			return user;
 		}
 	}
 }
