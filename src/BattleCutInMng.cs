@@ -100,7 +100,7 @@ public class BattleCutInMng : MonoBehaviour
 
         // Rows are indexed by unit count: 1 unit uses slot 1, 2 units use slots 0 and 2, and 3
         // units use slots 0, 1 and 2. Units are taken from the end of the list.
-        int[,] order = new int[,]{{1,0,0},{0,2,0},{0,1,2}};   // 3体は真ん中
+        int[,] order = new int[,]{{1,0,2},{0,2,1},{0,1,2}};   // 3体は真ん中
 
         if (max > 3)
         {
@@ -117,7 +117,7 @@ public class BattleCutInMng : MonoBehaviour
         // Only the component's enabled flag is cleared. The GameObjects stay active.
         for (; i < 3; ++i)
         {
-            m_CutIn[i].enabled = false;
+            m_CutIn[max > 0 ? order[max-1,i] : i].enabled = false;
         }
 
         if (delay > 0)
