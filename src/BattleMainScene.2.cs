@@ -28,7 +28,7 @@ public partial class BattleMainScene : MainSceneBase {
 		List<T_UserCardRecord>		listEnemyCard = null;
 
 		// When m_isEnable is false, dictGame, dictPlayerA, dictPlayerB and listEnemyCard all stay
-		// null, and the reads of dictGame further down will throw.
+		// null, and the scene changes to the error scene further down.
 		if( GameWork.BattleWork.m_isEnable ){
 
 			switch( GameWork.BattleWork.m_battleType ){
@@ -88,6 +88,11 @@ public partial class BattleMainScene : MainSceneBase {
 					Debug.Log( "Load Battle id=" + SaveBattleLog.BattleLog.m_battleID);
 				}
 			}
+		}
+
+		if( dictGame == null ){
+			ChangeScene( SCENE_INDEX.ErrorScene, true );
+			yield break;
 		}
 
 		// The stage record supplies cpu_type, map and base models, and bgm_id later on, so it must
