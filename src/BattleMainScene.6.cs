@@ -623,7 +623,7 @@ public partial class BattleMainScene : MainSceneBase
 					{
 						if (m_Square[y, x].m_unit.GetPlayer() == m_turnPlayer)
 						{
-							if (m_Square[y, x].m_unit.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.BOOSTER)
+							if (m_Square[y, x].m_unit.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.ATTACKER || m_Square[y, x].m_unit.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.SHOOTER)
 							{
 								//ブースターの後ろに出せるようなら出す
 
@@ -741,7 +741,7 @@ public partial class BattleMainScene : MainSceneBase
 			//空いている行を選ぶ
 			for (x = 0; x < 3; x++)
 			{
-				if (x != n)
+				if (x != n && 0 <= y && y < 7)
 				{
 					if (m_Square[y, x].m_unit == null && m_Square[y, x].m_collider.enabled)
 					{
