@@ -265,6 +265,7 @@ public partial class BattleMainScene : MainSceneBase
                                 //マックスじゃないと回復できないで成功
                                 if (sq.m_unit.GetMaxHp() > sq.m_unit.GetHp())
                                 {
+                                    isExec = true;
                                     if (!GameWork.BattleWork.m_isContinue)
                                     {
                                         //コンティニュー生成ではエフェクトを表示しない
@@ -302,6 +303,7 @@ public partial class BattleMainScene : MainSceneBase
                                 // are skipped and do not make the skill usable.
                                 if (sq.m_unit.m_masterData.action_type_id == 3)
                                 {
+                                    isExec = true;
                                     if (!GameWork.BattleWork.m_isContinue)
                                     {
                                         //コンティニュー生成ではエフェクトを表示しない
@@ -341,6 +343,7 @@ public partial class BattleMainScene : MainSceneBase
                                     SingletonMonoBehaviour<PtclAControlerMng>.Instance.Play(BattleDefine.PTCL_ANIME_UNIT_RECOVER,
                                                                                             sq.m_unit.transform, new Vector3(0f, CONSOLE_ANIME_TIME, 0f), BattleDefine.PTCL_ANIME_TIME_SKILL);
                                 }
+                                isExec = true;
                                 sq.m_unit.SetDelayAct((gameUnit) =>
                                 {
                                     gameUnit.GetGrantEffect().ClearBadState();
