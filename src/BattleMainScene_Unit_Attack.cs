@@ -241,7 +241,8 @@ public partial class BattleMainScene : MainSceneBase
 	protected void SetTurnCounterAttack()
 	{
 		// Counter units on both sides strike back. The scan runs over the half opposite the one
-		// used in SetTurnAttack, and facing comes from addHDir instead of m_turnDir.
+		// used in SetTurnAttack; the other player's units face addHDir and the turn player's their
+		// own way.
 		int i;
 		int h;
 		int v;
@@ -283,7 +284,7 @@ public partial class BattleMainScene : MainSceneBase
                     int atkNum = 0;
                     for( i = 0; i < aaw.data.Length; i++)
                     {
-                        h2 = h + aaw.data[i]["x"] * addHDir;
+                        h2 = h + aaw.data[i]["x"] * (m_Square[h, v].m_unit.GetPlayer() == m_turnPlayer ? -addHDir : addHDir);
                         v2 = v + aaw.data[i]["y"];
                         if (!CheckSquareArea(h2, v2))
                         {
