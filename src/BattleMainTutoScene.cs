@@ -1626,9 +1626,9 @@ public class BattleMainTutoScene : BattleMainScene
 				// 移動後を判定
 				if(m_turnCount >= 13)
 				{
-					// From half-turn 13, units jump 3 columns. The target must still be within
-					// 0..6: from column 5 with direction +1 that gives 8, which is out of range.
-					work = line + m_turnDir * 3;
+					// From half-turn 13, units jump 3 columns. The target is kept within
+					// 0..6: from column 5 with direction +1 it lands on column 6.
+					work = Mathf.Clamp(line + m_turnDir * 3, 0, 6);
 				}
 				else
 				{
