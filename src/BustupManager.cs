@@ -289,7 +289,7 @@ public class BustupManager : MonoBehaviour {
 			case 2:
 				//真ん中以外はグレー
 				for(int i=0;i<BUSTUP_MAX_NUM;i++){
-					if( bustup[i].transform.localPosition.x < posX[2] + (50) ||
+					if( bustup[i].transform.localPosition.x < posX[2] + (50) &&
 						bustup[i].transform.localPosition.x > posX[2] - (50) ){
 						isGray[i] = false;
 					}else{
@@ -300,7 +300,7 @@ public class BustupManager : MonoBehaviour {
 			case 3:
 				//右寄り以外はグレー
 				for(int i=0;i<BUSTUP_MAX_NUM;i++){
-					if( bustup[i].transform.localPosition.x > posX[2] - (50) ){
+					if( bustup[i].transform.localPosition.x > posX[3] - (50) ){
 						isGray[i] = false;
 					}else{
 						isGray[i] = true;
@@ -317,7 +317,7 @@ public class BustupManager : MonoBehaviour {
 				//左右寄りはグレー
 				for(int i=0;i<BUSTUP_MAX_NUM;i++){
 					if( bustup[i].transform.localPosition.x < posX[1] + (50) || 
-						bustup[i].transform.localPosition.x > posX[2] - (50) ){
+						bustup[i].transform.localPosition.x > posX[3] - (50) ){
 						isGray[i] = true;
 					}else{
 						isGray[i] = false;
