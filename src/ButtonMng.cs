@@ -215,7 +215,7 @@ public class ButtonMng : ResourcesMng<ButtonMng, ButtonData>
             m_pBuf[idx].m_data.SetData(GameObject.Find(name));
             // m_data is created for every slot in Awake, so in practice the slot is always
             // enabled.
-            if (m_pBuf[idx].m_data != null)
+            if ((object)m_pBuf[idx].m_data != null)
             {
                 m_pBuf[idx].m_enable = true;
             }
@@ -230,7 +230,7 @@ public class ButtonMng : ResourcesMng<ButtonMng, ButtonData>
         if (idx != -1)
         {
             m_pBuf[idx].m_data.SetData(obj);
-            if (m_pBuf[idx].m_data != null)
+            if ((object)m_pBuf[idx].m_data != null)
             {
                 m_pBuf[idx].m_enable = true;
             }
