@@ -466,8 +466,8 @@ public class CardCatScene : MainSceneBase
         }
 
         bool is_over_three_select_flg = false;
-        // Scans filled slots from the front and stops at the first empty one, so a rarity 3 or
-        // higher card placed after a gap is not checked.
+        // Scans every filled slot, skipping empty ones, so a rarity 3 or higher card placed
+        // after a gap is still checked.
         for (int i = 0; i < selectID.Length; i++)
         {
             if (selectID[i] != 0)
@@ -478,7 +478,6 @@ public class CardCatScene : MainSceneBase
                 }
                 continue;
             }
-            break;
         }
         if (is_over_three_select_flg)
         {
