@@ -118,7 +118,7 @@ public class CardCollectionScene : MainSceneBase
             selectTribe = tribe;
 
             targetCollection = GetTargetTribe(tribe);
-            List<CollectionData> get = targetCollection.GetRange(0, CardListController.CARD_NUM);
+            List<CollectionData> get = targetCollection.GetRange(0, Mathf.Min(CardListController.CARD_NUM, targetCollection.Count));
             StartCoroutine(cardListView.SetCardData(get));
         }
         else

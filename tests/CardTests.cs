@@ -331,6 +331,10 @@ public class CardTests : Play
 		Until(() => GameObject.Find("BackScreen").GetComponentInChildren<CollectionCardInfo>() != null);
 		Assert.Equal(55, m_user.data.coin);
 		Assert.Equal(55, SingletonMonoBehaviour<DB_T_UserData>.Instance.GetMine().coin);
+
+		// A tribe with fewer cards than a page fills only its first slots.
+		scene.OnTribeButton(1);
+		Until(() => !scene.cardListView.transform.GetChild(9).gameObject.activeSelf);
 	}
 
 	[Fact]
