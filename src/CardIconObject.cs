@@ -230,7 +230,10 @@ public class CardIconObject : MonoBehaviour
 				m_listBaState = m_unit.GetGrantEffect().GetBadStateList();
 					
 				// バステ
-				if( m_listBaState.Count > 0){
+				if( m_imgBadIcon == null ){
+					// BadIcon の無いアイコンでは表示しない
+				}
+				else if( m_listBaState.Count > 0){
 					// Only the first bad state in the list gets an icon. m_imgBadIcon is set only
 					// when the BadIcon child was active in Awake.
 					int badId = m_listBaState[0];
