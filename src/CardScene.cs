@@ -45,8 +45,8 @@ public class CardScene : MainSceneBase
 		// 個人アセットの破棄
 		string sceneName = m_changeScene.ToString();
 		// Level 1001 is restored to 1000 and its sprites released only when the next scene's name
-		// contains both "Card" and "Deck". Any other scene keeps them loaded.
-		if(sceneName.IndexOf("Card") != -1 && sceneName.IndexOf("Deck") != -1)
+		// contains neither "Card" nor "Deck". Card and deck scenes keep them loaded.
+		if(sceneName.IndexOf("Card") == -1 && sceneName.IndexOf("Deck") == -1)
 		{
 			//親状態に戻す
 			CardIconObject.resLevelImage = 1000;
