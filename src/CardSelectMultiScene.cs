@@ -144,15 +144,15 @@ public class CardSelectMultiScene : MainSceneBase
 		// 情報を引き継ぐ
 		for(int i = 0; i < GameWork.CardSelect.m_multiMax; i++)
 		{
-			// Carried-over IDs whose icon is missing are dropped. The slot keeps its original
-			// index, so the array may not be packed after this loop.
+			// Carried-over IDs whose icon is missing are dropped. The rest are packed at the front
+			// of the array in their original order.
 			if(GameWork.CardSelect.m_multiID[i] != 0)
 			{
 				CardIconObject	card = cardListPanel.GetCardObjByUserCardID(GameWork.CardSelect.m_multiID[i]);
 				if(card != null)
 				{
-					userCardIDs[i] = GameWork.CardSelect.m_multiID[i];
-					card.Select(i + 1);
+					userCardIDs[selectNum] = GameWork.CardSelect.m_multiID[i];
+					card.Select(selectNum + 1);
 					selectNum++;
 				}
 			}
@@ -328,7 +328,8 @@ public class CardSelectMultiScene : MainSceneBase
 		// at the front of the array.
 		for(int i = 0; i < selectNum; i++)
 		{
-			cardListPanel.GetCardObjByUserCardID(userCardIDs[i]).Select(0);
+			CardIconObject	card = cardListPanel.GetCardObjByUserCardID(userCardIDs[i]);
+			if(card != null)	{ card.Select(0); }
 			userCardIDs[i] = 0;
 		}
 		selectNum = 0;
