@@ -123,6 +123,8 @@ public class CollectionCardInfo : SwitchInfomation
 	{
 		pageNum = dataIndex;
 
+		gameObject.SetActive( true );
+
 		// Turning the window off and back on makes it run its enable handling again each time it
 		// opens.
 		window.gameObject.SetActive( false );
