@@ -84,6 +84,7 @@ public class CombineModel : MonoBehaviour {
 				i++;
 			}
 		}
+		System.Array.Resize(ref m_AtlasTexturesRes, i);
 		m_Rects = m_AtlasTexture.PackTextures(m_AtlasTexturesRes, 0, 2048);
 	}
 
@@ -342,7 +343,7 @@ public class CombineModel : MonoBehaviour {
 				}else{
 					m_UpdateCombineList[combinenum][listnum].mesh = mf.mesh;
 				}
-				m_UpdateCombineList[combinenum][listnum].transform = mf.transform.localToWorldMatrix;
+				m_UpdateCombineList[combinenum][listnum].transform = m_UpdateCombineMeshFilter[combinenum].transform.worldToLocalMatrix * mf.transform.localToWorldMatrix;
 				listnum++;
 			}
 			m_UpdateCombineMeshFilter[combinenum].mesh.CombineMeshes(m_UpdateCombineList[combinenum]);

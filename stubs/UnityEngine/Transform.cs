@@ -77,6 +77,17 @@ namespace UnityEngine
 			get { return Matrix4x4.TRS(position, rotation, lossyScale); }
 		}
 
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				Quaternion q = Quaternion.Inverse(rotation);
+				Vector3 s = lossyScale;
+				return Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Div(1f, s.x), Div(1f, s.y), Div(1f, s.z)))
+					* Matrix4x4.TRS(q * (Vector3.zero - position), q, Vector3.one);
+			}
+		}
+
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, p);
