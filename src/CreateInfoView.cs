@@ -94,8 +94,8 @@ public partial class CreateInfoView : MonoBehaviour
   }
 
   /// <summary>
-  /// Splits the message at the nearest of "&lt;img", "&lt;al=\"" and "&lt;/al&gt;"; 256 marks a tag
-  /// as absent, so tag positions must stay below 256.
+  /// Splits the message at the nearest of "&lt;img", "&lt;al=\"" and "&lt;/al&gt;"; int.MaxValue
+  /// marks a tag as absent.
   /// </summary>
   public void CreateNode(string message)
   {
@@ -110,18 +110,18 @@ public partial class CreateInfoView : MonoBehaviour
       int alignPos = rest.IndexOf("<al=\"");
       int alignEndPos = rest.IndexOf("</al>");
       if (imgPos == -1)
-        imgPos = 256;
+        imgPos = int.MaxValue;
       if (alignPos == -1)
-        alignPos = 256;
+        alignPos = int.MaxValue;
       if (alignEndPos == -1)
-        alignEndPos = 256;
+        alignEndPos = int.MaxValue;
       if (alignPos < imgPos && alignPos < alignEndPos)
       {
         this.SetInfoText(rest.Substring(0, alignPos));
-        // The first of left, center or right anywhere after the cut wins; none found means right.
-        int leftPos = rest.IndexOf("left") == -1 ? 256 : rest.IndexOf("left");
-        int centerPos = rest.IndexOf("center") == -1 ? 256 : rest.IndexOf("center");
-        int rightPos = rest.IndexOf("right") == -1 ? 256 : rest.IndexOf("right");
+        // The first of left, center or right from the align tag onward wins; none found means right.
+        int leftPos = rest.IndexOf("left", alignPos) == -1 ? int.MaxValue : rest.IndexOf("left", alignPos);
+        int centerPos = rest.IndexOf("center", alignPos) == -1 ? int.MaxValue : rest.IndexOf("center", alignPos);
+        int rightPos = rest.IndexOf("right", alignPos) == -1 ? int.MaxValue : rest.IndexOf("right", alignPos);
         if (leftPos < centerPos && leftPos < rightPos)
           this.m_alignment = TextAnchor.UpperLeft;
         else if (centerPos < leftPos && centerPos < rightPos)
@@ -142,7 +142,7 @@ public partial class CreateInfoView : MonoBehaviour
         cutPos = rest.IndexOf("</al>\n") != tagPos ? tagPos + 5 : tagPos + 6;
         rest = rest.Substring(cutPos, rest.Length - cutPos);
       }
-      else if (imgPos != 256)
+      else if (imgPos != int.MaxValue)
       {
         int paramCount = 0;
         string[] imgParams = new string[3];
