@@ -96,7 +96,7 @@ public class DB_M_AtkArea : DB_Master<DB_M_AtkArea, M_AtkAreaRecord>
     public override void Add(M_AtkAreaRecord recodeAdd)
     {
         base.Add(recodeAdd);
-        m_areaDataTable.Add(recodeAdd.id, recodeAdd.GetAreaTable());
+        m_areaDataTable[recodeAdd.id] = recodeAdd.GetAreaTable();
 
     }
 
