@@ -48,7 +48,7 @@ public class DeckSelector : MonoBehaviour
 		cardLongPressCallback = null;
 
 		// The arrows are found by name across the whole scene, and either one may be missing;
-		// DeckScroll still uses both without a null check.
+		// every use checks for null first.
 		rightArrowBtn = GameObject.Find("ArrowRight");
 		leftArrowBtn = GameObject.Find("ArrowLeft");
 
@@ -272,11 +272,11 @@ public class DeckSelector : MonoBehaviour
 		if(add==false && SelectDeckIndex > 0)
 		{	
 			SelectDeckIndex--;
-			if(SelectDeckIndex == 0)
+			if(SelectDeckIndex == 0 && leftArrowBtn != null)
 			{
 				leftArrowBtn.SetActive(false);
 			}
-			if(rightArrowBtn.activeSelf == false)
+			if(rightArrowBtn != null && rightArrowBtn.activeSelf == false)
 			{
 				rightArrowBtn.SetActive(true);
 			}
@@ -286,11 +286,11 @@ public class DeckSelector : MonoBehaviour
 		if(add==true && DeckNum-1 > SelectDeckIndex)
 		{
 			SelectDeckIndex++;
-			if(SelectDeckIndex == DeckNum-1)
+			if(SelectDeckIndex == DeckNum-1 && rightArrowBtn != null)
 			{
 				rightArrowBtn.SetActive(false);
 			}
-			if(leftArrowBtn.activeSelf == false)
+			if(leftArrowBtn != null && leftArrowBtn.activeSelf == false)
 			{
 				leftArrowBtn.SetActive(true);
 			}
