@@ -91,7 +91,13 @@ public class Encrypt
 		MemoryStream memoryStream = new MemoryStream(byte_to);
 		CryptoStream cryptoStreamDecryptor = new CryptoStream(memoryStream, Decryptor, CryptoStreamMode.Read);
 
-		cryptoStreamDecryptor.Read(decryptedData, 0, decryptedData.Length);
+		int total = 0;
+		int read;
+		while (total < decryptedData.Length && (read = cryptoStreamDecryptor.Read(decryptedData, total, decryptedData.Length - total)) > 0)
+		{
+			total += read;
+		}
+		Array.Resize(ref decryptedData, total);
 
 		return decryptedData;
 

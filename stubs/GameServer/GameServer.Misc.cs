@@ -71,12 +71,12 @@ namespace GameServerStandIn
 		private Reply UserInherit(Request req)
 		{
 			Dictionary<string, object> sent = req.EncryptedMap("data");
-			if (req.User == null || sent == null || req.Session.Key == null || Request.Plain(sent["key"].ToString()) != req.Session.Key)
+			if (req.User == null || sent == null || req.Session.Key == null || sent["key"].ToString() != req.Session.Key)
 			{
 				return SessionError();
 			}
 			req.Session.Key = null;
-			UserState target = State.FindUserByInheritCode(Request.Plain(sent["inherit_code"].ToString()));
+			UserState target = State.FindUserByInheritCode(sent["inherit_code"].ToString());
 			if (target == null || target == req.User)
 			{
 				return Answer(Map("state", "NG"));

@@ -24,11 +24,11 @@ namespace GameServerStandIn
 		private Reply UserLogin(Request req)
 		{
 			Dictionary<string, object> sent = req.EncryptedMap("data");
-			if (req.Session == null || sent == null || Request.Plain(sent["key"].ToString()) != req.Session.Key)
+			if (req.Session == null || sent == null || sent["key"].ToString() != req.Session.Key)
 			{
 				return SessionError();
 			}
-			UserState user = State.FindUserBySocialId(Request.Plain(sent["social_id"].ToString()));
+			UserState user = State.FindUserBySocialId(sent["social_id"].ToString());
 			if (user != null)
 			{
 				req.Session.UserId = user.data.id;
@@ -43,7 +43,7 @@ namespace GameServerStandIn
 		[Route("api/user/create")]
 		private Reply UserCreate(Request req)
 		{
-			if (req.Session == null || req.Session.Key == null || Request.Plain(req.Field("key")) != req.Session.Key)
+			if (req.Session == null || req.Session.Key == null || req.Field("key") != req.Session.Key)
 			{
 				return SessionError();
 			}

@@ -100,12 +100,6 @@ namespace GameServerStandIn
 			}
 			return map;
 		}
-
-		/// <summary>Text as the client holds it after Encrypt.DecryptRJ256 (padding zeros removed).</summary>
-		public static string Plain(string text)
-		{
-			return text == null ? null : text.TrimEnd('\0');
-		}
 	}
 
 	public sealed class Reply
