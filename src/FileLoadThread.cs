@@ -105,7 +105,7 @@ public class FileLoadThread : SingletonMonoBehaviour<FileLoadThread>
 					task.buf = buf;
 				}
 				catch( Exception ex ) {
-					Debug.LogError("LoadDataAsync Failed! name:" + name + ":" + ex);
+					Debug.LogError("LoadDataAsync Failed! name:" + task.filePath + ":" + ex);
 					task.state = TASK_STATE.FAILD;
 					task.buf = null;
 				}
