@@ -55,6 +55,8 @@ public class GachaDialog : DialogBase
     {
 		this.title.text = gachaTitle;
 		this.text.text = message;
+		this.gachaCallback = yesCallback;
+		this.collbackClose = noCallback + closeCallback;
 	}
 	/// <summary>
 	/// Fills in the cost and the current balance for a paid or free draw. Each call adds another
