@@ -153,11 +153,13 @@ public class GachaResultDialog : DialogBase
 		IList	list_bought = (IList)www.m_Dict["card_get"];
 		if (www.m_Dict["status"].ToString() == "OK")
 		{
-			// Indexes card_get by position in card_id, including zero entries that were left out
-			// of the request; this assumes the server returns one flag per slot.
+			// Indexes card_get by position among the nonzero entries of card_id, matching the
+			// request; zero entries get no icon.
+			var j = 0;
 			for(var i=0;i<card_id.Length;i++)
 			{
-				bool	newFlg = System.Convert.ToBoolean(list_bought[i]);
+				if(card_id[i] == 0) continue;
+				bool	newFlg = System.Convert.ToBoolean(list_bought[j++]);
 
 				GameObject node = Object.Instantiate(IconPrefab);
 				node.transform.SetParent(listRoot);
