@@ -124,6 +124,11 @@ public class GameUnitObject : MonoBehaviour
 				}			
 				return;
 			}
+			if(m_delayFunc != null) {
+				m_delayFunc(this);
+				m_delayFunc = null;
+				return;
+			}
 			if(m_flag != true) {
 				if(m_state == STATE.UNIT_ATTACK_INIT) {
 					m_state = STATE.UNIT_ATTACK_1;
