@@ -71,9 +71,9 @@ public class HelpScene : MainSceneBase
 			Dictionary<string,object> category = (Dictionary<string,object>)node ["category"];
 
 			item = Instantiate (List1Node);
-			// The name suffix is the position plus one, starting at 1. SetList2 finds the button
-			// by "List1Node_" plus the category id, so the ids must match these positions.
-			item.name = "List1Node_"+(i+1);
+			// The name suffix is the category id. SetList2 finds the button by "List1Node_" plus
+			// the category id.
+			item.name = "List1Node_"+Convert.ToInt32(category["id"]);
 			item.transform.SetParent (List1Root, false);
 			item.transform.GetChild (0).GetChild (0).GetComponent<Text> ().text = Convert.ToString (category ["name"]);
 			item.GetComponent<FuncButton> ().param  = Convert.ToInt32(category["id"]);
@@ -92,13 +92,17 @@ public class HelpScene : MainSceneBase
 
 		if (selectTopListId != -1) {
 			click = GameObject.Find ("List1").transform.FindChild ("Scrollarea").FindChild ("Content").FindChild ("List1Node_" + selectTopListId);
-			click.GetComponent<Button> ().enabled = true;
-			click.GetComponent<Button> ().image.color = new Color (1.0f,1.0f,1.0f,1.0f);
+			if (click != null) {
+				click.GetComponent<Button> ().enabled = true;
+				click.GetComponent<Button> ().image.color = new Color (1.0f,1.0f,1.0f,1.0f);
+			}
 		}
 
 		click = GameObject.Find ("List1").transform.FindChild ("Scrollarea").FindChild ("Content").FindChild ("List1Node_" + categoryID);
-		click.GetComponent<Button> ().enabled = false;
-		click.GetComponent<Button> ().image.color = new Color (0.5f,0.5f,0.5f,1.0f);
+		if (click != null) {
+			click.GetComponent<Button> ().enabled = false;
+			click.GetComponent<Button> ().image.color = new Color (0.5f,0.5f,0.5f,1.0f);
+		}
 		selectTopListId = categoryID;
 
 		GameObject item = null;
