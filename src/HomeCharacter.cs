@@ -44,8 +44,8 @@ public class HomeCharacter : MonoBehaviour {
 	}
 
 	public IEnumerator Open () {
-		// Taps are ignored while a line is being prepared. The flag is cleared only in the tween
-		// callback of a voiced line.
+		// Taps are ignored while a line is being prepared. The flag is cleared in the tween
+		// callback of a voiced line, or at once for a line without voice.
 		if(isUpdating){
 			yield break;
 		}
@@ -90,6 +90,9 @@ public class HomeCharacter : MonoBehaviour {
 		else{
 			//メッセージだけ
 			message.text = nowRecord.message;
+
+			playCount++;
+			isUpdating = false;
 		}
 
 

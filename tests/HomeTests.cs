@@ -54,6 +54,9 @@ public class HomeTests : Play, IDisposable
 
 		// Then the home character says its first line.
 		Until(() => home.homeCharacter.message.text == "Welcome back!");
+		// A tap on the bubble goes on to the next line.
+		home.homeCharacter.OnClickFukidasi();
+		Until(() => home.homeCharacter.message.text == "Shall we go on a quest?");
 		Assert.Equal("1", PresentBadge());
 	}
 
