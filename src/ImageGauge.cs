@@ -25,6 +25,8 @@ public class ImageGauge : MonoBehaviour
 	public void Init( int max, int num )
 	{
 		SetMax( max );
+		// 保存値と異なる値にしておき、SetNumで必ずゲージを反映させる
+		m_num = ~num;
 		SetNum( num, 0, true);
 	}
 
