@@ -44,7 +44,9 @@ public class Loading : SingletonMonoBehaviour<Loading>
 	{
 		m_isUpdate = true;
 
-		m_gobj		= GameObject.Find( m_name );
+		if( m_gobj == null ){
+			m_gobj		= GameObject.Find( m_name );
+		}
 		if( m_gobj == null ){
 			m_gobj						= GameObject.Instantiate(SingletonMonoBehaviour<GameObjMng>.Instance.GetLoad( "LocalTex/Load/Loading", -1 )) as GameObject;
 
