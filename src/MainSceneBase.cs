@@ -748,7 +748,7 @@ public class MainSceneBase : MonoBehaviour
     /// <summary>
     /// このシーンが表示し終わった後の初期化/表示処理
     /// </summary>
-    protected virtual IEnumerator SceaneStart() { return null; }
+    protected virtual IEnumerator SceaneStart() { yield break; }
     /// <summary>
     /// 毎フレーム呼ばれる
     /// </summary>
