@@ -24,7 +24,7 @@ public class MesSysTable : MesSysTableBase {
 	{
 		if( index == MES_SYS.ID_DUMMY )
 		{
-			if( m_mess.Length >= (int)index )
+			if( m_mess == null || m_mess.Length >= (int)index )
 				return( "dummy" );
 		}
 		// The enum value is used directly as the text index.
