@@ -28,7 +28,7 @@ public class MesSysTableBase
 		for( i=0; i<max; i++ )
 		{
 			buf_size = BitConverter.ToUInt16(_xml_asset.bytes,access_index);
-			buf = new byte[buf_size+1];
+			buf = new byte[buf_size];
 			Array.Copy(_xml_asset.bytes,data_index,buf,0,buf_size);
 			mess[i] = System.Text.Encoding.Unicode.GetString(buf);
 			data_index += buf_size + 1;
