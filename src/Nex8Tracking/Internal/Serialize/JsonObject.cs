@@ -4,7 +4,7 @@ using System.Text;
 namespace Nex8Tracking.Internal.Serialize {
 	/// <summary>
 	/// Builds a flat JSON object by hand; only int, float, double, string and IJsonSerializer
-	/// values are written, and keys and strings are written with no escaping.
+	/// values are written, and keys are written with no escaping.
 	/// </summary>
 	public class JsonObject : IJsonSerializer {
 		private Dictionary<string, object> keyValuePairs;
@@ -34,10 +34,10 @@ namespace Nex8Tracking.Internal.Serialize {
 				// A value of any other type, including null or long, writes nothing after the
 				// colon, leaving "key": with no value.
 				if (IsNumericValue(objValue)){
-					sb.Append(objValue);
+					sb.Append(System.Convert.ToString(objValue, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (objValue is string){
-					sb.Append("\"" + objValue + "\"");
+					sb.Append("\"" + EscapeString((string)objValue) + "\"");
 				}
 				else if (objValue is IJsonSerializer){
 					sb.Append(((IJsonSerializer)objValue).ToJsonString());
@@ -55,6 +55,28 @@ namespace Nex8Tracking.Internal.Serialize {
 
 		private static bool IsNumericValue(object value) {
 			return (value is int || value is float || value is double);
+		}
+
+		private static string EscapeString(string s) {
+			StringBuilder esc = new StringBuilder(s.Length);
+			foreach (char c in s) {
+				switch (c) {
+					case '"': esc.Append("\\\""); break;
+					case '\\': esc.Append("\\\\"); break;
+					case '\n': esc.Append("\\n"); break;
+					case '\r': esc.Append("\\r"); break;
+					case '\t': esc.Append("\\t"); break;
+					default:
+						if (c < ' ') {
+							esc.Append("\\u").Append(((int)c).ToString("x4"));
+						}
+						else {
+							esc.Append(c);
+						}
+						break;
+				}
+			}
+			return esc.ToString();
 		}
 	}
 
