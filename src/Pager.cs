@@ -130,6 +130,7 @@ public class Pager : MonoBehaviour {
     /// </summary>
     void UpdateArrowActive(int nowIndex)
     {
+        SetArrowActive(true);
         //右端のとき、右矢印を非表示
         if (childList.Count - 1 == nowIndex) {
             rightArrow.SetActive(false);
