@@ -40,7 +40,7 @@ public class PtclAControler : MonoBehaviour {
 		}
 
 		//終了後Destroyフラグがたってるなら再生終了後にゲームオブジェクトを破棄する
-		if(m_isComDestroy && m_delay == 0.0f && !IsPlaying())
+		if(m_isComDestroy && m_delay == 0.0f && !IsPlaying() && !IsPause())
 		{
 			GameObject.Destroy(gameObject);
 		}
