@@ -415,7 +415,7 @@ public class QuestScene : MainSceneBase
 		{
 			GameWork.TempWork.m_questAdvID = advID;
 			GameWork.TempWork.m_questAdvNextScene = SCENE_INDEX.QuestScene;
-			GameWork.BattleWork.m_questAreaID = selectedArea;
+			GameWork.BattleWork.m_questAreaID = areaID;
 			GameWork.BattleWork.m_questDungeonID = 0;
 			ChangeScene(SCENE_INDEX.QuestAdvScene);
 		}

@@ -40,6 +40,17 @@ public class QuestTests : Play
 	}
 
 	[Fact]
+	public void AnAreaWhoseStoryIsUnplayedPlaysItAndComesBackToThatArea()
+	{
+		EnterQuest(20, 1, 2);
+		Transform areas = GameObject.Find("AreaRoot/ListRoot/Scroll/Content").transform;
+		areas.GetChild(0).GetComponent<LongPressButton>().OnPointerClick(new PointerEventData(EventSystem.current));
+		Until(() => SceneManager.GetActiveScene().name == "QuestAdvScene");
+		Assert.Equal(2, GameWork.TempWork.m_questAdvID);
+		Assert.Equal(1, GameWork.BattleWork.m_questAreaID);
+	}
+
+	[Fact]
 	public void TooLittleApIsRecoveredWithACoin()
 	{
 		QuestScene scene = EnterQuest(1, 1);
@@ -86,13 +97,14 @@ public class QuestTests : Play
 	// ---------------------------------------------------------------- the player and the scene
 
 	/// <summary>
-	/// A returning player (tutorial, quest tutorial and stories seen, master data on the device) with vital AP and coin
+	/// A returning player (tutorial, quest tutorial and stories but unplayedStory seen, master data on the device) with vital AP and coin
 	/// coins, two cards each leading a deck, and another player with a deck to help; the title logs in, then
 	/// QuestScene is loaded and waited for until its world map shows.
 	/// </summary>
-	QuestScene EnterQuest(int vital, int coin)
+	QuestScene EnterQuest(int vital, int coin, int unplayedStory = 0)
 	{
 		m_user = NewUser("Player", vital, coin);
+		m_user.played_stories.Remove(unplayedStory);
 		m_helper = NewUser("Helper", 20, 0);
 		Deck(m_user, 1, 1);
 		Deck(m_user, 2, 2);
