@@ -142,6 +142,7 @@ public class SimpleTutorial : MonoBehaviour
 		SoundManager.Instance.PlaySE ("0202");
         Go.to(m_imgMask, 0.5f, new GoTweenConfig().addTweenProperty(new ColorTweenProperty("color", new Color(0.0f, 0.0f, 0.0f, 0.0f))));
         Go.to(m_canvasGroup, 0.5f, new GoTweenConfig().addTweenProperty(new FloatTweenProperty("alpha", 0.0f)));
+        m_btnNextButton.enabled = false;
         m_status = 4;
     }
 
