@@ -49,6 +49,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
     //エリアによって次のBGMが決まるのでBGM名は記憶しておく(ロード、ループのキーワードのために)
     string playBgmName = string.Empty;
+    // PauseBGMで一時停止中か
+    private bool m_pauseBGM = false;
+    // StopBGMのフェード
+    private GoTween m_stopTween = null;
 
     //=========================================================================
     //
@@ -198,8 +202,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     void UpdateBgmLoop()
     {
         // A non-empty playBgmName keeps the track alive. Reaching the loop end, or the source
-        // stopping for any reason, jumps back to the loop start and plays again.
-        if( playBgmName.Length > 0 ){
+        // stopping for any reason other than PauseBGM, jumps back to the loop start and plays again.
+        if( BGMsource.isPlaying ) m_pauseBGM = false;
+        if( playBgmName.Length > 0 && !m_pauseBGM ){
             //ループ位置を超えたらループ位置に戻して再生
             if( BGMsource.time >= BgmLoop.GetBgmLoopPosEnd( playBgmName )
             || !BGMsource.isPlaying
@@ -233,6 +238,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         {
             return;
         }
+        CancelStopBGM();
 
         //同じなら再生中断させない
         if (BGMsource.clip != null && BGMsource.clip.name == BGMListMng.Instance.GetData(index).name)
@@ -271,6 +277,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         {
             return;
         }
+        CancelStopBGM();
 
         //同じなら再生中断させない
         if( BGMsource.clip != null && BGMsource.clip.name == data.name )
@@ -322,7 +329,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		// GoKit finds volumeBGM by name, so renaming the property breaks this fade. Even the
 		// default 0.01 s stop goes through the tween, so the source is stopped a moment later, not
 		// at once.
-		Go.to( this, time, new GoTweenConfig()
+		m_stopTween = Go.to( this, time, new GoTweenConfig()
 		          .floatProp( "volumeBGM", 0.0f, false )
 		          .onComplete( (AbstractGoTween) =>
 		{
@@ -330,14 +337,26 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		        BGMsource.clip = null;
 		        // Clearing the name stops UpdateBgmLoop from restarting the track.
 		        playBgmName = string.Empty;
+		        m_stopTween = null;
 		        Debug.Log("BGM stop");
 		}) );
+    }
+
+    private void CancelStopBGM()
+    {
+        if (m_stopTween != null)
+        {
+            m_stopTween.destroy();
+            m_stopTween = null;
+            volumeBGM = 1.0f;
+        }
     }
 
 	public void PauseBGM()
 	{
 		if( BGMsource.isPlaying ){
 			BGMsource.Pause();
+			m_pauseBGM = true;
 		}
 		else{
 			BGMsource.Play();
@@ -392,6 +411,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     //ここのロジックを外のエリア処理に置かないと
     public bool IsEndBGM()
     {
+        if (BGMsource.clip == null) return true;
         Debug.Log("IsEndBGM" + BGMsource.time + ", " + BGMsource.clip.length);
         // A position of exactly 0 also counts as ended.
         return BGMsource.time >= BGMsource.clip.length || BGMsource.time == 0.0f;
