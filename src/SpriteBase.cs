@@ -118,13 +118,15 @@ public class SpriteBase {
 	public void UpdatePos()
 	{
 		if (m_cntPos > 1) {
-			// Position moves m_spd * deltaTime * 60 per frame while the counter drops by deltaTime
+			// Position moves m_spd * deltaTime * 30 per frame while the counter drops by deltaTime
 			// * 30. When the counter reaches 1 or less, the sprite snaps to m_tgtPos, which
 			// absorbs any shortfall or overshoot.
-			m_pos += m_spd * Time.deltaTime * 60;
+			m_pos += m_spd * Time.deltaTime * 30;
 		}
 		else {
 			m_pos = m_tgtPos;
+			m_cntPos = 0;
+			return;
 		}
 		
 		m_cntPos -= Time.deltaTime*1.0f*30f;
