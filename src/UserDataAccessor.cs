@@ -41,6 +41,9 @@ public class UserDataAccessor : SingletonMonoBehaviour<UserDataAccessor>
 		if(m_www!=null){
 			WWW_Wrapper.m_dictHeader.Clear();
 			yield return StartCoroutine(m_www.Access(GameDefine.URL_DOMAIN_API+"user/login_start",true));
+			if(m_www.m_Dict==null){
+				yield break;
+			}
 			string key = Encrypt.DecryptRJ256(GameDefine.ENC_KEY,GameDefine.ENC_IV,m_www.m_Dict["key"].ToString());
 			Dictionary<string,object> dctSendData = new Dictionary<string, object>();
 			dctSendData.Add("social_id",GameWork.UserData.m_social_id);
