@@ -31,6 +31,9 @@ public class WWW_DLFile : WWW_Wrapper
 			catch(System.Exception){
 				string path = Path.GetDirectoryName(localfilename);
 				Debug.Log("Directory:" + path);
+				if( Directory.Exists(path) ){
+					return false;
+				}
 				Directory.CreateDirectory(path);
 				continue;
 			}
