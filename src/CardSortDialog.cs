@@ -23,14 +23,14 @@ public class CardSortDialog : DialogBase
   {
     this.closeButton = this.window.transform.Find("Close").GetComponent<Button>();
     this.enterButton = this.window.transform.Find("Enter").GetComponent<Button>();
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this.closeButton)
+    if (null != this.closeButton)
       this.closeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
       {
         this.Close();
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("0203", false, 0.0f);
       }));
     // Without an Enter button nothing past this point is wired, so the filters can never be saved.
-    if (!((UnityEngine.Object) null != (UnityEngine.Object) this.enterButton))
+    if (null == this.enterButton)
       return;
     this.enterButton.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
     {

@@ -118,7 +118,7 @@ public class FriendNode : MonoBehaviour
         userLoginText.text = "最終ログイン"+ dispStr;
         //-----------------
         // アイコン
-        StartCoroutine("LoadIcon", (object)userData);
+        StartCoroutine("LoadIcon", userData);
     }
 
     IEnumerator LoadIcon(Dictionary<string, object> userData)

@@ -114,7 +114,7 @@ public class QuestScene : MainSceneBase
 		yield return StartCoroutine(www.Access(GameDefine.URL_DOMAIN_API + "quest/get_quest_data/", true));
 		db_uqa.AddList((IList)www.m_Dict["get_opend_area"]);
 		rec_uqa = db_uqa.GetByGroup(SingletonMonoBehaviour<DB_T_UserData>.Instance.m_indexMine);
-		Debug.Log((object)("\u958b\u653e\u6e08\u307f\u30a8\u30ea\u30a2\u6570: " + rec_uqa.Count));
+		Debug.Log("\u958b\u653e\u6e08\u307f\u30a8\u30ea\u30a2\u6570: " + rec_uqa.Count);
 		Image imgWorldMap = GameObject.Find("WorldMap").GetComponent<Image>();
 		yield return StartCoroutine(SingletonMonoBehaviour<SpriteMng>.Instance.LoadAsync(string.Format("Sprite/Quest/World/WorldMap00"), delegate(Sprite spr)
 		{
@@ -122,10 +122,10 @@ public class QuestScene : MainSceneBase
 		}));
 		db_uqd.AddList((IList)www.m_Dict["get_opend_dungeon"]);
 		rec_uqd = db_uqd.GetByGroup(SingletonMonoBehaviour<DB_T_UserData>.Instance.m_indexMine);
-		Debug.Log((object)("\u958b\u653e\u6e08\u307f\u30c0\u30f3\u30b8\u30e7\u30f3\u6570: " + rec_uqd.Count));
+		Debug.Log("\u958b\u653e\u6e08\u307f\u30c0\u30f3\u30b8\u30e7\u30f3\u6570: " + rec_uqd.Count);
 		db_uqs.AddList((IList)www.m_Dict["get_opend_stage"]);
 		rec_uqs = db_uqs.GetByGroup(SingletonMonoBehaviour<DB_T_UserData>.Instance.m_indexMine);
-		Debug.Log((object)("\u958b\u653e\u6e08\u307f\u30b9\u30c6\u30fc\u30b8\u6570: " + rec_uqs.Count));
+		Debug.Log("\u958b\u653e\u6e08\u307f\u30b9\u30c6\u30fc\u30b8\u6570: " + rec_uqs.Count);
 		if (www.m_Dict.ContainsKey("ex_quest"))
 		{
 			dictExQuestList = (Dictionary<string, object>)www.m_Dict["ex_quest"];
@@ -345,7 +345,7 @@ public class QuestScene : MainSceneBase
 	{
 		if (type == 0 && !SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("0006"))
 		{
-			Debug.Log((object)"\u518d\u751f\u5931\u6557");
+			Debug.Log("\u518d\u751f\u5931\u6557");
 		}
 	}
 
@@ -427,7 +427,7 @@ public class QuestScene : MainSceneBase
 
 	private IEnumerator SetArea(int areaID, int viewX = -1, int viewY = -1)
 	{
-		Debug.Log((object)("Area ID: " + areaID));
+		Debug.Log("Area ID: " + areaID);
 		selectedArea = areaID;
 		int dungeonNum = 0;
 		GameObject btnPrefab = Resources.Load<GameObject>("ja/LocalTex/Quest/Map/Button");
@@ -525,7 +525,7 @@ public class QuestScene : MainSceneBase
 
 	public void DungeonButtonClick(int dungeonID)
 	{
-		Debug.Log((object)("Dungeon ID: " + dungeonID));
+		Debug.Log("Dungeon ID: " + dungeonID);
 		int advID = 0;
 		foreach (T_UserQuestAdvRecord item in SingletonMonoBehaviour<DB_T_UserQuestAdv>.Instance.GetByGroup(SingletonMonoBehaviour<DB_T_UserData>.Instance.m_indexMine))
 		{
@@ -624,7 +624,7 @@ public class QuestScene : MainSceneBase
 
 	public void BattleButtonClick(int stageID)
 	{
-		Debug.Log((object)("\u30b9\u30c6\u30fc\u30b8\u30ea\u30af\u30a8\u30b9\u30c8\uff1a" + selectedDungeon + "-" + stageID));
+		Debug.Log("\u30b9\u30c6\u30fc\u30b8\u30ea\u30af\u30a8\u30b9\u30c8\uff1a" + selectedDungeon + "-" + stageID);
 		ChangeScene(SCENE_INDEX.BattleMain);
 	}
 
