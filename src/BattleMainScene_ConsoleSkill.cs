@@ -299,9 +299,9 @@ public partial class BattleMainScene : MainSceneBase
                         {
                             if (((useSkill.effect_param_4 & (1 << (sq.m_unit.m_masterData.tribe_id - 1))) > 0) || useSkill.effect_param_4 == 0)
                             {
-                                // Only units whose action_type_id is 3 regain MP; others in range
+                                // Only healers regain MP; others in range
                                 // are skipped and do not make the skill usable.
-                                if (sq.m_unit.m_masterData.action_type_id == 3)
+                                if (sq.m_unit.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.HEALER)
                                 {
                                     isExec = true;
                                     if (!GameWork.BattleWork.m_isContinue)

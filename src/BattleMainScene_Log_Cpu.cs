@@ -436,7 +436,7 @@ public partial class BattleMainScene : MainSceneBase
 		{
 			haveCard = m_PlayerState[m_turnPlayer].m_have[haveIndexCard];
 			charaInfo = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(haveCard.card_id);
-			if (charaInfo.action_type_id == 1 && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
+			if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.ATTACKER && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
 			{
 				indexCard = haveIndexCard;
 				Debug.Log("Cpu TypeA:手札に場に出せるアタッカーがある");
@@ -452,7 +452,7 @@ public partial class BattleMainScene : MainSceneBase
 			{
 				haveCard = m_PlayerState[m_turnPlayer].m_have[haveIndexCard];
 				charaInfo = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(haveCard.card_id);
-				if (charaInfo.action_type_id == 2 && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
+				if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.SHOOTER && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
 				{
 					indexCard = haveIndexCard;
 					Debug.Log("Cpu TypeA:手札に場に出せるシューターがある");
@@ -469,7 +469,7 @@ public partial class BattleMainScene : MainSceneBase
 			{
 				haveCard = m_PlayerState[m_turnPlayer].m_have[haveIndexCard];
 				charaInfo = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(haveCard.card_id);
-				if (charaInfo.action_type_id == 3 && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
+				if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.HEALER && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
 				{
 					indexCardHealer = haveIndexCard;
 					break;
@@ -505,7 +505,7 @@ public partial class BattleMainScene : MainSceneBase
 			{
 				haveCard = m_PlayerState[m_turnPlayer].m_have[haveIndexCard];
 				charaInfo = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(haveCard.card_id);
-				if (charaInfo.action_type_id == 4 && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
+				if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.BOOSTER && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
 				{
 					indexCard = haveIndexCard;
 					Debug.Log("Cpu TypeA:手札に場に出せるブースターがある");
@@ -584,7 +584,7 @@ public partial class BattleMainScene : MainSceneBase
 		else
 		{
 			//　ヒーラーの配置優先度を変えます。
-			if (charaInfo.action_type_id == 3)
+			if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.HEALER)
 			{
 				if(m_turnPlayer == 0)
 				{
@@ -626,7 +626,7 @@ public partial class BattleMainScene : MainSceneBase
 
 			}
 
-			if(charaInfo.action_type_id == 4)
+			if(charaInfo.action_type_id == (int)CARD_ACTION_TYPE.BOOSTER)
 			{
 				if(m_turnPlayer == 0)
 				{
@@ -773,7 +773,7 @@ public partial class BattleMainScene : MainSceneBase
 
 				if (targetPosIndexList.Count > 0)
 				{
-					j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id); ;
+					j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id);
 					m_selectSquareX = targetPosIndexList[j][0];
 					m_selectSquareY = targetPosIndexList[j][1];
 					Debug.Log("Cpu TypeA:敵が単体で場に出ている時敵のいない列");
@@ -901,7 +901,7 @@ public partial class BattleMainScene : MainSceneBase
 			{
 				haveCard = m_PlayerState[m_turnPlayer].m_have[j];
 				charaInfo = SingletonMonoBehaviour<DB_M_Card>.Instance.Get(haveCard.card_id);
-				if (charaInfo.action_type_id == 3 && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
+				if (charaInfo.action_type_id == (int)CARD_ACTION_TYPE.HEALER && m_PlayerState[m_turnPlayer].m_mana >= charaInfo.cost)
 				{
 					indexCardHealer = j;
 					break;
@@ -1076,7 +1076,7 @@ public partial class BattleMainScene : MainSceneBase
 
 			if (targetPosIndexList.Count > 0)
 			{
-				j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id); ;
+				j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id);
 				m_selectSquareX = targetPosIndexList[j][0];
 				m_selectSquareY = targetPosIndexList[j][1];
 				Debug.Log("Cpu TypeB:敵が単体で場に出ている時敵のいない列");
@@ -1106,7 +1106,7 @@ public partial class BattleMainScene : MainSceneBase
 
 			if (targetPosIndexList.Count > 0)
 			{
-				j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id); ;
+				j = GetRandamPosIndex(targetPosIndexList,charaInfo.action_type_id);
 				m_selectSquareX = targetPosIndexList[j][0];
 				m_selectSquareY = targetPosIndexList[j][1];
 				Debug.Log("Cpu TypeB:ランダムで一番前の列");

@@ -318,7 +318,7 @@ public partial class BattleMainScene : MainSceneBase
 					if( BattleDefine.CheckBitDec( record.effect_param_3, sq.m_unit.m_masterData.aura_id ) || record.effect_param_3 == 0 ) {
 						if( BattleDefine.CheckBitDec( record.effect_param_4, sq.m_unit.m_masterData.tribe_id ) || record.effect_param_4 == 0 ) {
 							// MP recovery only applies to units whose action type is 3.
-							if( sq.m_unit.m_masterData.action_type_id == 3 ) {
+							if( sq.m_unit.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.HEALER ) {
 								if( GameWork.BattleWork.m_isContinue == false ) {
 									SingletonMonoBehaviour<PtclAControlerMng>.Instance.Play( BattleDefine.PTCL_ANIME_UNIT_RECOVER, sq.m_unit.transform, new Vector3( 0.0f, CONSOLE_ANIME_TIME, 0.0f ), BattleDefine.PTCL_ANIME_TIME_SKILL );
 								}

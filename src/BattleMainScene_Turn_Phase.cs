@@ -1020,7 +1020,7 @@ public partial class BattleMainScene : MainSceneBase
 			for( int j = 0; j < 3; j++ )
 			{
 				//ユニットがあるか
-				if( m_Square[i,j].m_unit != null && m_Square[i,j].m_unit.GetPlayer() == m_turnPlayer && m_Square[i,j].m_cardObject.m_masterData.action_type_id == 4 )
+				if( m_Square[i,j].m_unit != null && m_Square[i,j].m_unit.GetPlayer() == m_turnPlayer && m_Square[i,j].m_cardObject.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.BOOSTER )
 				{
 					//射程チェック
 					a = m_Square[i,j].m_unit.GetActArea();
@@ -1122,7 +1122,7 @@ public partial class BattleMainScene : MainSceneBase
 			for( int j = 0; j < 3; j++ )
 			{
 				//ユニットがあるか
-				if( m_Square[i,j].m_unit != null && m_Square[i,j].m_unit.GetPlayer() == m_turnPlayer && m_Square[i,j].m_cardObject.m_masterData.action_type_id == 3 && m_Square[i,j].m_unit.GetMp() > 0 )
+				if( m_Square[i,j].m_unit != null && m_Square[i,j].m_unit.GetPlayer() == m_turnPlayer && m_Square[i,j].m_cardObject.m_masterData.action_type_id == (int)CARD_ACTION_TYPE.HEALER && m_Square[i,j].m_unit.GetMp() > 0 )
 				{
 					//射程チェック
 					a = m_Square[i,j].m_unit.GetActArea();

@@ -1,6 +1,5 @@
 /// <summary>
-/// The action_type_id whose type icon carries the attack range suffix (type_02_1..3), as CardObject
-/// checks with action_type_id == 2.
+/// The action_type_id whose type icon carries the attack range suffix (type_02_1..3).
 /// </summary>
 public enum CARD_TYPE
 {

@@ -293,7 +293,7 @@ public class CardIconObject : MonoBehaviour
 
 			// Only action type 2 gets a range suffix, and only for ranges 3, 4 and 5. For example,
 			// range 4 gives "CardParts_Type02_s_2", while other ranges keep "CardParts_Type02_s".
-			if (m_masterData.action_type_id == 2){
+			if (m_masterData.action_type_id == (int)CARD_TYPE.NEAR){
 				switch(m_masterData.atk_range_id){
 				case 3:
 					type_name = type_name + "_1";

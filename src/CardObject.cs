@@ -155,7 +155,7 @@ public class CardObject : MonoBehaviour
 			string type_name = string.Format("type_{0:D2}", m_masterData.action_type_id);
 			// Only action type 2 gets a range suffix, e.g. type_02_3 for far; an unknown range
 			// keeps the bare name.
-			if(m_masterData.action_type_id == 2)
+			if(m_masterData.action_type_id == (int)CARD_TYPE.NEAR)
 			{
 				switch(m_masterData.atk_range_id)
 				{
