@@ -55,9 +55,6 @@ public class Loading : SingletonMonoBehaviour<Loading>
 			tran.localScale				= new Vector3( 1.0f, 1.0f, 1.0f );
 			tran.name					= m_name;
 		}
-		else{
-			Transform tran				= m_gobj.transform;
-		}
 		m_gobj.SetActive( false );
 
 		// アイコン表示
