@@ -40,7 +40,7 @@ public class QuestTests : Play
 	}
 
 	[Fact]
-	public void AnAreaWhoseStoryIsUnplayedPlaysItAndComesBackToThatArea()
+	public void AnAreaWhoseStoryIsUnplayedPlaysItAndKeepsThatAreaToComeBackTo()
 	{
 		EnterQuest(20, 1, 2);
 		Transform areas = GameObject.Find("AreaRoot/ListRoot/Scroll/Content").transform;
