@@ -47,7 +47,7 @@ public class BattleCutIn : MonoBehaviour
     {
         m_isLoading = true;
 
-        StartCoroutine(SpriteMng.Instance.LoadAsync("Sprite/Cutin/Cutin"+name, (Sprite) =>
+        StartCoroutine(SpriteMng.Instance.LoadAsync("Sprite/Cutin/Cutin"+id, (Sprite) =>
         {
             if (Sprite != null)
             {
