@@ -73,8 +73,10 @@ public class DB_Master<T,Type>:SingletonMonoBehaviour<T> where T : MonoBehaviour
 		String path = GetXmlFilePath();
 
 		var serializer = new XmlSerializer(typeof(List<Type>));		
+		var xml=new StringWriter();
+		serializer.Serialize(xml, m_Record);
 		var stream=new StreamWriter(path,false,new UTF8Encoding(false));
-		serializer.Serialize(stream, m_Record);
+		stream.Write(Encrypt.EncryptRJ256(GameDefine.ENC_KEY,GameDefine.ENC_IV,xml.ToString()));
 		stream.Close();
 	}
 
