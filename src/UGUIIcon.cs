@@ -25,9 +25,9 @@ public class UGUIIcon : MonoBehaviour
     {
         m_numMana = transform.Find("CardBase/ManaNum").GetComponent<UGUIImageNumber>();
         m_numAtk = transform.Find("CardBase/Param/LeftTop").GetComponent<UGUIImageNumber>();
-        m_numHp = transform.Find("CardBase/Param/LeftTop").GetComponent<UGUIImageNumber>();
-        m_numMp = transform.Find("CardBase/Param/LeftTop").GetComponent<UGUIImageNumber>();
-        m_numInt = transform.Find("CardBase/Param/LeftTop").GetComponent<UGUIImageNumber>();
+        m_numHp = transform.Find("CardBase/Param/RightTop").GetComponent<UGUIImageNumber>();
+        m_numMp = transform.Find("CardBase/Param/LeftBottom").GetComponent<UGUIImageNumber>();
+        m_numInt = transform.Find("CardBase/Param/RightBottom").GetComponent<UGUIImageNumber>();
 
         m_imgChara = transform.Find("Image").GetComponent<Image>();
         m_imgFrame = transform.Find("CardBase").GetComponent<Image>();
