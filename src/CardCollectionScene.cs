@@ -240,7 +240,7 @@ public class CardCollectionScene : MainSceneBase
 
     /// <summary>
     /// On success the player data is replaced with the server result and the card is marked as
-    /// claimed (2). The fresh entry sets only card_id and level_reward.
+    /// claimed (2). The fresh entry keeps the card's levelcap_step.
     /// </summary>
     private IEnumerator GetLevelReward(int cardID, int pageIndex)
     {
@@ -261,6 +261,7 @@ public class CardCollectionScene : MainSceneBase
                     colData = new CollectionData();
                     colData.card_id = cardID;
                     colData.level_reward = 2;
+                    colData.levelcap_step = collectionData[i].levelcap_step;
                     collectionData[i] = colData;
                 }
             }

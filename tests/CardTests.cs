@@ -306,6 +306,7 @@ public class CardTests : Play
 		CardScene menu = Login();
 		Card(1, 30);
 		Card(2, 1);
+		m_user.collection.Find(c => c.card_id == 1).levelcap_step = 1;
 		menu.onCollectionButton();
 		CardCollectionScene scene = Enter<CardCollectionScene>();
 		// The first page shows the library's first ten cards; those the user has had are open.
@@ -325,6 +326,10 @@ public class CardTests : Play
 		EngineLoop.RunFrame();
 		Input.Touches.Clear();
 		Until(() => message.text == string.Empty);
+		// Its information then shows the tab of each level cap step it has reached.
+		Transform window = GameObject.Find("BackScreen").GetComponentInChildren<CollectionCardInfo>().transform.Find("Window");
+		Until(() => !window.Find("BtnType01").GetComponent<Button>().interactable);
+		Assert.True(window.Find("BtnType02").gameObject.activeSelf);
 
 		// Received: the card now opens its information instead.
 		drake.btn.OnPointerClick(null);
