@@ -28,10 +28,10 @@ public class EffectPoinMng : SingletonMonoBehaviour<EffectPoinMng>
     /// </summary>
     public ImageNumber AddNumber(ImageNumber numObj, int num, COLOR color, Vector3 worldPos, float delay = 0.0f)
     {
-        GameObject obj = Instantiate(SingletonMonoBehaviour<GameObjMng>.Instance.GetData(m_indexOriginalObj[(int)color]));
         // Only a new number gets the rise tween, which waits for the delay, rises for 0.2s, holds
         // 0.2s and then destroys itself.
         if(numObj == null) {
+            GameObject obj = Instantiate(SingletonMonoBehaviour<GameObjMng>.Instance.GetData(m_indexOriginalObj[(int)color]));
 	    	numObj = obj.GetComponentInChildren<ImageNumber>();
 	 		numObj.Init();
             numObj.Setvalue(num);

@@ -245,6 +245,10 @@ public class BattleTests : Play
 		drake.SetBadState(1);
 		drake.UpdateTurn();
 		Assert.Equal(118, drake.GetHp());
+		// The next turn's poison adds to the number still shown, with no second number object.
+		int numbers = Object.FindObjectsOfType<ImageNumber>().Length;
+		drake.UpdateTurn();
+		Assert.Equal(numbers, Object.FindObjectsOfType<ImageNumber>().Length);
 
 		// Stun (2, one turn) stops attacks and moves; its term ends after both players' turns.
 		drake.SetBadState(2);
